@@ -32,9 +32,8 @@ namespace REX.ContentGenerator.Families
         private REXRebarBarTypeHook _BarHookSeismic;
         private REXRebarBarTypeHook _StirrupHookSeismic;
         /// <summary>
-        /// Backs the PlainBar property. The serialized name list uses "PlaneBar" while the database
-        /// and composite keys use "PlainBar", so renaming either one changes which key is read or
-        /// written.
+        /// Backs the PlainBar property. The serialized name list, the database and composite keys
+        /// all use "PlainBar".
         /// </summary>
         private bool _PlaneBar;
 
@@ -281,7 +280,7 @@ namespace REX.ContentGenerator.Families
             }
             if (Version > 4)
             {
-                list.Add("PlaneBar");
+                list.Add("PlainBar");
             }
             return list;
         }

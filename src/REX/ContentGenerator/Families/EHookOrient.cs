@@ -1,0 +1,11 @@
+namespace REX.ContentGenerator.Families
+{
+    /// <summary>
+    /// Side a hook turns to.
+    /// </summary>
+    public enum EHookOrient
+    {
+        left,
+        right
+    }
+}

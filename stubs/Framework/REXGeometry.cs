@@ -1,0 +1,83 @@
+// Framework replacement (stubs/): stands in for the maker's REX.Common.Geometry helper class.
+// Vector and frame arithmetic on double[3] arrays; every method returns a new array.
+using System;
+
+namespace REX.Common.Geometry
+{
+    public static class REXGeometry
+    {
+        public const double EpsilonLength = 1e-9;
+
+        public static double[] TransformSinglePt2Global(double[] p, TransformDbl t)
+        {
+            double[] r = new double[3];
+            for (int i = 0; i < 3; i++)
+            {
+                r[i] = t.Origin[i] + p[0] * t.BasisX[i] + p[1] * t.BasisY[i] + p[2] * t.BasisZ[i];
+            }
+            return r;
+        }
+
+        public static double[] TransformSinglePt2Local(double[] p, TransformDbl t)
+        {
+            return TransformSinglePt2Global(p, InverseTransform(t));
+        }
+
+        /// <summary>
+        /// The frame that maps global points back to this frame's local ones, or null when the
+        /// basis is singular.
+        /// </summary>
+        public static TransformDbl InverseTransform(TransformDbl t)
+        {
+            double[] a = t.BasisX, b = t.BasisY, c = t.BasisZ;
+            double det = Dot(a, CrossProduct(b, c));
+            if (Math.Abs(det) < EpsilonLength)
+            {
+                return null;
+            }
+            // The rows of the inverse are the cross products of the columns, divided by det.
+            double[] r0 = Multiply(CrossProduct(b, c), 1 / det);
+            double[] r1 = Multiply(CrossProduct(c, a), 1 / det);
+            double[] r2 = Multiply(CrossProduct(a, b), 1 / det);
+            TransformDbl inv = new TransformDbl();
+            inv.BasisX = new double[] { r0[0], r1[0], r2[0] };
+            inv.BasisY = new double[] { r0[1], r1[1], r2[1] };
+            inv.BasisZ = new double[] { r0[2], r1[2], r2[2] };
+            inv.Origin = new double[] { -Dot(r0, t.Origin), -Dot(r1, t.Origin), -Dot(r2, t.Origin) };
+            return inv;
+        }
+
+        /// <summary>
+        /// The frame whose global point is outer's global point of inner's global point.
+        /// </summary>
+        public static TransformDbl CompositeTransform(TransformDbl outer, TransformDbl inner)
+        {
+            TransformDbl res = new TransformDbl();
+            res.BasisX = Subtract(TransformSinglePt2Global(inner.BasisX, outer), outer.Origin);
+            res.BasisY = Subtract(TransformSinglePt2Global(inner.BasisY, outer), outer.Origin);
+            res.BasisZ = Subtract(TransformSinglePt2Global(inner.BasisZ, outer), outer.Origin);
+            res.Origin = TransformSinglePt2Global(inner.Origin, outer);
+            return res;
+        }
+
+        private static double Dot(double[] a, double[] b)
+        {
+            return a[0] * b[0] + a[1] * b[1] + a[2] * b[2];
+        }
+
+        public static double[] CrossProduct(double[] a, double[] b)
+        {
+            return new double[] { a[1] * b[2] - a[2] * b[1], a[2] * b[0] - a[0] * b[2], a[0] * b[1] - a[1] * b[0] };
+        }
+
+        public static double[] Multiply(double[] a, double s)
+        {
+            return new double[] { a[0] * s, a[1] * s, a[2] * s };
+        }
+
+        public static double[] Subtract(double[] a, double[] b)
+        {
+            return new double[] { a[0] - b[0], a[1] - b[1], a[2] - b[2] };
+        }
+    }
+}

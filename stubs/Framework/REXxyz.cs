@@ -1,0 +1,46 @@
+// Framework replacement (stubs/): stands in for the maker's REX.Common.Geometry point and vector
+// class. Only the members the library calls.
+using System;
+
+namespace REX.Common.Geometry
+{
+    /// <summary>
+    /// A point or vector with three coordinates. It is a reference type: methods that return a
+    /// vector return a new object.
+    /// </summary>
+    public class REXxyz
+    {
+        public double x;
+        public double y;
+        public double z;
+
+        public REXxyz()
+        {
+        }
+
+        public REXxyz(double x, double y, double z)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+        }
+
+        public REXxyz(double[] xyz)
+            : this(xyz[0], xyz[1], xyz[2])
+        {
+        }
+
+        public REXxyz(REXxyz pattern)
+            : this(pattern.x, pattern.y, pattern.z)
+        {
+        }
+
+        /// <summary>
+        /// A new array {x, y, z}.
+        /// </summary>
+        public double[] getDblArray()
+        {
+            return new double[] { x, y, z };
+        }
+    }
+}

@@ -13,6 +13,35 @@ namespace REX.ContentGenerator.Converters
         protected Dictionary<string, Dictionary<string, FieldParams>> _Fields = new Dictionary<string, Dictionary<string, FieldParams>>();
 
         /// <summary>
+        /// Reads the field parameters of a category from its settings node, one Field child per
+        /// field: name, unit type, power, identity and template flags, default and per-material
+        /// Default children.
+        /// </summary>
+        protected void LoadFields(string category, CompositeLevel fields)
+        {
+            Dictionary<string, FieldParams> dict = new Dictionary<string, FieldParams>();
+            foreach (CompositeLevel field in fields)
+            {
+                FieldParams fp = new FieldParams();
+                fp.name = field.name;
+                fp.unitName = field.GetAttributeString("unit");
+                if (field.GetAttributeString("power") != "")
+                {
+                    fp.power = GeneralFunctions.GetDouble(field.GetAttributeString("power"));
+                }
+                fp.identity = field.GetAttributeString("identity") == "1";
+                fp.template = field.GetAttributeString("template") == "1";
+                fp.defaultString = field.GetAttributeString("default");
+                foreach (CompositeLevel def in field)
+                {
+                    fp.materialDefaults[def.GetAttributeString("material")] = def.GetAttributeString("value");
+                }
+                dict[fp.name] = fp;
+            }
+            _Fields[category] = dict;
+        }
+
+        /// <summary>
         /// The parameters of a field of a category, or null when the field has none.
         /// </summary>
         public FieldParams GetParamsForField(string field, string category)

@@ -1,5 +1,8 @@
+using System;
 using System.Globalization;
+using System.IO;
 using REX.Common.ADO;
+using REX.ContentGenerator.Families;
 
 namespace REX.ContentGenerator.Converters
 {
@@ -44,6 +47,51 @@ namespace REX.ContentGenerator.Converters
         public static int SetBool(bool val)
         {
             return val ? 1 : 0;
+        }
+    
+        /// <summary>
+        /// The settings key of a category: its name.
+        /// </summary>
+        public static string GetCategory(ECategoryType category)
+        {
+            return category.ToString();
+        }
+
+        /// <summary>
+        /// The access a database file needs, by its extension.
+        /// </summary>
+        public static EDBAccess GetDBAccess(string path)
+        {
+            return string.Compare(Path.GetExtension(path), REXFamilyFactory.GetExt(EDBAccess.ADO), true) == 0 ? EDBAccess.ADO : EDBAccess.DBROOT;
+        }
+
+        /// <summary>
+        /// Splits a database path into its directory and its name without extension.
+        /// </summary>
+        public static void GetDBNameAndDir(string path, out string dir, out string dbName)
+        {
+            dir = Path.GetDirectoryName(path);
+            dbName = Path.GetFileNameWithoutExtension(path);
+        }
+
+        /// <summary>
+        /// 90, 135 and 180 degrees are the standard hook angles; any other angle is a user angle.
+        /// </summary>
+        public static EHookAngles GetAngleDeg(double degrees)
+        {
+            if (Math.Abs(degrees - 90) < 1e-6)
+            {
+                return EHookAngles.angle90;
+            }
+            if (Math.Abs(degrees - 135) < 1e-6)
+            {
+                return EHookAngles.angle135;
+            }
+            if (Math.Abs(degrees - 180) < 1e-6)
+            {
+                return EHookAngles.angle180;
+            }
+            return EHookAngles.angleUser;
         }
     }
 }

@@ -48,11 +48,11 @@ namespace REX.ContentGenerator.Converters
         }
         /// <summary>
         /// ok stays false and the collection untouched unless the description casts to
-        /// REXBoltDescription and has a symbol.
+        /// REXBoltClassDescription and has a symbol.
         /// </summary>
         public override void FillDBObjectCollection(bool certified, REXDescription db, DTableDataObjectCollection dtdoc, out bool ok)
         {
-            REXBoltDescription desc = db as REXBoltDescription;
+            REXBoltClassDescription desc = db as REXBoltClassDescription;
             ok = false;
             if (desc == null || string.IsNullOrEmpty(desc.Symbol))
             {

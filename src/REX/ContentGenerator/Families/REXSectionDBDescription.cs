@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using REX.Common.ADO;
+using REX.ContentGenerator.Converters;
 
 namespace REX.ContentGenerator.Families
 {
@@ -34,6 +36,27 @@ namespace REX.ContentGenerator.Families
         public REXSectionDBDescription(REXSectionDBDescription pattern)
             : base(pattern)
         {
+        }
+
+        /// <summary>
+        /// An entry read from an ADO row; the values are not converted yet.
+        /// </summary>
+        public REXSectionDBDescription(string dir, string dbname, DTableDataObjectCollection col)
+        {
+            DBName = dbname;
+            Directory = dir;
+            Description = new REXSectionDBProperties(col);
+        }
+
+        public override string GetName()
+        {
+            return Description.NAME;
+        }
+
+        internal override void FillIdentityComposite(CompositeLevel cl)
+        {
+            Description.NAME = cl.name;
+            base.FillIdentityComposite(cl);
         }
 
         public override Object Clone()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using REX.Common.ADO;
 
 namespace REX.ContentGenerator.Families
 {
@@ -54,6 +55,11 @@ namespace REX.ContentGenerator.Families
 
         public REXSectionDBProperties(REXSectionDBProperties pattern)
             : base(pattern)
+        {
+        }
+
+        public REXSectionDBProperties(DTableDataObjectCollection col)
+            : base(col)
         {
         }
 

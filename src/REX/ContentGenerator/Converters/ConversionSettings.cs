@@ -14,8 +14,8 @@ namespace REX.ContentGenerator.Converters
 
         /// <summary>
         /// Reads the field parameters of a category from its settings node, one Field child per
-        /// field: name, unit type, power, identity and template flags, default and per-material
-        /// Default children.
+        /// field: name (a dotted path for a nested field), database key, unit type, power,
+        /// identity and template flags, default and per-material Default children.
         /// </summary>
         protected void LoadFields(string category, CompositeLevel fields)
         {
@@ -24,6 +24,7 @@ namespace REX.ContentGenerator.Converters
             {
                 FieldParams fp = new FieldParams();
                 fp.name = field.name;
+                fp.databaseName = field.GetAttributeString("db") != "" ? field.GetAttributeString("db") : field.name;
                 fp.unitName = field.GetAttributeString("unit");
                 if (field.GetAttributeString("power") != "")
                 {
@@ -51,6 +52,25 @@ namespace REX.ContentGenerator.Converters
             if (category != null && _Fields.TryGetValue(category, out fields) && fields.TryGetValue(field, out fp))
             {
                 return fp;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The parameters of the field stored under a database or XML key, or null.
+        /// </summary>
+        public FieldParams GetParamsForDatabaseName(string dbKey, string category)
+        {
+            Dictionary<string, FieldParams> fields;
+            if (category != null && _Fields.TryGetValue(category, out fields))
+            {
+                foreach (FieldParams fp in fields.Values)
+                {
+                    if (fp.databaseName == dbKey)
+                    {
+                        return fp;
+                    }
+                }
             }
             return null;
         }

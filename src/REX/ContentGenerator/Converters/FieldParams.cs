@@ -11,6 +11,10 @@ namespace REX.ContentGenerator.Converters
     public class FieldParams
     {
         public string name;
+        /// <summary>
+        /// The field's key in a database or XML file; the name unless the settings give another.
+        /// </summary>
+        public string databaseName;
         public string unitName;
         public double power = 1.0;
         public bool template;

@@ -1349,10 +1349,9 @@ namespace REX.ContentGenerator.Converters
                 _Settings.LoadCustomParametersFile(name, parametersFilePath);
                 REXCustomFactory<T_REXFamilyType, T_REXDescription> factory = new REXCustomFactory<T_REXFamilyType, T_REXDescription>(name, _Settings);
                 CustomFactories.Add(name, factory);                
+                res = true;
             }
-            // The returned value is the initial false in every case. Use CustomFactories
-            // membership, through the custom-category overloads, to tell whether registration took
-            // effect.
+            // True only when the category was registered by this call.
             return res;
         }
         #endregion

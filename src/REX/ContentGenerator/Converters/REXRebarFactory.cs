@@ -417,13 +417,13 @@ namespace REX.ContentGenerator.Converters
 				}
 				double hookAngleStart = (double)rebar.HookStart.Parameters.AngleValue;
 				double hookAngleEnd = (double)rebar.HookEnd.Parameters.AngleValue;
-				// Hook angles are signed: a RIGHT orientation is passed as a negative angle, and
+				// Hook angles are signed: a right orientation is passed as a negative angle, and
 				// the same convention is used when reading the result back.
-				if (rebar.HookStart.Parameters.HookOrient == EHookOrient.RIGHT)
+				if (rebar.HookStart.Parameters.HookOrient == EHookOrient.right)
 				{
 					hookAngleStart = 0.0 - hookAngleStart;
 				}
-				if (rebar.HookEnd.Parameters.HookOrient == EHookOrient.RIGHT)
+				if (rebar.HookEnd.Parameters.HookOrient == EHookOrient.right)
 				{
 					hookAngleEnd = 0.0 - hookAngleEnd;
 				}
@@ -528,11 +528,11 @@ namespace REX.ContentGenerator.Converters
 					RbctAttribute shapeParams = data.GetAttribute("RBCR_ATT_BAR_DEFPARAM");
 					double angleStart = (double)rebar.HookStart.Parameters.AngleValue;
 					double angleEnd = (double)rebar.HookEnd.Parameters.AngleValue;
-					if (rebar.HookStart.Parameters.HookOrient == EHookOrient.RIGHT)
+					if (rebar.HookStart.Parameters.HookOrient == EHookOrient.right)
 					{
 						angleStart = 0.0 - angleStart;
 					}
-					if (rebar.HookEnd.Parameters.HookOrient == EHookOrient.RIGHT)
+					if (rebar.HookEnd.Parameters.HookOrient == EHookOrient.right)
 					{
 						angleEnd = 0.0 - angleEnd;
 					}

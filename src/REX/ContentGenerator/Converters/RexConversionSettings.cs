@@ -79,6 +79,22 @@ namespace REX.ContentGenerator.Converters
             get { return _Access; }
         }
 
+        /// <summary>
+        /// Whether a bar may match a catalogue shape in its mirrored form.
+        /// </summary>
+        public bool MirroredShapeAnalysis
+        {
+            get { return _Root.GetAttributeString("MirroredShapeAnalysis") == "1"; }
+        }
+
+        /// <summary>
+        /// Whether a bar may match only the shapes that have templates.
+        /// </summary>
+        public bool CodeFilteredShapeAnalysis
+        {
+            get { return _Root.GetAttributeString("CodeFilteredShapeAnalysis") == "1"; }
+        }
+
         #endregion
         #region databases
 
@@ -170,10 +186,71 @@ namespace REX.ContentGenerator.Converters
             return val / Math.Pow(GetFactor(unit), power);
         }
 
+        /// <summary>
+        /// As GetBaseFromInterface(unit, val, power); the unit's symbol alone gives its factor,
+        /// whatever its unit type.
+        /// </summary>
+        public double GetBaseFromInterface(string unit, double val, double power, string unitType)
+        {
+            return GetBaseFromInterface(unit, val, power);
+        }
+
+        public double GetInterfaceFromBase(string unit, double val, double power, string unitType)
+        {
+            return GetInterfaceFromBase(unit, val, power);
+        }
+
+        /// <summary>
+        /// The size of one unit in base units.
+        /// </summary>
+        public double GetUnitCoeff(string unit)
+        {
+            return GetFactor(unit);
+        }
+
         private double GetFactor(string unit)
         {
             double factor;
             return unit != null && _Units.TryGetValue(unit, out factor) ? factor : 1.0;
+        }
+
+        /// <summary>
+        /// Loads the field parameters of a custom category from its parameter file: a Fields
+        /// element with one Field child per field, as in the settings file.
+        /// </summary>
+        public void LoadCustomParametersFile(string name, string path)
+        {
+            LoadFields(name, XMLCompositeLevel.ReadXml(path));
+        }
+
+        #endregion
+        #region templates
+
+        /// <summary>
+        /// The category's templates, one Template child each; null when it has none.
+        /// </summary>
+        public CompositeLevel GetTemplates(ECategoryType category)
+        {
+            return _Root.GetChildOfLevel("Templates").GetChildOfLevel(GeneralFunctions.GetCategory(category));
+        }
+
+        /// <summary>
+        /// The rebar shape template of the code in the catalogue, or null.
+        /// </summary>
+        public object GetTemplateRebarShape(string code, string dbName)
+        {
+            CompositeLevel templates = GetTemplates(ECategoryType.REBAR_SHAPE);
+            if (templates != null)
+            {
+                foreach (CompositeLevel template in templates)
+                {
+                    if (template.GetAttributeString("code") == code && template.GetAttributeString("db") == dbName)
+                    {
+                        return template;
+                    }
+                }
+            }
+            return null;
         }
 
         #endregion

@@ -79,5 +79,48 @@ namespace REX.Common.Geometry
         {
             return new double[] { a[0] - b[0], a[1] - b[1], a[2] - b[2] };
         }
+
+        // Members the 2D bar-shape drawing calls.
+
+        public const double EpsilonRadian = 1e-9;
+
+        /// <summary>
+        /// True when a and b differ by less than EpsilonLength.
+        /// </summary>
+        public static bool IsEqual(double a, double b)
+        {
+            return Math.Abs(a - b) < EpsilonLength;
+        }
+
+        public static double[] Add(double[] a, double[] b)
+        {
+            return new double[] { a[0] + b[0], a[1] + b[1], a[2] + b[2] };
+        }
+
+        /// <summary>
+        /// A new array: v divided by its length.
+        /// </summary>
+        public static double[] GetUnitVector(double[] v)
+        {
+            return Multiply(v, 1 / Math.Sqrt(Dot(v, v)));
+        }
+
+        /// <summary>
+        /// v turned clockwise by angle radians about the z axis; z is kept. A negative angle turns
+        /// anticlockwise.
+        /// </summary>
+        public static double[] RotateXYClockwise(double[] v, double angle)
+        {
+            return RotateXYAntiClockwise(v, -angle);
+        }
+
+        /// <summary>
+        /// v turned anticlockwise by angle radians about the z axis; z is kept.
+        /// </summary>
+        public static double[] RotateXYAntiClockwise(double[] v, double angle)
+        {
+            double c = Math.Cos(angle), s = Math.Sin(angle);
+            return new double[] { v[0] * c - v[1] * s, v[0] * s + v[1] * c, v[2] };
+        }
     }
 }

@@ -45,5 +45,14 @@ namespace REX.ContentGenerator.Converters
         {
             return val ? 1 : 0;
         }
+
+        /// <summary>
+        /// The other leg of a right triangle with hypotenuse a and leg b: sqrt(a^2 - b^2), for
+        /// example the run of a sloped leg of length a over a rise b. NaN when b is longer than a.
+        /// </summary>
+        public static double Pitagoras(double a, double b)
+        {
+            return System.Math.Sqrt(a * a - b * b);
+        }
     }
 }

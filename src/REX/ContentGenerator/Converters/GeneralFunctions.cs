@@ -48,7 +48,7 @@ namespace REX.ContentGenerator.Converters
         {
             return val ? 1 : 0;
         }
-    
+
         /// <summary>
         /// The settings key of a category: its name.
         /// </summary>
@@ -92,6 +92,15 @@ namespace REX.ContentGenerator.Converters
                 return EHookAngles.angle180;
             }
             return EHookAngles.angleUser;
+        }
+
+        /// <summary>
+        /// The other leg of a right triangle with hypotenuse a and leg b: sqrt(a^2 - b^2), for
+        /// example the run of a sloped leg of length a over a rise b. NaN when b is longer than a.
+        /// </summary>
+        public static double Pitagoras(double a, double b)
+        {
+            return Math.Sqrt(a * a - b * b);
         }
     }
 }

@@ -60,6 +60,46 @@ namespace REX.Common.Geometry
             return res;
         }
 
+        /// <summary>
+        /// Whether p lies on the infinite line through a and b.
+        /// </summary>
+        public static bool IsPointOnLine(double[] a, double[] b, double[] p)
+        {
+            double[] dir = Subtract(b, a);
+            double[] cross = CrossProduct(dir, Subtract(p, a));
+            return Math.Sqrt(Dot(cross, cross)) <= EpsilonLength * Math.Sqrt(Dot(dir, dir));
+        }
+
+        /// <summary>
+        /// A frame of the plane through origin with the normal: BasisZ along the normal, BasisX the
+        /// global X (or Y, when the normal is along X) projected into the plane.
+        /// </summary>
+        public static TransformDbl GetAnyTransformOfPlane(double[] origin, double[] normal)
+        {
+            double[] z = GetUnitVector(normal);
+            double[] x = Math.Abs(Math.Abs(z[0]) - 1.0) < 1e-6 ? new double[] { 0, 1, 0 } : new double[] { 1, 0, 0 };
+            x = GetUnitVector(Subtract(x, Multiply(z, Dot(x, z))));
+            TransformDbl t = new TransformDbl();
+            t.Origin = new double[] { origin[0], origin[1], origin[2] };
+            t.BasisX = x;
+            t.BasisY = CrossProduct(z, x);
+            t.BasisZ = z;
+            return t;
+        }
+
+        /// <summary>
+        /// The d of the plane a x + b y + c z + d = 0 through origin with the normal (a, b, c).
+        /// </summary>
+        public static double GetD(double[] origin, double[] normal)
+        {
+            return -Dot(normal, origin);
+        }
+
+        public static double[] NewPoint(double x, double y, double z)
+        {
+            return new double[] { x, y, z };
+        }
+
         private static double Dot(double[] a, double[] b)
         {
             return a[0] * b[0] + a[1] * b[1] + a[2] * b[2];

@@ -35,6 +35,35 @@ namespace REX.Common.Geometry
         {
         }
 
+        public static REXxyz operator -(REXxyz a, REXxyz b)
+        {
+            return new REXxyz(a.x - b.x, a.y - b.y, a.z - b.z);
+        }
+
+        /// <summary>
+        /// The cross product a x b.
+        /// </summary>
+        public static REXxyz operator *(REXxyz a, REXxyz b)
+        {
+            return a.CrossProduct(b);
+        }
+
+        /// <summary>
+        /// The cross product this x b.
+        /// </summary>
+        public REXxyz CrossProduct(REXxyz b)
+        {
+            return new REXxyz(REXGeometry.CrossProduct(getDblArray(), b.getDblArray()));
+        }
+
+        /// <summary>
+        /// A new vector of length 1 in this vector's direction.
+        /// </summary>
+        public REXxyz GetUnitVector()
+        {
+            return new REXxyz(REXGeometry.GetUnitVector(getDblArray()));
+        }
+
         /// <summary>
         /// A new array {x, y, z}.
         /// </summary>

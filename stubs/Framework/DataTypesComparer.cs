@@ -11,7 +11,8 @@ namespace REX.Common.ADO
         }
 
         /// <summary>
-        /// A comparer that passes equal values; numbers compare by value, anything else by text.
+        /// A comparer that passes equal values; numbers compare by value within a relative 1e-9,
+        /// anything else by text.
         /// </summary>
         public static DataTypesComparer NewEqual()
         {
@@ -26,7 +27,9 @@ namespace REX.Common.ADO
             }
             if (value is IConvertible && pattern is IConvertible && !(value is string) && !(pattern is string))
             {
-                return Convert.ToDouble(value, CultureInfo.InvariantCulture) == Convert.ToDouble(pattern, CultureInfo.InvariantCulture);
+                double a = Convert.ToDouble(value, CultureInfo.InvariantCulture);
+                double b = Convert.ToDouble(pattern, CultureInfo.InvariantCulture);
+                return Math.Abs(a - b) <= 1e-9 * Math.Max(Math.Abs(a), Math.Abs(b));
             }
             return Convert.ToString(value, CultureInfo.InvariantCulture) == Convert.ToString(pattern, CultureInfo.InvariantCulture);
         }

@@ -92,7 +92,7 @@ namespace REX.ContentGenerator.Converters
 
         /// <summary>
         /// A row matches the description's NAME and, where the description gives them, its
-        /// dimensions as stored in the database.
+        /// dimensions, compared in the database's units.
         /// </summary>
         public override bool CompareRows(bool certified, REXDescription ft, IDbTableRow row, DbDatabase db, Dictionary<string, int> ColumnDict)
         {
@@ -101,10 +101,11 @@ namespace REX.ContentGenerator.Converters
             {
                 return false;
             }
-            foreach (string dim in new string[] { "DIM1", "DIM2", "DIM3" })
+            foreach (string dim in Dimensions)
             {
-                double val = (double)sec.GetValue(dim);
-                if (val != 0 && Convert.ToDouble(row.FieldByIndex(GetIndexOfColumn(db, dim, ColumnDict)).Value) != val)
+                double val = GetDBValue(sec, dim);
+                double rowVal = Convert.ToDouble(row.FieldByIndex(GetIndexOfColumn(db, dim, ColumnDict)).Value);
+                if (val != 0 && Math.Abs(rowVal - val) > 1e-9 * Math.Abs(val))
                 {
                     return false;
                 }
@@ -121,14 +122,24 @@ namespace REX.ContentGenerator.Converters
                 return;
             }
             dtdoc.AddItem2Collection(sec.Description.NAME, "NAME", false, DataTypesComparer.NewEqual(), "");
-            foreach (string dim in new string[] { "DIM1", "DIM2", "DIM3" })
+            foreach (string dim in Dimensions)
             {
-                double val = (double)sec.Description.GetValue(dim);
+                double val = GetDBValue(sec.Description, dim);
                 if (val != 0)
                 {
                     dtdoc.AddItem2Collection(val, dim, false, DataTypesComparer.NewEqual(), "");
                 }
             }
+        }
+
+        private static readonly string[] Dimensions = { "DIM1", "DIM2", "DIM3" };
+
+        /// <summary>
+        /// A dimension of the description (base units) in the units the databases store.
+        /// </summary>
+        private double GetDBValue(REXSectionDBProperties sec, string dim)
+        {
+            return GetInterfaceFromBase(dim, (double)sec.GetValue(dim), null, null, null, null);
         }
 
         /// <summary>

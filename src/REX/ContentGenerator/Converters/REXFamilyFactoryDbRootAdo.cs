@@ -250,6 +250,9 @@ namespace REX.ContentGenerator.Converters
             return fams[0];
         }
 
+        /// <summary>
+        /// Databases are read per call, so none stays open.
+        /// </summary>
         public override void Close()
         {
         }

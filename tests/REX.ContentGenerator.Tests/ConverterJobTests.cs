@@ -124,6 +124,15 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
+        public void L3_GivesTheSavedAccessBackWhenAPathQueryFails()
+        {
+            WriteMaterials(Path.Combine(Dir("a"), "mats.db"), "NAME='S235' SECOND_NAME='' TYPE='1' E='1' NU='0.3' RO='1'", "NAME='S275' SECOND_NAME='' TYPE='1' E='1' NU='0.3' RO='1'", "NAME='S355' SECOND_NAME='' TYPE='1' E='1' NU='0.3' RO='1'");
+            Assert.Null(_Converter.GetFamilies(Path.Combine(Dir("a"), "mats.mdb"), ECategoryType.REBAR_HOOK));
+            Assert.Equal(EDBAccess.DBROOT, ((RexConversionSettings)_Converter.Settings).DatabaseAccess);
+            Assert.Equal(3, _Converter.GetFamilies(Dir("a"), "mats", ECategoryType.MATERIAL).Count);
+        }
+
+        [Fact]
         public void L4_MakesTemplatesDefaultsAndFamiliesOfAliases()
         {
             REXFamilyType template = _Converter.GetFamilyTemplate(EElementType.UNKNOWN, EMaterial.WOOD, ECategoryType.MATERIAL);
@@ -203,6 +212,17 @@ namespace REX.ContentGenerator.Tests
             Assert.Equal(0.048, bar.Parameters.StandardBendDiameter, 9);
             Assert.Equal(0.096, bar.Parameters.GetHookLength(false, false, EHookAngles.angle135), 9);
             Assert.False(bar.Parameters.PlainBar);
+        }
+
+        [Fact]
+        public void L7_SeismicHooksTakeTheirOwnBendDiameters()
+        {
+            File.WriteAllText(Path.Combine(Dir("a"), "seismic.db"), "<BarNorm IsMetric='1' HookLenMode='1' HookAngles='135'><Steel Name='B500B'>"
+                + "<Diam Name='16' Plain='0' Mass='1.578' Stress='500' Diameter='16' MaxLength='12000' BendDiam='64' HookBendDiam='64' StirrupBendDiam='32' StirrupHookBendDiam='32'"
+                + " HookLength='270' StirrupHookLength='220' SeismicHookLength='270' SeismicStirrupHookLength='220'/></Steel></BarNorm>");
+            REXFamilyType_RebarBarType bar = _Converter.GetFamilyRebarType("B500B", "16", "seismic", Dir("a"));
+            Assert.Equal(0.222, bar.Parameters.GetHookLength(false, true, EHookAngles.angle135), 9);
+            Assert.Equal(0.188, bar.Parameters.GetHookLength(true, true, EHookAngles.angle135), 9);
         }
 
         [Fact]

@@ -102,6 +102,15 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
+        public void BarNormStressConvertsFromMPaAndMassStaysInKgPerM()
+        {
+            ConverterJobTests.WriteNorm(Path.Combine(_Dir, "norm.db"), 12);
+            List<REXFamilyType> types = new REXRebarBarTypeFactory(_Settings, new REXRebarShapeFactory(_Settings)).GetAllFamilies(_Dir, "norm", null);
+            Assert.Equal(5e8, ((REXFamilyType_RebarBarType)types[0]).Parameters.CharacteristicYieldStress, 1);
+            Assert.Equal(1, ((REXFamilyType_RebarBarType)types[0]).Parameters.Mass);
+        }
+
+        [Fact]
         public void MultiSearchOffStopsAtTheFirstDatabaseWithAHit()
         {
             foreach (string db in new string[] { "A", "B" })

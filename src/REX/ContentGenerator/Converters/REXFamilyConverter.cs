@@ -547,8 +547,7 @@ namespace REX.ContentGenerator.Converters
             try
             {
                 // The path's own database access replaces the configured one only for this query,
-                // and it is swapped back before returning. Any other query in between would use
-                // the temporary access.
+                // and the finally block swaps it back whatever happens.
                 _Settings.SetTempDBAccess(GeneralFunctions.GetDBAccess(path));
                 string dbName, dir;
                 // The path is split into its directory and database name, because factories look
@@ -557,15 +556,16 @@ namespace REX.ContentGenerator.Converters
 
 
                 var result = GetFactory(type).GetAllFamilies(dir, dbName, filter);
-                // The saved access is restored here, only after the factory call has returned
-                // normally.
-                _Settings.ReturnToSavedDBAccess();
                 return result;
 
             }
             catch
             {
                 return null;
+            }
+            finally
+            {
+                _Settings.ReturnToSavedDBAccess();
             }
         }
 
@@ -590,13 +590,16 @@ namespace REX.ContentGenerator.Converters
                 GeneralFunctions.GetDBNameAndDir(path, out dir, out dbName);
 
                 var result = CustomFactories[customCategory].GetAllFamilies(dir, dbName, filter);
-                _Settings.ReturnToSavedDBAccess();               
                 return result;
 
             }
             catch
             {
                 return null;
+            }
+            finally
+            {
+                _Settings.ReturnToSavedDBAccess();
             }
         }
 

@@ -269,9 +269,9 @@ namespace REX.ContentGenerator.Converters
 			normDb.SetIsSeismic(1);
 			// The bend diameter is passed as an argument and not read again here, so each seismic
 			// case uses a value captured earlier.
-			SetHookLength(steel, diam, desc, true, true, metric, desc.StandardBendDiamHook, desc.BarDiameter);
+			SetHookLength(steel, diam, desc, true, true, metric, desc.StirrupBendDiamHook, desc.BarDiameter);
 			normDb.SetIsStirrup(0);
-			SetHookLength(steel, diam, desc, true, false, metric, desc.StirrupBendDiamHook, desc.BarDiameter);
+			SetHookLength(steel, diam, desc, true, false, metric, desc.StandardBendDiamHook, desc.BarDiameter);
 			desc.MaxLength = RecalculateDimension(normDb.GetSteelDiam_MaxLength(steel, diam), metric);
 			return desc;
 		}
@@ -313,8 +313,8 @@ namespace REX.ContentGenerator.Converters
 		}
 
 		/// <summary>
-		/// Metric mass and stress are returned unchanged. Only imperial lb/ft and psi values are
-		/// converted to base units.
+		/// Metric mass is already in the base unit and returned unchanged. Imperial lb/ft, and
+		/// stress in MPa or psi, are converted to base units.
 		/// </summary>
 		private double RecalculateMass(double val, int metric)
 		{
@@ -330,7 +330,7 @@ namespace REX.ContentGenerator.Converters
 		{
 			if (metric == 1)
 			{
-				return val;
+				return _Settings.GetBaseFromInterface("MPa", val, 1);
 			}
 			val = _Settings.GetBaseFromInterface("psi", val, 1);
 			return val;

@@ -73,9 +73,33 @@ namespace REX.ContentGenerator.Converters
             return _Children.Find(c => c.GetAttributeString(attrName) == attrValue);
         }
 
+        /// <summary>
+        /// The first child of the name, or null.
+        /// </summary>
+        public CompositeLevel GetChildOfName(string name)
+        {
+            return _Children.Find(c => c.name == name);
+        }
+
+        /// <summary>
+        /// Adds the node unless it is a child already, as a node made with this parent is.
+        /// </summary>
+        public void AddChild(CompositeLevel child)
+        {
+            if (!_Children.Contains(child))
+            {
+                _Children.Add(child);
+            }
+        }
+
         public void RemoveChild(CompositeLevel child)
         {
             _Children.Remove(child);
+        }
+
+        public void Clear()
+        {
+            _Children.Clear();
         }
 
         public IEnumerator<CompositeLevel> GetEnumerator()

@@ -50,6 +50,14 @@ namespace REX.ContentGenerator.Converters
         }
 
         /// <summary>
+        /// 0 is false, any other number true.
+        /// </summary>
+        public static bool GetBool(int val)
+        {
+            return val != 0;
+        }
+
+        /// <summary>
         /// The settings key of a category: its name.
         /// </summary>
         public static string GetCategory(ECategoryType category)
@@ -92,6 +100,48 @@ namespace REX.ContentGenerator.Converters
                 return EHookAngles.angle180;
             }
             return EHookAngles.angleUser;
+        }
+
+        /// <summary>
+        /// As GetAngleDeg, for an angle in radians.
+        /// </summary>
+        public static EHookAngles GetAngleRad(double radians)
+        {
+            return GetAngleDeg(radians * 180 / Math.PI);
+        }
+
+        /// <summary>
+        /// The description type of the category's families (description true), or their family
+        /// type; its name signs identity data.
+        /// </summary>
+        public static Type GetDescType(ECategoryType category, bool description)
+        {
+            switch (category)
+            {
+                case ECategoryType.SECTION_PARAM:
+                    return description ? typeof(REXSectionParamDescription) : typeof(REXFamilyType_ParamSection);
+                case ECategoryType.SECTION_DB:
+                    return description ? typeof(REXSectionDBDescription) : typeof(REXFamilyType_DBSection);
+                case ECategoryType.MATERIAL:
+                    return description ? typeof(REXMaterialDBDescription) : typeof(REXFamilyType_Material);
+                case ECategoryType.REBAR_BARTYPE:
+                    return description ? typeof(REXRebarBarTypeDescription) : typeof(REXFamilyType_RebarBarType);
+                case ECategoryType.REBAR_SHAPE:
+                    return description ? typeof(REXRebarShapeDescription) : typeof(REXFamilyType_RebarShape);
+                case ECategoryType.REBAR_HOOK:
+                    return description ? typeof(REXRebarHookDescription) : typeof(REXFamilyType_RebarHook);
+                default:
+                    return description ? typeof(REXCustomDescription) : typeof(REXFamilyType_Custom);
+            }
+        }
+
+        /// <summary>
+        /// Clears the file's read-only attribute (removeReadOnly true) or sets it.
+        /// </summary>
+        public static void ChangeFileReadOnlyAttribute(string path, bool removeReadOnly)
+        {
+            FileAttributes attributes = File.GetAttributes(path);
+            File.SetAttributes(path, removeReadOnly ? attributes & ~FileAttributes.ReadOnly : attributes | FileAttributes.ReadOnly);
         }
 
         /// <summary>

@@ -95,6 +95,7 @@ namespace REX.ContentGenerator.Converters
 
         public override bool OnClose()
         {
+            SaveElements2ProjectInfo();
             Rebars.Clear();
             base.OnClose();
 

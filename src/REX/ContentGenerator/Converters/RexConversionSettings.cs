@@ -16,8 +16,8 @@ namespace REX.ContentGenerator.Converters
     {
         #region fields
 
-        private string _Folder;
-        private CompositeLevel _Root;
+        protected string _Folder;
+        protected CompositeLevel _Root;
         private EDBAccess _Access;
         private EDBAccess _SavedAccess;
         private bool _MultiSearch;

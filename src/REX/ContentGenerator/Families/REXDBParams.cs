@@ -1,3 +1,4 @@
+using System.Globalization;
 using REX.Common.ADO;
 
 namespace REX.ContentGenerator.Families
@@ -38,6 +39,38 @@ namespace REX.ContentGenerator.Families
         {
             object val = GetObject(key);
             return val != null ? val.ToString() : "";
+        }
+
+        /// <summary>
+        /// False, with "", when the key is not set.
+        /// </summary>
+        public bool GetString(string key, out string value)
+        {
+            value = GetString(key);
+            return GetObject(key) != null;
+        }
+
+        /// <summary>
+        /// False, with 0, when the key is not set or its value is not a whole number.
+        /// </summary>
+        public bool GetInt(string key, out int value)
+        {
+            value = 0;
+            object val = GetObject(key);
+            return val != null && int.TryParse(System.Convert.ToString(val, CultureInfo.InvariantCulture), NumberStyles.Integer, CultureInfo.InvariantCulture, out value);
+        }
+
+        /// <summary>
+        /// Adds the column's value as SetParam does.
+        /// </summary>
+        public void AddParam(DTableDataObject param)
+        {
+            SetParam(param.column, param.data);
+        }
+
+        public DTableDataObjectCollection ParamsCollection
+        {
+            get { return _ParamsCollection; }
         }
     }
 }

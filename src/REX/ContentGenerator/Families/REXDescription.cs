@@ -193,6 +193,20 @@ namespace REX.ContentGenerator.Families
             return val1.Equals(val2) ? 0 : 1;
         }
 
+        /// <summary>
+        /// Multiplies every listed double value by ratio, as when a length changes its unit.
+        /// </summary>
+        public void RecalculateParameters(double ratio)
+        {
+            foreach (PropertyInfo pi in this)
+            {
+                if (pi.PropertyType == typeof(double))
+                {
+                    pi.SetValue(this, (double)pi.GetValue(this, null) * ratio, null);
+                }
+            }
+        }
+
         #endregion
         #region interfaces
 

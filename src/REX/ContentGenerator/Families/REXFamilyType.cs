@@ -19,6 +19,12 @@ namespace REX.ContentGenerator.Families
         private bool _Certified;
         private bool _Mapped;
         private REXDescription _Description;
+        private object _Element;
+
+        /// <summary>
+        /// The characters a host refuses in a name.
+        /// </summary>
+        internal static readonly char[] InvalidNameChars = "{}[]:;|<>?`~\\".ToCharArray();
 
         #endregion
         #region properties
@@ -62,6 +68,21 @@ namespace REX.ContentGenerator.Families
             set { _Description = value; }
         }
         /// <summary>
+        /// The host element the family was read from or found for; null on the library side.
+        /// </summary>
+        public object Element
+        {
+            get { return _Element; }
+            set { _Element = value; }
+        }
+        /// <summary>
+        /// The type name without the characters a host refuses in names.
+        /// </summary>
+        public string ClearedName
+        {
+            get { return string.Concat(_TypeName.Split(InvalidNameChars)).Trim(); }
+        }
+        /// <summary>
         /// A type of no built-in category reports UNKNOWN.
         /// </summary>
         public virtual ECategoryType CategoryType
@@ -89,6 +110,7 @@ namespace REX.ContentGenerator.Families
             _Certified = pattern._Certified;
             _Mapped = pattern._Mapped;
             _Description = pattern._Description;
+            _Element = pattern._Element;
         }
 
         public REXFamilyType(string familyName, string typeName, EElementType category, bool certified, EMaterial mat)

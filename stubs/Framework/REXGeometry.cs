@@ -18,6 +18,14 @@ namespace REX.Common.Geometry
             return r;
         }
 
+        /// <summary>
+        /// A direction given in the frame's axes, in global ones; the origin does not enter.
+        /// </summary>
+        public static double[] TransformVector2Global(double[] v, TransformDbl t)
+        {
+            return Subtract(TransformSinglePt2Global(v, t), t.Origin);
+        }
+
         public static double[] TransformSinglePt2Local(double[] p, TransformDbl t)
         {
             return TransformSinglePt2Global(p, InverseTransform(t));
@@ -95,6 +103,14 @@ namespace REX.Common.Geometry
             return -Dot(normal, origin);
         }
 
+        /// <summary>
+        /// The angle between the two vectors, 0 to pi radians.
+        /// </summary>
+        public static double AngleBetween(double[] a, double[] b)
+        {
+            return Math.Acos(Math.Max(-1, Math.Min(1, Dot(a, b) / Math.Sqrt(Dot(a, a) * Dot(b, b)))));
+        }
+
         public static double[] NewPoint(double x, double y, double z)
         {
             return new double[] { x, y, z };
@@ -152,6 +168,16 @@ namespace REX.Common.Geometry
         public static double[] RotateXYClockwise(double[] v, double angle)
         {
             return RotateXYAntiClockwise(v, -angle);
+        }
+
+        /// <summary>
+        /// The point turned clockwise by angle radians about the centre, parallel to the XY plane;
+        /// z is kept.
+        /// </summary>
+        public static double[] RotateXYClockwise(double[] pt, double[] center, double angle)
+        {
+            double[] v = RotateXYClockwise(Subtract(pt, center), angle);
+            return new double[] { center[0] + v[0], center[1] + v[1], pt[2] };
         }
 
         /// <summary>

@@ -40,6 +40,24 @@ namespace REX.Common.Geometry
             return new REXxyz(a.x - b.x, a.y - b.y, a.z - b.z);
         }
 
+        public static REXxyz operator +(REXxyz a, REXxyz b)
+        {
+            return new REXxyz(a.x + b.x, a.y + b.y, a.z + b.z);
+        }
+
+        /// <summary>
+        /// this - b.
+        /// </summary>
+        public REXxyz Subtract(REXxyz b)
+        {
+            return this - b;
+        }
+
+        public double GetLength()
+        {
+            return Math.Sqrt(x * x + y * y + z * z);
+        }
+
         /// <summary>
         /// The cross product a x b.
         /// </summary>

@@ -1,6 +1,6 @@
 // Host stand-in (stubs/): the CAD host is not rebuilt. A plain in-memory document that a caller
 // creates: its elements by id, the project information, project parameters bound to categories,
-// family files in the stand-in's plain format (see RebarShape and FamilySymbol), and collectors.
+// family files in the stand-in's plain format (see RebarShape and Family), and collectors.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -63,29 +63,25 @@ namespace Autodesk.Revit.DB
         }
 
         /// <summary>
-        /// Loads a family file (XML): a RebarShape root makes one rebar shape named after the file;
-        /// family stays null. The name is taken after the last '\\' or '/', so a Windows path
-        /// works here too. Any other file is refused.
+        /// Loads a family file (XML), named after the file: a RebarShape root makes one rebar shape
+        /// (family stays null), a Family root a family with one type (see Family). The name is
+        /// taken after the last '\\' or '/', so a Windows path works here too.
         /// </summary>
         public bool LoadFamily(string path, out Family family)
         {
             family = null;
             XElement root = XDocument.Parse(File.ReadAllText(path)).Root;
             string name = Path.GetFileNameWithoutExtension(path.Substring(path.LastIndexOfAny(new char[] { '\\', '/' }) + 1));
-            if (root.Name.LocalName != "RebarShape")
+            if (root.Name.LocalName == "RebarShape")
             {
-                return false;
+                new RebarShape(this, new RebarShapeDefinition(root), RebarStyle.Standard, 0, new RebarShapeTerminationsData()).Name = name;
             }
-            new RebarShape(this, new RebarShapeDefinition(root), RebarStyle.Standard, 0, new RebarShapeTerminationsData()).Name = name;
+            else
+            {
+                family = new Family(this, root, name);
+            }
             return true;
         }
-    }
-
-    /// <summary>
-    /// A loaded family; the library only receives it.
-    /// </summary>
-    public class Family
-    {
     }
 
     public class Settings
@@ -109,16 +105,17 @@ namespace Autodesk.Revit.DB
         private Dictionary<string, List<BuiltInCategory>> _Bindings = new Dictionary<string, List<BuiltInCategory>>();
 
         /// <summary>
-        /// False when the name is bound already.
+        /// Binds the name to the categories too; false when it is bound to all of them already.
         /// </summary>
         public bool Insert(string name, IList<BuiltInCategory> categories)
         {
-            if (_Bindings.ContainsKey(name))
+            if (!_Bindings.ContainsKey(name))
             {
-                return false;
+                _Bindings.Add(name, new List<BuiltInCategory>());
             }
-            _Bindings.Add(name, new List<BuiltInCategory>(categories));
-            return true;
+            List<BuiltInCategory> added = new List<BuiltInCategory>(categories).FindAll(c => !_Bindings[name].Contains(c));
+            _Bindings[name].AddRange(added);
+            return added.Count > 0;
         }
 
         internal bool IsBound(string name, BuiltInCategory category)

@@ -19,6 +19,11 @@ namespace Autodesk.Revit.DB
         public bool IsReadOnly { get; internal set; }
         internal BuiltInParameter? BuiltInParameter { get; private set; }
 
+        internal object Value
+        {
+            get { return _Value; }
+        }
+
         public bool Set(string value)
         {
             return Store(StorageType.String, value);
@@ -120,6 +125,9 @@ namespace Autodesk.Revit.DB
         OST_RebarShape,
         OST_Rebar,
         OST_Materials,
-        OST_PropertySet
+        OST_PropertySet,
+        OST_StructuralFraming,
+        OST_StructuralColumns,
+        OST_GenericModel
     }
 }

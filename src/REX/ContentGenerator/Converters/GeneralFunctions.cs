@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using REX.Common.ADO;
+using REX.Common.Geometry;
 using REX.ContentGenerator.Families;
 
 namespace REX.ContentGenerator.Converters
@@ -142,6 +143,14 @@ namespace REX.ContentGenerator.Converters
         {
             FileAttributes attributes = File.GetAttributes(path);
             File.SetAttributes(path, removeReadOnly ? attributes & ~FileAttributes.ReadOnly : attributes | FileAttributes.ReadOnly);
+        }
+
+        /// <summary>
+        /// The angle a-vertex-c at the vertex, 0 to pi radians.
+        /// </summary>
+        public static double GetAngle(REXxyz a, REXxyz vertex, REXxyz c)
+        {
+            return REXGeometry.AngleBetween((a - vertex).getDblArray(), (c - vertex).getDblArray());
         }
 
         /// <summary>

@@ -160,10 +160,14 @@ namespace REX.ContentGenerator.Converters
         /// The library family of the element: certified when its identity data is signed, else read
         /// from the element and, where the user or global map names the element, the mapped
         /// family. With convert the values are in base units. Null when the element cannot be
-        /// read.
+        /// read. Another category's factory (GetFactory) reads it for that category.
         /// </summary>
         public REXFamilyType GetFamily(Element el, ECategoryType category, bool convert)
         {
+            if (GetFactory(category) != this)
+            {
+                return GetFactory(category).GetFamily(el, category, convert);
+            }
             REXFamilyType fam;
             if (convert && _FamilyBufor.TryGetValue(el.UniqueId, out fam))
             {
@@ -208,10 +212,15 @@ namespace REX.ContentGenerator.Converters
         /// The element of the family: found in the document, or, when create is set and the
         /// settings allow it, created, listed as certified and announced by EventElementGenerated.
         /// With convert the family's values are taken as base units and a copy is converted to the
-        /// host's; without, the family itself reaches the creation.
+        /// host's; without, the family itself reaches the creation. Another category's factory
+        /// (GetFactory) serves that category.
         /// </summary>
         public Element GetElement(REXFamilyType fam, ECategoryType category, bool convert, bool create)
         {
+            if (GetFactory(category) != this)
+            {
+                return GetFactory(category).GetElement(fam, category, convert, create);
+            }
             REXFamilyType target = fam;
             if (convert)
             {
@@ -226,10 +235,7 @@ namespace REX.ContentGenerator.Converters
                 {
                     target.Certified = true;
                     AddElement2FamList(el, target, false);
-                    if (EventElementGenerated != null)
-                    {
-                        EventElementGenerated(el.UniqueId);
-                    }
+                    OnElementGenerated(el.UniqueId);
                 }
             }
             return el;
@@ -241,9 +247,20 @@ namespace REX.ContentGenerator.Converters
         }
 
         /// <summary>
+        /// Raises EventElementGenerated for a new element's unique id.
+        /// </summary>
+        protected void OnElementGenerated(string id)
+        {
+            if (EventElementGenerated != null)
+            {
+                EventElementGenerated(id);
+            }
+        }
+
+        /// <summary>
         /// Drops the families kept for the listed elements, so that they are read again.
         /// </summary>
-        public void ResetFamilyBufor()
+        public virtual void ResetFamilyBufor()
         {
             _FamilyBufor.Clear();
         }
@@ -293,24 +310,40 @@ namespace REX.ContentGenerator.Converters
         }
 
         /// <summary>
-        /// Converts every double of the description, and of its nested descriptions, that has
-        /// field settings in the category, by the field's unit type and power.
+        /// The double fields of the description and of its nested descriptions that have settings
+        /// in the category, with the description that holds each. A nested field's settings are
+        /// looked up by its dotted path, else by its name.
         /// </summary>
-        protected void RecalculateFields(REXDescription desc, bool fromInterface, string category)
+        protected List<Tuple<REXDescription, PropertyInfo, FieldParams>> GetFields(REXDescription desc, string category, string root)
         {
+            List<Tuple<REXDescription, PropertyInfo, FieldParams>> fields = new List<Tuple<REXDescription, PropertyInfo, FieldParams>>();
             foreach (PropertyInfo pi in desc)
             {
                 object val = pi.GetValue(desc, null);
-                FieldParams fp = _Settings.GetParamsForField(pi.Name, category);
+                string path = root == "" ? pi.Name : root + "." + pi.Name;
+                FieldParams fp = _Settings.GetParamsForField(path, category) ?? _Settings.GetParamsForField(pi.Name, category);
                 if (val is REXDescription)
                 {
-                    RecalculateFields((REXDescription)val, fromInterface, category);
+                    fields.AddRange(GetFields((REXDescription)val, category, path));
                 }
                 else if (val is double && fp != null)
                 {
-                    double d = (double)val;
-                    pi.SetValue(desc, fromInterface ? _Settings.GetBaseFromInterface(d, fp.power, fp.unitName) : _Settings.GetInterfaceFromBase(d, fp.power, fp.unitName), null);
+                    fields.Add(Tuple.Create(desc, pi, fp));
                 }
+            }
+            return fields;
+        }
+
+        /// <summary>
+        /// Converts the fields of GetFields by their unit types and powers.
+        /// </summary>
+        protected void RecalculateFields(REXDescription desc, bool fromInterface, string category)
+        {
+            foreach (Tuple<REXDescription, PropertyInfo, FieldParams> field in GetFields(desc, category, ""))
+            {
+                double d = (double)field.Item2.GetValue(field.Item1, null);
+                FieldParams fp = field.Item3;
+                field.Item2.SetValue(field.Item1, fromInterface ? _Settings.GetBaseFromInterface(d, fp.power, fp.unitName) : _Settings.GetInterfaceFromBase(d, fp.power, fp.unitName), null);
             }
         }
 

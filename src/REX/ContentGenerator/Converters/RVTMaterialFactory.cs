@@ -1,7 +1,7 @@
-using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using REX.ContentGenerator.Families;
+using REX.ContentGenerator.Revit;
 
 namespace REX.ContentGenerator.Converters
 {
@@ -9,16 +9,14 @@ namespace REX.ContentGenerator.Converters
     /// The document's materials as library materials: a material is found by the library
     /// material's NAME and made with its characteristics in its structural property set.
     /// </summary>
-    internal class RVTMaterialFactory : RVTFamilyFactory
+    internal class RVTMaterialFactory : RVTElementListFactory<Material>
     {
         private RVTMaterialPropertySetFactory _PropertySetFactory;
-        private CompositeLevel _Materials = new CompositeLevel(null, "", "");
 
         public RVTMaterialFactory(RvtConversionSettings settings, RVTMaterialPropertySetFactory propertySetFactory)
             : base(settings)
         {
             _PropertySetFactory = propertySetFactory;
-            new CompositeLevel(_Materials, "", "Materials");
         }
 
         public RVTMaterialPropertySetFactory GetPropertySetFactory()
@@ -26,45 +24,9 @@ namespace REX.ContentGenerator.Converters
             return _PropertySetFactory;
         }
 
-        public override void InitList()
-        {
-            _Materials.GetChildOfName("Materials").Clear();
-            base.InitList();
-        }
-
-        public override Type[] GetRevitTypesForInit()
-        {
-            return new Type[] { typeof(Material) };
-        }
-
-        public override List<string> GetExistingNames(REXFamilyType obj, bool type)
-        {
-            return GetExistingNames<Material>(_Materials);
-        }
-
         public override Element GetElement4ParamIdentity(Element el)
         {
             return el as Material;
-        }
-
-        public override bool AddElement2FamList(Element el)
-        {
-            return el is Material && AddElement2FamList(el, GetFamily(el, ECategoryType.MATERIAL, true), true);
-        }
-
-        public override bool AddElement2FamList(Element el, REXFamilyType ft, bool addToDict)
-        {
-            Material material = el as Material;
-            if (material == null || ft == null)
-            {
-                return false;
-            }
-            new RVTFamilyCompositeLevel<Material>(_Materials.GetChildOfName("Materials"), "Material", material.Name, new REXFamilyRvtFamily<Material>(material, ft));
-            if (addToDict)
-            {
-                AddFamily2ProjectDictionary(el, el, ft);
-            }
-            return true;
         }
 
         protected override string GetFamilyName(Element el)
@@ -140,20 +102,12 @@ namespace REX.ContentGenerator.Converters
         }
 
         /// <summary>
-        /// The first listed material named as the family's NAME.
+        /// The material named as the family's NAME.
         /// </summary>
-        protected override Element FindElementInProject(REXFamilyType obj)
+        protected override bool IsElementOf(RVTFamilyCompositeLevel<Material> listed, REXFamilyType obj)
         {
             REXMaterialDBDescription desc = obj.Description as REXMaterialDBDescription;
-            foreach (CompositeLevel cl in _Materials.GetChildOfName("Materials"))
-            {
-                Material material = ((RVTFamilyCompositeLevel<Material>)cl).FamilyRvtREX.RvtElement;
-                if (desc != null && material.Name == desc.NAME)
-                {
-                    return material;
-                }
-            }
-            return null;
+            return desc != null && listed.FamilyRvtREX.RvtElement.Name == desc.NAME;
         }
 
         protected override bool IfNameExist(string name)

@@ -106,12 +106,12 @@ namespace REX.ContentGenerator.Converters
                 DBHookEnd = rebar.HookEnd.Element as Autodesk.Revit.DB.Structure.RebarHookType;
                 // Hook types are looked up only for non-zero angles that have no element yet. A
                 // zero angle leaves the hook null, so no hook is set on that end.
-                if (rebar.HookStart.Parameters.Angle != EHookAngle.ahk_0 && DBHookStart == null)
+                if (rebar.HookStart.Parameters.Angle != EHookAngles.none && DBHookStart == null)
                 {
                     element = HookFactory.GetElement(rebar.HookStart, ECategoryType.REBAR_HOOK, true, true);
                     DBHookStart = element as Autodesk.Revit.DB.Structure.RebarHookType;
                 }
-                if (rebar.HookEnd.Parameters.Angle != EHookAngle.ahk_0 && DBHookEnd == null)
+                if (rebar.HookEnd.Parameters.Angle != EHookAngles.none && DBHookEnd == null)
                 {
                     element = HookFactory.GetElement(rebar.HookEnd, ECategoryType.REBAR_HOOK, true, true);
                     DBHookEnd = element as Autodesk.Revit.DB.Structure.RebarHookType;
@@ -226,6 +226,8 @@ namespace REX.ContentGenerator.Converters
                     Autodesk.Revit.DB.Structure.BarTerminationsData data = new BarTerminationsData(_Settings.RevitDocument);
                     data.TerminationOrientationAtStart = startOrient;
                     data.TerminationOrientationAtEnd = endOrient;
+                    data.HookTypeIdAtStart = DBHookStart != null ? DBHookStart.Id : ElementId.InvalidElementId;
+                    data.HookTypeIdAtEnd = DBHookEnd != null ? DBHookEnd.Id : ElementId.InvalidElementId;
 
                     // The bar plane normal comes from Trans3D_2D. The curves come from Contour3D
                     // converted out of base units.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Autodesk.Revit.DB;
+using REX.ContentGenerator.Families;
 using REX.ContentGenerator.Sections;
 
 namespace REX.ContentGenerator.Converters
@@ -102,6 +103,26 @@ namespace REX.ContentGenerator.Converters
             CompositeLevel template = GetTemplateRebarShape(code, dbName) as CompositeLevel;
             path = template != null && template.GetAttributeString("family") != "" ? Path.Combine(_Folder, template.GetAttributeString("family")) : "";
             return File.Exists(path);
+        }
+
+        /// <summary>
+        /// The family file of the category's first template for the database, or for any when the
+        /// template names none; "" when none fits.
+        /// </summary>
+        public string GetTemplateFamilyFile(ECategoryType category, string dbName)
+        {
+            CompositeLevel templates = GetTemplates(category);
+            if (templates != null)
+            {
+                foreach (CompositeLevel template in templates)
+                {
+                    if (template.GetAttributeString("db") == "" || template.GetAttributeString("db") == dbName)
+                    {
+                        return Path.Combine(_Folder, template.GetAttributeString("family"));
+                    }
+                }
+            }
+            return "";
         }
 
         /// <summary>

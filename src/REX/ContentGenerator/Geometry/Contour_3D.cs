@@ -8,6 +8,11 @@ namespace REX.ContentGenerator.Geometry
     /// </summary>
     public class Contour_3D : ContourCont
     {
+        /// <summary>
+        /// Where the next element starts.
+        /// </summary>
+        private REXxyz _Current;
+
         public Contour_3D()
         {
         }
@@ -44,6 +49,43 @@ namespace REX.ContentGenerator.Geometry
                 {
                     ElemList.Add(new ContourArc2(arc));
                 }
+            }
+        }
+
+        /// <summary>
+        /// Starts the path at the point.
+        /// </summary>
+        public void StartContour(REXxyz pt)
+        {
+            _Current = pt;
+        }
+
+        /// <summary>
+        /// A line from the current point to pt.
+        /// </summary>
+        public void LineTo(REXxyz pt)
+        {
+            ElemList.Add(new ContourLine(new REXxyz(_Current), new REXxyz(pt)));
+            _Current = pt;
+        }
+
+        /// <summary>
+        /// An arc from the current point through middle to end.
+        /// </summary>
+        public void ArcTo(REXxyz end, REXxyz middle)
+        {
+            ElemList.Add(new ContourArc(new REXxyz(_Current), new REXxyz(end), new REXxyz(middle)));
+            _Current = end;
+        }
+
+        /// <summary>
+        /// Multiplies every length by coeff, as when the unit changes.
+        /// </summary>
+        public void MultiplyLengthDim(double coeff)
+        {
+            foreach (ContourElem elem in ElemList)
+            {
+                elem.MultiplyLengthDim(coeff);
             }
         }
     }

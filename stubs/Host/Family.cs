@@ -32,6 +32,20 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>
+    /// A placed element of a family's type, such as a beam, that a caller makes; it can host bars.
+    /// </summary>
+    public class FamilyInstance : Element
+    {
+        public FamilyInstance(FamilySymbol symbol)
+            : base(symbol.Document, symbol.Category.BuiltInCategory)
+        {
+            Symbol = symbol;
+        }
+
+        public FamilySymbol Symbol { get; private set; }
+    }
+
+    /// <summary>
     /// A type of a loaded family, of the family's category.
     /// </summary>
     public class FamilySymbol : Element

@@ -14,8 +14,9 @@ namespace REX.ContentGenerator.Tests
 {
     /// <summary>
     /// One test per host-side job, through RVTFamilyConverter on a stand-in document as a caller
-    /// uses it, with library families from REXFamilyConverter.
+    /// uses it, with library families from REXFamilyConverter (the collection as HostRuleTests').
     /// </summary>
+    [Collection("Catalogues")]
     public class HostJobTests : IDisposable
     {
         private readonly string _Dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());

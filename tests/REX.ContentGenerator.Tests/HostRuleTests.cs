@@ -14,8 +14,10 @@ namespace REX.ContentGenerator.Tests
     /// <summary>
     /// The rules the host side rests on, through RVTFamilyConverter on a stand-in document:
     /// elements made for library families are found again and read back, and bars keep their
-    /// geometry and hooks.
+    /// geometry and hooks. They read the sample catalogues and share the temporary copies of shape
+    /// families, hence the collection.
     /// </summary>
+    [Collection("Catalogues")]
     public class HostRuleTests : IDisposable
     {
         private readonly Document _Doc = new Document();

@@ -11,8 +11,10 @@ namespace REX.ContentGenerator.Tests
 {
     /// <summary>
     /// Job L9 and the rules it rests on, against small shape catalogues the tests write. The
-    /// catalogue folder is process-wide, so every test that reads catalogues is in this class.
+    /// catalogue folder is process-wide, so every test that reads catalogues is in the collection
+    /// "Catalogues", whose classes run one after the other.
     /// </summary>
+    [Collection("Catalogues")]
     public class RebarRecognitionTests : IDisposable
     {
         private readonly string _Dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());

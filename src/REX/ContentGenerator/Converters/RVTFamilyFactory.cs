@@ -450,6 +450,7 @@ namespace REX.ContentGenerator.Converters
                 return null;
             }
             desc.FillIdentityComposite(nodes[0]);
+            fam.Certified = false;
             fam.Mapped = true;
             return fam;
         }

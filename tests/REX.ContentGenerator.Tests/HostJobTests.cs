@@ -109,6 +109,9 @@ namespace REX.ContentGenerator.Tests
             }
             Assert.Equal(new List<Element>() { made[2] }, _Converter.GetElements(new List<REXFamilyType>() { bar }, ECategoryType.REBAR_BARTYPE));
             Assert.Equal("12-B500B", made[2].Name);
+            // Without CreateNewElement a family with no element gets none.
+            _Converter.Settings.CreateNewElement = false;
+            Assert.Null(_Converter.GetElement(_Library.GetFamilyDefault(EElementType.UNKNOWN, EMaterial.CONCRETE, ECategoryType.MATERIAL, "C30")));
         }
 
         [Fact]

@@ -13,7 +13,7 @@ namespace ROBarShapeDbLib
     /// <code>
     /// &lt;catalogue units="mm"&gt;
     ///   &lt;shape code="S1"&gt;
-    ///     &lt;leg letter="B" value="300" /&gt;
+    ///     &lt;leg letter="B" value="300" turn="-90" /&gt;
     ///     &lt;leg letter="C" value="400" turn="90" /&gt;
     ///     &lt;hook at="start" angle="135" side="left" /&gt;
     ///   &lt;/shape&gt;
@@ -22,7 +22,8 @@ namespace ROBarShapeDbLib
     /// units is the working unit name. Codes and their legs are in order; value is the default of
     /// the leg's letter in working units (a letter repeated on several legs takes its first leg);
     /// turn is the signed turn in degrees from the previous leg into this one (+ =
-    /// counter-clockwise, none on the first leg). A hook (at start or end, angle in degrees) turns
+    /// counter-clockwise); on the first leg it is the turn from +x to the way the catalogue draws
+    /// that leg (none: along +x). A hook (at start or end, angle in degrees) turns
     /// to its side as the bar is run from start to end: left is counter-clockwise.
     ///
     /// The recognition rule:
@@ -46,8 +47,9 @@ namespace ROBarShapeDbLib
     ///    RBCR_PAR_SHAPEPARAM, the length of the letter's first leg between its corners;
     ///    RBCR_ATT_BAR_TEMPLATE_LCS.RBCR_PAR_MATRIX (3 x 4: rows 0, 1 and 2 the images of the
     ///    bar's x, y and z axes, column 3 the translation) taking the bar point where the code's
-    ///    first leg starts to the origin and that leg's direction to +x, RBCR_PAR_ORIGIN that point
-    ///    and RBCR_PAR_X_VECTOR that direction, both in the bar's frame; RBCR_PAR_BAR_HOOKA1 =
+    ///    first leg starts to the origin and that leg's direction to the way the catalogue draws
+    ///    it (the first leg's turn), RBCR_PAR_ORIGIN that point and RBCR_PAR_X_VECTOR the bar
+    ///    direction that becomes +x, both in the bar's frame; RBCR_PAR_BAR_HOOKA1 =
     ///    k * the end hook and HOOKA2 = k * the start hook, k = -1 when run from the other end,
     ///    else 1, so that the caller swaps its hooks and turns their sides exactly then.
     /// </summary>
@@ -57,12 +59,14 @@ namespace ROBarShapeDbLib
         private const double LengthTolerance = 1e-6;
 
         /// <summary>
-        /// A code of the catalogue: its legs' letters and defaults, the turns between its legs
-        /// (Turns[j] from leg j into leg j + 1) and its signed hook angles, in radians.
+        /// A code of the catalogue: its legs' letters and defaults, the turn from +x into its first
+        /// leg, the turns between its legs (Turns[j] from leg j into leg j + 1) and its signed
+        /// hook angles, in radians.
         /// </summary>
         private class Shape
         {
             public string Code;
+            public double Start;
             public List<string> Letters = new List<string>();
             public List<double> Values = new List<double>();
             public List<double> Turns = new List<double>();
@@ -99,9 +103,14 @@ namespace ROBarShapeDbLib
                 shape.Code = (string)element.Attribute("code");
                 foreach (XElement leg in element.Elements("leg"))
                 {
+                    double turn = ((double?)leg.Attribute("turn") ?? 0.0) * Math.PI / 180.0;
                     if (shape.Letters.Count > 0)
                     {
-                        shape.Turns.Add(((double?)leg.Attribute("turn") ?? 0.0) * Math.PI / 180.0);
+                        shape.Turns.Add(turn);
+                    }
+                    else
+                    {
+                        shape.Start = turn;
                     }
                     shape.Letters.Add((string)leg.Attribute("letter"));
                     shape.Values.Add((double)leg.Attribute("value"));
@@ -339,12 +348,17 @@ namespace ROBarShapeDbLib
             Record(data, "RBCR_ATT_BAR_CODE")["RBCR_PAR_CODE"] = shape.Code;
             WriteLetters(data, shape, lengths);
             Record(data, "RBCR_ATT_ORIENTATION")["RBCR_PAR_LONG"] = mirrored ? 1 : 0;
-            // The code's first leg starts at o and runs along u; v is u turned a quarter turn
-            // counter-clockwise, or clockwise when mirrored, and becomes +y.
+            // The code's first leg starts at o and runs along d; w is d turned a quarter turn
+            // counter-clockwise, or clockwise when mirrored. Turned by the first leg's turn, they
+            // give u and v, the bar directions that become +x and +y.
             double[] o = reversed ? legs[n - 1].End : legs[0].Start;
-            double[] u = reversed ? new double[] { -legs[n - 1].Dir[0], -legs[n - 1].Dir[1] } : legs[0].Dir;
+            double[] d = reversed ? new double[] { -legs[n - 1].Dir[0], -legs[n - 1].Dir[1] } : legs[0].Dir;
             double sign = mirrored ? -1.0 : 1.0;
-            double[] v = new double[] { -sign * u[1], sign * u[0] };
+            double[] w = new double[] { -sign * d[1], sign * d[0] };
+            double c = Math.Cos(shape.Start);
+            double s = Math.Sin(shape.Start);
+            double[] u = new double[] { c * d[0] - s * w[0], c * d[1] - s * w[1] };
+            double[] v = new double[] { s * d[0] + c * w[0], s * d[1] + c * w[1] };
             double[,] matrix = new double[3, 4];
             matrix[0, 0] = u[0];
             matrix[0, 1] = v[0];

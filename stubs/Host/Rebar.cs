@@ -4,7 +4,7 @@
 // - made, the shape's centre line (with the shape's letter values) is placed in the frame (xVec,
 //   yVec, their cross product) so that its box, widened by half the bar diameter on every side,
 //   has its lowest corner at origin;
-// - when a letter changes, the shape's anchor vertex keeps its place (see RebarShape).
+// - when a letter changes, the shape's anchor point keeps its place (see RebarShape).
 // The bar's own built-in parameters are read by number: hook types and orientations at both
 // ends, layout rule, number of bars, spacing, bar and bend diameter, spiral pitch and height.
 // Hooks and bend radii are not drawn. The distribution path runs from the first bar's start

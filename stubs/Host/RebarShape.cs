@@ -5,10 +5,11 @@
 //     <Segment letter="B" value="300" turn="90" />
 //     <Segment letter="R" value="100" arc="180" />
 //   </RebarShape>
-// Segments run in order from the start, the first along +x. A segment is a line as long as its
-// letter, or with arc an arc of that radius turning by arc degrees; turn is the turn in degrees from
-// the segment before (+ = counter-clockwise). value is the letter's default in mm. anchor is the
-// vertex (0 = the start, i = the end of segment i) that keeps its place when a letter changes.
+// Segments run in order from the start. A segment is a line as long as its letter, or with arc an
+// arc of that radius turning by arc degrees; turn is the turn in degrees from the segment before,
+// for the first from +x (+ = counter-clockwise). value is the letter's default in mm. anchor is
+// the point that keeps its place when a letter changes: 0 the start, then in order the end of each
+// segment, an arc's centre coming just before its end.
 // A loaded shape is of the standard style.
 using System;
 using System.Collections.Generic;
@@ -92,7 +93,7 @@ namespace Autodesk.Revit.DB.Structure
 
         /// <summary>
         /// The centre line in the shape's own plane (z = 0), from the letters' values, and its
-        /// vertices: the start, then the end of each segment.
+        /// points: the start, then the end of each segment, after an arc's centre.
         /// </summary>
         internal List<Curve> GetCurves(Func<string, double> letterValue, List<XYZ> vertices)
         {
@@ -116,6 +117,7 @@ namespace Autodesk.Revit.DB.Structure
                     XYZ radius = XYZ.Add(position, center, -1);
                     XYZ end = XYZ.Add(center, Turn(radius, sweep), 1);
                     curves.Add(Arc.Create(position, end, XYZ.Add(center, Turn(radius, sweep / 2), 1)));
+                    vertices.Add(center);
                     position = end;
                     direction = Turn(direction, sweep);
                 }

@@ -141,6 +141,55 @@ namespace REX.ContentGenerator.Tests
             }
         }
 
+        /// <summary>
+        /// The legs of the bar's local contour run as Contour_RebarShape draws its code.
+        /// </summary>
+        private static void AssertLegsRunAsDrawn(REXFamilyType_Rebar rebar)
+        {
+            List<REXxyz> local = rebar.GetContourLoc();
+            List<REXxyz> drawn = new Contour_RebarShape(rebar.Shape.Parameters.Dimensions, rebar.Shape.Parameters.DBName, rebar.Shape.Parameters.Code).Contours[0].GetPointList(true);
+            Assert.Equal(drawn.Count, local.Count);
+            for (int i = 1; i < local.Count; i++)
+            {
+                AssertPoint((drawn[i] - drawn[i - 1]).GetUnitVector(), (local[i] - local[i - 1]).GetUnitVector());
+            }
+        }
+
+        [Fact]
+        public void AShapeDrivenBarWithOtherLettersThanItsShapeFamilyReadsBackWhereItWasPlaced()
+        {
+            REXFamilyType_RebarHook none = _Library.GetFamilyRebarHook(EHookAngles.none, false, false);
+            // A U-bar whose last leg is the longer, and iso 51 (D, A, B, A, B, C) in a vertical
+            // plane with B other than its shape family's.
+            List<List<REXxyz>> bars = new List<List<REXxyz>>()
+            {
+                new List<REXxyz>() { new REXxyz(5, 0, 0.8), new REXxyz(5, 0, 0), new REXxyz(6.2, 0, 0), new REXxyz(6.2, 0, 1.1) },
+                new List<REXxyz>() { new REXxyz(0.3, -0.4, 0.05), new REXxyz(0.396, -0.328, 0.05), new REXxyz(0.396, -0.328, 0.55), new REXxyz(0.116, -0.538, 0.55),
+                    new REXxyz(0.116, -0.538, 0.05), new REXxyz(0.396, -0.328, 0.05), new REXxyz(0.396, -0.328, 0.2) },
+            };
+            REXxyz normal, distribution;
+            double spacing;
+            int count;
+            foreach (List<REXxyz> bar in bars)
+            {
+                REXFamilyType_Rebar rebar = _Library.GetRebar(bar, BarType(_Library), false, none, none, "barlib7_iso");
+                AssertLegsRunAsDrawn(rebar);
+                List<REXxyz> read = _Converter.GetRebarContour(_Converter.CreateRebar(rebar, null), out normal, out spacing, out count, out distribution).GetPointList(true);
+                Assert.Equal(bar.Count, read.Count);
+                for (int i = 0; i < bar.Count; i++)
+                {
+                    AssertPoint(bar[i], read[i]);
+                }
+            }
+
+            // A round bar keeps its centre, up to the placement's own 0.003959 m and half a bar
+            // diameter, whatever its radius (here 0.256 m).
+            Rebar round = _Converter.CreateRebar(_Library.GetRoundRebar(new REXxyz(1, -2, 0.7), new REXxyz(0, 0, 1), 0.5, 0.2, BarType(_Library), false, none, none), null);
+            ContourArc half = (ContourArc)_Converter.GetRebarContour(round, out normal, out spacing, out count, out distribution).ElemList[0];
+            REXxyz diameter = half.End - half.Start;
+            AssertPoint(new REXxyz(1 + 0.003959 + 0.006, -2 + 0.006, 0.7), new REXxyz(half.Start.x + diameter.x / 2, half.Start.y + diameter.y / 2, half.Start.z + diameter.z / 2));
+        }
+
         [Fact]
         public void ASectionTypeIsReadAsADatabaseSectionOrElseAsAParametricOne()
         {

@@ -186,8 +186,7 @@ namespace REX.ContentGenerator.Tests
             // diameter, whatever its radius (here 0.256 m).
             Rebar round = _Converter.CreateRebar(_Library.GetRoundRebar(new REXxyz(1, -2, 0.7), new REXxyz(0, 0, 1), 0.5, 0.2, BarType(_Library), false, none, none), null);
             ContourArc half = (ContourArc)_Converter.GetRebarContour(round, out normal, out spacing, out count, out distribution).ElemList[0];
-            REXxyz diameter = half.End - half.Start;
-            AssertPoint(new REXxyz(1 + 0.003959 + 0.006, -2 + 0.006, 0.7), new REXxyz(half.Start.x + diameter.x / 2, half.Start.y + diameter.y / 2, half.Start.z + diameter.z / 2));
+            AssertPoint(new REXxyz(1 + 0.003959 + 0.006, -2 + 0.006, 0.7), new REXxyz(REXGeometry.Multiply((half.Start + half.End).getDblArray(), 0.5)));
         }
 
         [Fact]

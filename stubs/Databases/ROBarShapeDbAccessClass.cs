@@ -49,9 +49,10 @@ namespace ROBarShapeDbLib
     ///    bar's x, y and z axes, column 3 the translation) taking the bar point where the code's
     ///    first leg starts to the origin and that leg's direction to the way the catalogue draws
     ///    it (the first leg's turn), RBCR_PAR_ORIGIN that point and RBCR_PAR_X_VECTOR the bar
-    ///    direction that becomes +x, both in the bar's frame; RBCR_PAR_BAR_HOOKA1 =
-    ///    k * the end hook and HOOKA2 = k * the start hook, k = -1 when run from the other end,
-    ///    else 1, so that the caller swaps its hooks and turns their sides exactly then.
+    ///    direction that becomes +x, both in the bar's frame; RBCR_PAR_BAR_HOOKA1 and HOOKA2
+    ///    the hooks at the code's start and end: the bar's start and end hooks, or, when run from
+    ///    the other end, its end and start hooks negated, so that the caller swaps its hooks and
+    ///    turns their sides exactly then.
     /// </summary>
     public class ROBarShapeDbAccessClass : IROBarShapeDbAccess
     {
@@ -373,8 +374,8 @@ namespace ROBarShapeDbLib
             frame["RBCR_PAR_X_VECTOR"] = new double[] { u[0], u[1], 0.0 };
             double k = reversed ? -1.0 : 1.0;
             Dictionary<string, object> hookParams = Record(data, "RBCR_ATT_BAR_DEFPARAM");
-            hookParams["RBCR_PAR_BAR_HOOKA1"] = k * hooks[1];
-            hookParams["RBCR_PAR_BAR_HOOKA2"] = k * hooks[0];
+            hookParams["RBCR_PAR_BAR_HOOKA1"] = k * hooks[reversed ? 1 : 0];
+            hookParams["RBCR_PAR_BAR_HOOKA2"] = k * hooks[reversed ? 0 : 1];
         }
 
         /// <summary>

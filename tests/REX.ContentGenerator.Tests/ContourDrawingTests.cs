@@ -125,6 +125,20 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
+        public void EachDimensionLineIsAsLongAsTheLetterItIsLabelled()
+        {
+            REXRebarShapeDimensions dims = new REXRebarShapeDimensions() { A = 1000, B = 200, C = 300, D = 150, E = 100 };
+            foreach (Contour_RebarShape shape in new[] { new Contour_RebarShape(dims, "barlib7_bs", "33"), new Contour_RebarShape(dims, "barlib7_sabs", "49") })
+            {
+                Assert.NotEmpty(shape.Dimensions);
+                foreach (ContourDimension dim in shape.Dimensions)
+                {
+                    Assert.Equal((double)dims.GetValue(dim.Label), dim.End.Subtract(dim.Start).GetLength(), 6);
+                }
+            }
+        }
+
+        [Fact]
         public void UnknownCodeOrCatalogueGivesAnEmptyPicture()
         {
             REXRebarShapeDimensions dims = new REXRebarShapeDimensions() { A = 500, B = 400, C = 300 };

@@ -280,6 +280,13 @@ namespace REX.ContentGenerator.Tests
             Assert.Null(map.GetMapElement(Material("Global steel"), ECategoryType.MATERIAL));
             Assert.Empty(map.GetLabels(ECategoryType.MATERIAL));
             Assert.Same(target, map.GetFamilyForMap(target, ECategoryType.MATERIAL));
+
+            // A plain bar type keeps its kind through the map.
+            REXFamilyType_RebarBarType plain = new REXFamilyType_RebarBarType();
+            plain.Parameters.Steel = "S235";
+            plain.Parameters.PlainBar = true;
+            map.SetMapElement(true, Material("Host bar"), plain, ECategoryType.REBAR_BARTYPE);
+            Assert.True(((REXFamilyType_RebarBarType)map.GetMapElement(Material("Host bar"), ECategoryType.REBAR_BARTYPE)).Parameters.PlainBar);
         }
 
         [Fact]

@@ -97,7 +97,7 @@ namespace REX.ContentGenerator.Tests
         private void WriteAnchors(string name, string units)
         {
             File.WriteAllText(Path.Combine(_Dir, name + ".xml"), "<Catalogue><Database category='Anchors'/><Families>"
-                + "<Anchor name='A12' Length='100'><Diameter>12</Diameter></Anchor>"
+                + "<Anchor name='A12' Length='100'><Diameter>12</Diameter><Length/></Anchor>"
                 + "<Anchor name='A16' Length='150'><Diameter>16</Diameter></Anchor></Families>" + units + "</Catalogue>");
         }
 
@@ -126,6 +126,8 @@ namespace REX.ContentGenerator.Tests
             Assert.Equal(2, _Converter.GetFamilies(_Dir, "anchors", "Anchors").Count);
             Assert.Equal(2, _Converter.GetFamilies(Path.Combine(_Dir, "anchors.xml"), "Anchors").Count);
             Assert.Null(_Converter.GetFamilies(_Dir, "anchors", "Bolts"));
+            // A description without its database has no family.
+            Assert.Null(new REXCustomFactory<AnchorFamily, AnchorDescription>("Anchors", (RexConversionSettings)_Converter.Settings).GetFamily(new AnchorDescription() { Name = "A12" }, EElementType.UNKNOWN, EMaterial.UNKNOWN));
         }
 
         [Fact]

@@ -99,6 +99,8 @@ namespace REX.ContentGenerator.Tests
             REXBoltDescription m20 = (REXBoltDescription)new REXBoltFactory(_Settings).GetDBList(bolt, "Bolts", _Dir)[0];
             Assert.Equal(0.020, m20.Diameter, 9);
             Assert.Equal(245e-6, m20.SectionEff, 12);
+            // Without a unit table a value stays as it is.
+            Assert.Equal(5, new REXBoltFactory(_Settings).GetInterfaceFromBase("Diameter", 5, Path.Combine(_Dir, "none.mdb"), "none", null, null));
         }
 
         [Fact]
@@ -186,6 +188,8 @@ namespace REX.ContentGenerator.Tests
 
             REXFamilyType_ParamSection section = (REXFamilyType_ParamSection)new REXParamSectionFactory(_Settings).GetFamilyDefault(EElementType.UNKNOWN, EMaterial.STEEL, "");
             Assert.Equal(0.3, section.Parameters.Dimensions.b);
+            section.Material = EMaterial.UNKNOWN;
+            Assert.False(section.GetMaterialDependence());
         }
     }
 }

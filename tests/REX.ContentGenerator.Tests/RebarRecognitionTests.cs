@@ -82,7 +82,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void AMatchFromTheOtherEndSwapsTheHooks()
+        public void HooksSwapAndTurnOnlyOnAMatchFromTheOtherEnd()
         {
             List<REXxyz> bar = new List<REXxyz>() { new REXxyz(0, 0, 0), new REXxyz(1, 0, 0) };
             REXFamilyType_Rebar rebar = _Converter.GetRebar(bar, _Bar, false, Hook(EHookAngles.angle90, EHookOrient.right), Hook(EHookAngles.angle180, EHookOrient.right), "barlib7_aci");
@@ -93,6 +93,14 @@ namespace REX.ContentGenerator.Tests
             Assert.Equal(EHookAngles.angle180, rebar.Shape.Parameters.HookStart);
             Assert.Equal(EHookOrient.left, rebar.HookStart.Parameters.HookOrient);
             Assert.Equal(EHookOrient.left, rebar.HookEnd.Parameters.HookOrient);
+
+            // Matched as given, hooks turned to different sides keep their sides.
+            bar[1] = new REXxyz(1.2, 0, 0);
+            REXFamilyType_Rebar asGiven = _Converter.GetRebar(bar, _Bar, false, Hook(EHookAngles.angle90, EHookOrient.left), Hook(EHookAngles.angle90, EHookOrient.right), "barlib7_aci");
+            Assert.Equal("8", asGiven.Shape.Parameters.Code);
+            Assert.False(asGiven.Mirrored);
+            Assert.Equal(EHookOrient.left, asGiven.HookStart.Parameters.HookOrient);
+            Assert.Equal(EHookOrient.right, asGiven.HookEnd.Parameters.HookOrient);
         }
 
         [Fact]

@@ -174,7 +174,7 @@ namespace REX.ContentGenerator.Converters
         {
             REXDBParams parameters = (dbParams != null) ? dbParams : this.GetProperties(dbPath, dbName);
             FieldParams param = (fieldParams != null) ? fieldParams : this._Settings.GetParamsForField(paramName, myCategory);
-            if (param != null && GeneralFunctions.GetDataType(param.unitName) == EnumDataTypes.eDbl)
+            if (param != null && parameters != null && GeneralFunctions.GetDataType(param.unitName) == EnumDataTypes.eDbl)
             {
                 string unitName = parameters.GetString(paramName);
                 if (unitName != "")
@@ -192,7 +192,7 @@ namespace REX.ContentGenerator.Converters
         {
             REXDBParams parameters = (dbParams != null) ? dbParams : this.GetProperties(dbPath, dbName);
             FieldParams param = (fieldParams != null) ? fieldParams : this._Settings.GetParamsForField(paramName, this.myCategory);
-            if (param != null && GeneralFunctions.GetDataType(param.unitName) == EnumDataTypes.eDbl)
+            if (param != null && parameters != null && GeneralFunctions.GetDataType(param.unitName) == EnumDataTypes.eDbl)
             {
                 string unitName = parameters.GetString(paramName);
                 if (unitName != "")

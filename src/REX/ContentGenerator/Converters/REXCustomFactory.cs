@@ -32,7 +32,7 @@ namespace REX.ContentGenerator.Converters
         {
             List<REXFamilyType> fams = this.GetAllFamilies(DBdesc.Directory, DBdesc.DBName, null);
             REXCustomDescription desc = DBdesc as REXCustomDescription;
-            return this.GetFamilyOfDescription(fams, desc, this._Settings);
+            return fams != null ? this.GetFamilyOfDescription(fams, desc, this._Settings) : null;
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace REX.ContentGenerator.Converters
             List<REXFamilyType> allFams = this.GetAllFamilies(dir, dbname, null);
             REXCustomDescription desc = DBdesc as REXCustomDescription;
             // True stops at the first matching family, so at most one description is returned.
-            return GetDescriptionsOfDescription(allFams, desc, this._Settings, true);
+            return allFams != null ? GetDescriptionsOfDescription(allFams, desc, this._Settings, true) : new List<REXDBDescription>();
         }
 
         public override List<REXDBDescription> GetDBList(List<REXFamilyType> obj, string dbname, string dir)
@@ -233,8 +233,9 @@ namespace REX.ContentGenerator.Converters
                 //Get properties as child
                 foreach (CompositeLevel l in xmlRecord)
                 {
-                    // A child's value is read as text before conversion, as attribute values are.
-                    string val = ((object)l.value).ToString();
+                    // A child's value is read as text before conversion, as attribute values are; an
+                    // empty child has none and leaves a number unchanged.
+                    string val = l.value;
                     paramDesc = this._Settings.GetParamsForDatabaseName(l.level, m_CategoryName);
                     if (paramDesc != null)
                     {

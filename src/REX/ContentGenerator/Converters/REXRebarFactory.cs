@@ -515,6 +515,7 @@ namespace REX.ContentGenerator.Converters
 					if (!_Settings.MirroredShapeAnalysis)
 					{
 						rebar.Shape.Parameters.Code = "";
+						editor.Close();
 						return false;
 					}
 					rebar.Mirrored = true;
@@ -538,10 +539,11 @@ namespace REX.ContentGenerator.Converters
 					}
 					double actualAngleStart = shapeParams.GetDoubleValue("RBCR_PAR_BAR_HOOKA1");
 					double actualAngleEnd = shapeParams.GetDoubleValue("RBCR_PAR_BAR_HOOKA2");
-					// Signs of the requested and matched hook angles are compared crosswise; any
-					// opposite sign means hook orientations must be flipped.
-					bool orient = actualAngleStart * angleEnd < 0.0;
-					bool ends = actualAngleEnd * angleStart < 0.0;
+					// Signs of the requested and matched hook angles are compared end to end, crosswise
+					// when the ends are reversed; any opposite sign means hook orientations must be
+					// flipped.
+					bool orient = actualAngleStart * (reversedEnds ? angleEnd : angleStart) < 0.0;
+					bool ends = actualAngleEnd * (reversedEnds ? angleStart : angleEnd) < 0.0;
 					bool reverseOrient = orient | ends;
 					ReverseHooks(rebar, reverseOrient, reversedEnds);
 				}

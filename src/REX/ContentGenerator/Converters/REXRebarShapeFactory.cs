@@ -446,12 +446,13 @@ namespace REX.ContentGenerator.Converters
             // Any failure while reading the shape swallows the exception and returns whatever
             // dimensions were set before it, possibly none, so one unreadable shape never stops
             // the whole catalogue.
+            ROBarEditor barEditor = null;
             try
             {
                 // Each call creates a fresh template bar for this shape code, and the editor
                 // opened on it is the only reader of its parameter attributes.
                 int tmHandle = ShapeDBAccess.CreateShapeBar(shape);
-                var barEditor = ShapeDBAccess.CreateBarEditor();
+                barEditor = ShapeDBAccess.CreateBarEditor();
                 barEditor.Open(tmHandle, 0);
                 var workingUnits = ShapeDBAccess.GetWorkingUnits();
                 // The database reports values in its own working units, and dividing by this
@@ -472,11 +473,16 @@ namespace REX.ContentGenerator.Converters
                     double value = (par.GetDoubleValue("RBCR_PAR_SHAPEPARAM", -1)) / coeff;
                     rst.SetValue(sName, value);
                 }
-                // Close is reached only on success. If an attribute read throws, the editor is
-                // left open.
-                barEditor.Close();
             }
             catch { }
+            finally
+            {
+                // The editor is closed whether or not an attribute read threw.
+                if (barEditor != null)
+                {
+                    barEditor.Close();
+                }
+            }
 
             return rst;
         }

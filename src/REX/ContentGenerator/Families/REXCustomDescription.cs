@@ -206,7 +206,7 @@ namespace REX.ContentGenerator.Families
 
         /// <summary>
         /// Collects name-to-text pairs for template fields, recursing into nested descriptions. The
-        /// settings lookup uses the bare property name, not the dotted path built for recursion.
+        /// settings lookup uses the dotted path built for recursion, as the comparisons do.
         /// </summary>
         internal static void GetTemplateIdentites(Dictionary<string, string> dict, REXDescription desc, ConversionSettings settings, string root, string category)
         {
@@ -230,7 +230,7 @@ namespace REX.ContentGenerator.Families
                         continue;
                     }
 
-                    FieldParams fp = settings.GetParamsForField(pi.Name, category);
+                    FieldParams fp = settings.GetParamsForField(string.IsNullOrEmpty(root) ? pi.Name : root + "." + pi.Name, category);
                     if (fp != null)
                     {
                         if (fp.template)

@@ -48,12 +48,11 @@ namespace REX.ContentGenerator.Families
         #region functions
 
         /// <summary>
-        /// Always returns true. The description's result is not read.
+        /// The description's answer for this family's material and element type.
         /// </summary>
         public bool GetMaterialDependence()
         {
-            this.Parameters.GetMaterialDependence(this.Material, this.ElementType);
-            return true;
+            return this.Parameters.GetMaterialDependence(this.Material, this.ElementType);
         }
 
         /// <summary>

@@ -289,15 +289,15 @@ namespace REX.ContentGenerator.Families
         #region CompositeMethods
 
         /// <summary>
-        /// The steel grade becomes the composite name and the size and database are attributes.
-        /// FillIdentityComposite reads these same keys back, plus "PlainBar", which is never
-        /// written here.
+        /// The steel grade becomes the composite name and the size, database and plain flag are
+        /// attributes. FillIdentityComposite reads these same keys back.
         /// </summary>
         internal override REX.ContentGenerator.Converters.CompositeLevel GetIdentityComposite()
         {
             REX.ContentGenerator.Converters.CompositeLevel cl = new REX.ContentGenerator.Converters.CompositeLevel(null, "Alias", this.Steel);
             cl.AddAttribute("Rebar_size", this.BarSize);
             cl.AddAttribute("db", DBName);
+            cl.AddAttribute("PlainBar", this.PlainBar.ToString());
             return cl;
         }
         internal override void FillIdentityComposite(REX.ContentGenerator.Converters.CompositeLevel cl)
@@ -308,9 +308,7 @@ namespace REX.ContentGenerator.Families
             val = cl.GetAttribute("Rebar_size");
             if (val != null) BarSize = val.ToString();
             val = cl.GetAttribute("PlainBar");
-            // A direct cast, so a "PlainBar" attribute that is not a boxed bool throws
-            // InvalidCastException.
-            if (val != null) PlainBar = (bool)val;
+            if (val != null) PlainBar = Convert.ToBoolean(val);
         }
 
         #endregion

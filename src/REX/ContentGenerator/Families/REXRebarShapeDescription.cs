@@ -196,8 +196,7 @@ namespace REX.ContentGenerator.Families
             }
 
 
-            // This throws NullReferenceException when this Code is null.
-            if (Code.CompareTo(pattern.Code) != 0)
+            if (string.Compare(Code, pattern.Code) != 0)
             {
                 return 1;
             }

@@ -672,21 +672,21 @@ public class Contour_RebarShape : Contour_Compound2D
                         lenAR = dimensions.B / 10;
 
                         StartContour(dimensions.B / 2, 0);
-                        LineTo(dimensions.C - dimensions.B / 2, 0);
-                        ArcTo(dimensions.C - dimensions.B / 2, dimensions.B, -dimensions.B / 2, EArcDir.CCW);
+                        LineTo(dimensions.A - dimensions.B / 2, 0);
+                        ArcTo(dimensions.A - dimensions.B / 2, dimensions.B, -dimensions.B / 2, EArcDir.CCW);
                         LineTo(dimensions.B / 2, dimensions.B);
                         ArcTo(dimensions.B / 2, 0, -dimensions.B / 2, EArcDir.CCW);
                         rad = dimensions.B - 2 * lenAR;
-                        StartContour(dimensions.C - dimensions.A, lenAR);
-                        LineTo(dimensions.C - rad / 2, lenAR);
-                        ArcTo(dimensions.C - rad / 2, lenAR + rad, -rad / 2, EArcDir.CCW);
-                        LineTo(dimensions.C - dimensions.A, lenAR + rad);
+                        StartContour(dimensions.A - dimensions.C, lenAR);
+                        LineTo(dimensions.A - rad / 2, lenAR);
+                        ArcTo(dimensions.A - rad / 2, lenAR + rad, -rad / 2, EArcDir.CCW);
+                        LineTo(dimensions.A - dimensions.C, lenAR + rad);
 
-                        // In this catalogue, the overall length along the bottom is labelled A and
-                        // the return leg C. That is the reverse of the first catalogue's 33.
-                        DimensionLine(0, 0, dimensions.C, 0, 1, false, "A");
-                        DimensionLine(dimensions.C, 0, dimensions.C, dimensions.B, 1, false, "B");
-                        DimensionLine(dimensions.C - dimensions.A, dimensions.B, dimensions.C, dimensions.B, 1, true, "C");
+                        // In this catalogue, the overall length along the bottom is A and the
+                        // return leg C. That is the reverse of the first catalogue's 33.
+                        DimensionLine(0, 0, dimensions.A, 0, 1, false, "A");
+                        DimensionLine(dimensions.A, 0, dimensions.A, dimensions.B, 1, false, "B");
+                        DimensionLine(dimensions.A - dimensions.C, dimensions.B, dimensions.A, dimensions.B, 1, true, "C");
                         break;
 
                     //-------------------------------------------------------------------------------------
@@ -1721,10 +1721,10 @@ public class Contour_RebarShape : Contour_Compound2D
                         DimensionLine(0, dimensions.D, lenAD, 0, 1, true, "A");
                         DimensionLine(lenAD, 0, lenAD + dimensions.C, 0, 1, false, "C");
                         // lenAR is reused as the x position of the top of the second slope, for
-                        // the B and D dimensions.
+                        // the B and E dimensions.
                         lenAR = lenAD + dimensions.C + lenBE;
                         DimensionLine(lenAD + dimensions.C, 0, lenAR, dimensions.E, 1, true, "B");
-                        DimensionLine(lenAR, 0, lenAR, dimensions.E, 1, false, "D");
+                        DimensionLine(lenAR, 0, lenAR, dimensions.E, 1, false, "E");
                         return;
                     case "51":
                         StartContour(0, dimensions.A);

@@ -455,15 +455,21 @@ internal class StructuralFamilyConverter : ElementConverter
     }
 
     /// <summary>
-    /// The sub-converters are reset before the shared tree is emptied; the emptied tree loses the
-    /// Beam and Column nodes built in the constructor.
+    /// The sub-converters are reset before the shared tree is emptied of its families; the Beam
+    /// and Column nodes built in the constructor, and their section nodes, stay.
     /// </summary>
     public override bool Reset()
     {
         dbSectionConverter.Reset();
         paramSectionConverter.Reset();
 
-        familyTree.Clear();
+        foreach (FamilyCollection elementNode in familyTree)
+        {
+            foreach (FamilyCollection sectionNode in elementNode)
+            {
+                sectionNode.Clear();
+            }
+        }
 
         return
             true;

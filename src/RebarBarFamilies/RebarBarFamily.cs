@@ -716,7 +716,7 @@ namespace RebarBarFamilies
                  oBarDesc.BarDiameter
                  );
 
-      // Seismic = true, Stirup true
+      // Seismic = true, Stirup true; the hook bend diameter is read again under the seismic flag.
       oExtDB.SetIsSeismic(1);
 
       this.SetHookLengths(iSteel,
@@ -725,7 +725,7 @@ namespace RebarBarFamilies
                  true,
                  true,
                  nUnit,
-                 oBarDesc.StirrupBendDiamHook,
+                 ConvertLength(oExtDB.GetSteelDiam_HookBendDiam(iSteel, iDiam), nUnit),
                  oBarDesc.BarDiameter
                  );
 
@@ -738,7 +738,7 @@ namespace RebarBarFamilies
                  true,
                  false,
                  nUnit,
-                 oBarDesc.StandardBendDiamHook,
+                 ConvertLength(oExtDB.GetSteelDiam_HookBendDiam(iSteel, iDiam), nUnit),
                  oBarDesc.BarDiameter
                  );
 

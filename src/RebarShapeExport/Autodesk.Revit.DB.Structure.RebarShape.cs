@@ -543,7 +543,12 @@ namespace RebarShapeExport
             fType.Parameters.Multiplier = 1.0;
             fType.Parameters.Seismic = isSeismic;
             fType.Parameters.Stirrup = isStirrup;
-            // Requires a factory. The parameterless constructor passes null for it.
+            // The parameterless constructor passes no factory, and without one no hook type is
+            // made.
+            if (factory == null)
+            {
+                return null;
+            }
             Autodesk.Revit.DB.Element rElem = factory.CreateRVTElement(fType, ECategoryType.REBAR_HOOK, true);
 
             RebarHookType rsh = rElem as RebarHookType;

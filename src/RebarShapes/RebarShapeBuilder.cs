@@ -534,6 +534,7 @@ namespace RebarShapes
                     if (!Settings.MirroredShapeAnalysis)
                     {
                         rebar.Shape.Parameters.Code = "";
+                        editor.Close();
                         return false;
                     }
                     rebar.Mirrored = true;
@@ -557,11 +558,11 @@ namespace RebarShapes
                     }
                     double resultAngle1 = hookParams.GetDoubleValue("RBCR_PAR_BAR_HOOKA1", LastIndex);
                     double resultAngle2 = hookParams.GetDoubleValue("RBCR_PAR_BAR_HOOKA2", LastIndex);
-                    // A sign mismatch between a returned hook angle and the input angle at the
-                    // opposite end means the hook sides came back reversed. The cross pairing
-                    // (HOOKA1 with the end angle) follows from the swapped-end reading.
-                    bool firstReversed = (resultAngle1 * angleEnd) < 0;
-                    bool secondReversed = (resultAngle2 * angleStart) < 0;
+                    // A sign mismatch between a returned hook angle and the input angle at the same
+                    // end, or at the opposite end when the ends are swapped, means the hook sides
+                    // came back reversed.
+                    bool firstReversed = (resultAngle1 * (swapHooks ? angleEnd : angleStart)) < 0;
+                    bool secondReversed = (resultAngle2 * (swapHooks ? angleStart : angleEnd)) < 0;
                     bool reversed = (firstReversed || secondReversed);
                     UpdateHookOrientation(rebar, reversed, swapHooks);
                 }

@@ -804,7 +804,7 @@ namespace RebarShapes
 
 						double currVal = par.AsDouble();
 						// окончательное преобразовывание
-						currVal = RebarUtilities.Convert(currVal, 1, "UC_StructureDim");
+						currVal = RebarUtilities.ConvertBack(currVal, 1, "UC_StructureDim");
 
 						prop.SetValue(dimens, currVal, null);
 					}

@@ -299,9 +299,8 @@ namespace SectionFamilies
 											// updated, the symbol is returned unchanged.
 											if (!RebarUtilities.Update || rvtfamilyCompositeLevel.FamilyRvtREX.FamilyREX.IsUpdated)
 											{
-												// This break leaves only the inner loop; the outer
-												// loop keeps scanning, and a later match replaces
-												// familySymbol.
+												// This break leaves the inner loop; the outer loop
+												// stops on the found symbol below.
 												break;
 											}
 											DbParameters dbparams = rexsectionParamDescription.GetDBParams(false, true);
@@ -314,6 +313,10 @@ namespace SectionFamilies
 								}
 							}
 						}
+					}
+					if (familySymbol != null)
+					{
+						break;
 					}
 				}
 			}
@@ -635,7 +638,7 @@ namespace SectionFamilies
 				}
 			}
 			DbParameters dbparams = rexsectionParamDescription.GetDBParams(false, true);
-			rexsectionParamDescription.GetDBParams(true, false);
+			DbParameters dbparams2 = rexsectionParamDescription.GetDBParams(true, false);
 			string text = b.TypeName;
 			// Backslashes and slashes in the type name are replaced with dots before it is used as
 			// the name of the new family.
@@ -655,7 +658,7 @@ namespace SectionFamilies
 				return null;
 			}
 			this.SetSymbolParameters(familySymbol, dbparams);
-			this.RegisterFamilyType(familySymbol, b, dbparams, false);
+			this.RegisterFamilyType(familySymbol, b, dbparams2, false);
 			return familySymbol;
 		}
 	}

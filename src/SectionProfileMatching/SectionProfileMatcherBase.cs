@@ -112,7 +112,8 @@ namespace SectionProfileMatching
                     // A reference outline may be matched by more than one group outline, since
                     // found references are not removed from the search.
                     isfound = MatchProfile(ref profSource, profCmp, transform != null ? false : enableTransform, out trf);
-                    if (transform == null)
+                    // Only a matching outline fixes the transform.
+                    if (transform == null && isfound)
                     {
                         transform = trf;
                     }

@@ -267,11 +267,11 @@ namespace REX.ContentGenerator.Converters
 			desc.StirrupBendDiameter = Math.Min(desc.StirrupBendDiamHook, desc.StirrupBendDiamBar);
 			SetHookLength(steel, diam, desc, false, true, metric, desc.StirrupBendDiamHook, desc.BarDiameter);
 			normDb.SetIsSeismic(1);
-			// The bend diameter is passed as an argument and not read again here, so each seismic
-			// case uses a value captured earlier.
-			SetHookLength(steel, diam, desc, true, true, metric, desc.StirrupBendDiamHook, desc.BarDiameter);
+			// The hook bend diameter is read again under the seismic flag, so each seismic case
+			// takes the norm's seismic value.
+			SetHookLength(steel, diam, desc, true, true, metric, RecalculateDimension(normDb.GetSteelDiam_HookBendDiam(steel, diam), metric), desc.BarDiameter);
 			normDb.SetIsStirrup(0);
-			SetHookLength(steel, diam, desc, true, false, metric, desc.StandardBendDiamHook, desc.BarDiameter);
+			SetHookLength(steel, diam, desc, true, false, metric, RecalculateDimension(normDb.GetSteelDiam_HookBendDiam(steel, diam), metric), desc.BarDiameter);
 			desc.MaxLength = RecalculateDimension(normDb.GetSteelDiam_MaxLength(steel, diam), metric);
 			return desc;
 		}

@@ -56,10 +56,12 @@ namespace REX.ContentGenerator.Converters
 
         /// <summary>
         /// Returns null for a null definition, when no bar type can be found, for Round or Spiral
-        /// without a usable shape, and on any exception.
+        /// without a usable shape, and on any exception; a bar made before the exception is
+        /// deleted again.
         /// </summary>
         public Autodesk.Revit.DB.Structure.Rebar CreateRebar(REXFamilyType_Rebar rebar, Element host)
         {
+            Rebar r = null;
             try
             {
                 if (rebar == null)
@@ -156,7 +158,7 @@ namespace REX.ContentGenerator.Converters
                         rebarLocation = new XYZ(rebarLocation.X - sourceLocation.X, rebarLocation.Y - sourceLocation.Y, rebarLocation.Z - sourceLocation.Z);
                     }
 
-                    Rebar r = Rebar.CreateFromRebarShape(_Settings.RevitDocument, DBShape, DBBarType, host, rebarLocation, new XYZ(basisX[0], basisX[1], basisX[2]), new XYZ(basisY[0], basisY[1], basisY[2]));
+                    r = Rebar.CreateFromRebarShape(_Settings.RevitDocument, DBShape, DBBarType, host, rebarLocation, new XYZ(basisX[0], basisX[1], basisX[2]), new XYZ(basisY[0], basisY[1], basisY[2]));
                     // The document is regenerated before parameters are read or set, so the new
                     // bar's parameters reflect its created geometry.
                     _Settings.RevitDocument.Regenerate();
@@ -237,6 +239,10 @@ namespace REX.ContentGenerator.Converters
             }
             catch 
             {            
+                if (r != null)
+                {
+                    _Settings.RevitDocument.Delete(r.Id);
+                }
             }
             return null;
         }
@@ -879,7 +885,7 @@ namespace REX.ContentGenerator.Converters
                     requiredShape.C = reqs[3];
                     requiredShape.K = reqs[4];
                     requiredShape.H = reqs[5];
-                    requiredShape.E = reqs[6];
+                    requiredShape.D = reqs[6];
                     break;
                 case "7A":
                     _localContour = new List<REXxyz>() { localContour[0], localContour[1], localContour[2], localContour[3] };
@@ -1028,7 +1034,7 @@ namespace REX.ContentGenerator.Converters
                     requiredShape.F = reqs[1];
                     requiredShape.A = reqs[2];
                     requiredShape.E = reqs[3];
-                    requiredShape.G = reqs[4];
+                    requiredShape.J = reqs[4];
                     requiredShape.D = reqs[5];
                     requiredShape.B = reqs[6];
                     break;
@@ -1319,7 +1325,7 @@ namespace REX.ContentGenerator.Converters
                 case "99-4":
                     // Needs B of at least D for a real square root.
                     a = Math.Sqrt(requiredShape.B * requiredShape.B - requiredShape.D * requiredShape.D);
-                    b = existingShape.F - a + requiredShape.C - existingShape.C;
+                    b = a - existingShape.F + requiredShape.C - existingShape.C;
                     c = requiredShape.A - existingShape.A;
                     Vector.x = Math.Max(b, c);
                     break;
@@ -1439,7 +1445,7 @@ namespace REX.ContentGenerator.Converters
                     // This mirrors case a, measured from the other leg. The shortening applies to
                     // index 2 and the rebuilt value goes to index 1.
                     Parameters[2] = Parameters[2] - Math.Cos(angle) * barDiameter;
-                    Parameters[1] = GeneralFunctions.Pitagoras(Parameters[0], Parameters[1]);
+                    Parameters[1] = GeneralFunctions.Pitagoras(Parameters[0], Parameters[2]);
                     z = Math.Atan2(ExistingParams[2], ExistingParams[1]);
                     frontEnd = (Math.PI + z) / 2 - Math.PI / 2;
                     dist = ExistingParams[0] - sh * Math.Tan(frontEnd);

@@ -47,7 +47,7 @@ namespace REX.ContentGenerator.Families
             }
             set
             {
-                Description = value as REXDescription;
+                Description = value;
             }
         }
 

@@ -54,7 +54,7 @@ namespace REX.ContentGenerator.Families
             }
             set
             {
-                Description = value as REXDescription;
+                Description = value;
             }
         }
 

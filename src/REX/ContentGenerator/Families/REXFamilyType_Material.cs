@@ -49,7 +49,7 @@ namespace REX.ContentGenerator.Families
             }
             set
             {
-                Description = value as REXDescription;
+                Description = value;
             }
         }
 

@@ -17,7 +17,7 @@ namespace REX.ContentGenerator.Families
         private REXFamilyType_RebarHook _HookEnd;
 
         private TransformDbl _Trans3D_2D;
-        private TransformDbl _Trans2D_Loc;
+        private TransformDbl _TransLoc_2D;
         private TransformDbl _Trans3D_Loc;
 
         private System.Collections.Generic.List<REXxyz> _Contour3D;
@@ -64,8 +64,8 @@ namespace REX.ContentGenerator.Families
         }
         public TransformDbl TransLoc_2D
         {
-            get { return _Trans2D_Loc; }
-            set { _Trans2D_Loc = value; }
+            get { return _TransLoc_2D; }
+            set { _TransLoc_2D = value; }
         }
         public TransformDbl Trans3D_Loc
         {
@@ -131,7 +131,7 @@ namespace REX.ContentGenerator.Families
             _Shape = new REXFamilyType_RebarShape();
             _BarType = new REXFamilyType_RebarBarType();
             _Trans3D_2D = new REX.Common.Geometry.TransformDbl();
-            _Trans2D_Loc = new REX.Common.Geometry.TransformDbl();
+            _TransLoc_2D = new REX.Common.Geometry.TransformDbl();
             _Trans3D_Loc = new REX.Common.Geometry.TransformDbl();
             _Contour3D = new List<REXxyz>();
             _Contour2D = new List<REXxyz>();

@@ -53,7 +53,7 @@ namespace REX.ContentGenerator.Families
             }
             set
             {
-                Description = value as REXDescription;
+                Description = value;
             }
         }
 

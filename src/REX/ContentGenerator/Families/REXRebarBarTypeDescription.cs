@@ -31,11 +31,7 @@ namespace REX.ContentGenerator.Families
         private REXRebarBarTypeHook _StirrupHook;
         private REXRebarBarTypeHook _BarHookSeismic;
         private REXRebarBarTypeHook _StirrupHookSeismic;
-        /// <summary>
-        /// Backs the PlainBar property. The serialized name list, the database and composite keys
-        /// all use "PlainBar".
-        /// </summary>
-        private bool _PlaneBar;
+        private bool _PlainBar;
 
         #endregion
         #region properties
@@ -123,8 +119,8 @@ namespace REX.ContentGenerator.Families
         }
         public bool PlainBar
         {
-            get { return _PlaneBar; }
-            set { _PlaneBar = value; }
+            get { return _PlainBar; }
+            set { _PlainBar = value; }
         }
 
         #endregion
@@ -245,7 +241,7 @@ namespace REX.ContentGenerator.Families
                 dbdesc.SetParam("db", this.DBName);
                 dbdesc.SetParam("Steel", this._Steel);
                 dbdesc.SetParam("Rebar_size", this._BarSize);
-                dbdesc.SetParam("PlainBar", this._PlaneBar);
+                dbdesc.SetParam("PlainBar", this._PlainBar);
             }
             if (characteristic)
             {

@@ -67,7 +67,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void L1_ListsTheEntriesOfAFamilyInOneOrSeveralDirectories()
+        public void ListsTheEntriesOfAFamilyInOneOrSeveralDirectories()
         {
             WriteMaterials(Path.Combine(Dir("a"), "mat.db"), "NAME='S235' SECOND_NAME='' TYPE='1' E='1' NU='0.3' RO='1'");
             WriteMaterials(Path.Combine(Dir("b"), "mat.db"), "NAME='S235' SECOND_NAME='' TYPE='1' E='2' NU='0.3' RO='1'", "NAME='S355' SECOND_NAME='' TYPE='1' E='2' NU='0.3' RO='1'");
@@ -87,7 +87,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void L2_TurnsADatabaseEntryIntoAFamily()
+        public void TurnsADatabaseEntryIntoAFamily()
         {
             WriteMaterials(Path.Combine(Dir("a"), "mat.db"), "NAME='C30' SECOND_NAME='' TYPE='2' E='3.3e10' NU='0.2' RO='24525'");
             REXDBDescription desc = _Converter.GetDBList(Material("C30"), "mat", Dir("a"), ECategoryType.MATERIAL)[0];
@@ -106,7 +106,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void L3_GivesAllFamiliesOfADatabaseByDirectoryOrByPath()
+        public void GivesAllFamiliesOfADatabaseByDirectoryOrByPath()
         {
             string[] rows = { "NAME='S235' SECOND_NAME='' TYPE='1' E='2.1e11' NU='0.3' RO='1'", "NAME='S355' SECOND_NAME='' TYPE='1' E='2.1e11' NU='0.3' RO='1'" };
             DatabaseFactoryTests.WriteDb(Path.Combine(Dir("a"), "mat.db"), "MATERIALS", DatabaseFactoryTests.MaterialFields + " RE:double", rows[0] + " RE='235e6'", rows[1] + " RE='355e6'");
@@ -124,7 +124,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void L3_GivesTheSavedAccessBackWhenAPathQueryFails()
+        public void GivesTheSavedAccessBackWhenAPathQueryFails()
         {
             WriteMaterials(Path.Combine(Dir("a"), "mats.db"), "NAME='S235' SECOND_NAME='' TYPE='1' E='1' NU='0.3' RO='1'", "NAME='S275' SECOND_NAME='' TYPE='1' E='1' NU='0.3' RO='1'", "NAME='S355' SECOND_NAME='' TYPE='1' E='1' NU='0.3' RO='1'");
             Assert.Null(_Converter.GetFamilies(Path.Combine(Dir("a"), "mats.mdb"), ECategoryType.REBAR_HOOK));
@@ -133,7 +133,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void L4_MakesTemplatesDefaultsAndFamiliesOfAliases()
+        public void MakesTemplatesDefaultsAndFamiliesOfAliases()
         {
             REXFamilyType template = _Converter.GetFamilyTemplate(EElementType.UNKNOWN, EMaterial.WOOD, ECategoryType.MATERIAL);
             Assert.Equal(EMaterial.WOOD, template.Material);
@@ -151,7 +151,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void L5_FindsTheBarTypeOfTheNearestLowerDiameterOfTheSameSteel()
+        public void FindsTheBarTypeOfTheNearestLowerDiameterOfTheSameSteel()
         {
             WriteNorm(Path.Combine(Dir("a"), "norm.db"), 10, 12, 16);
             List<REXFamilyType> types = _Converter.GetFamilies(Dir("a"), "norm", ECategoryType.REBAR_BARTYPE);
@@ -170,7 +170,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void L6_GivesDatabasePropertiesAndLocations()
+        public void GivesDatabasePropertiesAndLocations()
         {
             WriteMaterials(Path.Combine(Dir("a"), "RMAT001.db"), "NAME='A36' SECOND_NAME='' TYPE='1' E='29000' NU='0.3' RO='1'");
             Assert.Equal("kip/in2", _Converter.GetDbProperty(ECategoryType.MATERIAL, Dir("a"), "RMAT001", "UC_Stress"));
@@ -181,7 +181,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void L7_LooksUpSectionsMaterialsAndBarTypesByNameOrAlias()
+        public void LooksUpSectionsMaterialsAndBarTypesByNameOrAlias()
         {
             string user = _Converter.GetUserDatabaseDirectory(ECategoryType.MATERIAL);
             string db = "T" + Guid.NewGuid().ToString("N");
@@ -215,7 +215,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void L7_SeismicHooksTakeTheirOwnBendDiameters()
+        public void SeismicHooksTakeTheirOwnBendDiameters()
         {
             File.WriteAllText(Path.Combine(Dir("a"), "seismic.db"), "<BarNorm IsMetric='1' HookLenMode='1' HookAngles='135'><Steel Name='B500B'>"
                 + "<Diam Name='16' Plain='0' Mass='1.578' Stress='500' Diameter='16' MaxLength='12000' BendDiam='64' HookBendDiam='64' StirrupBendDiam='32' StirrupHookBendDiam='32'"
@@ -226,7 +226,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void L8_DescribesShapesAndHooksByTheirIdentity()
+        public void DescribesShapesAndHooksByTheirIdentity()
         {
             REXFamilyType_RebarShape shape = _Converter.GetFamilyRebarShape("21", true, "barlib7_iso");
             Assert.Equal("barlib7_iso 21", shape.Parameters.GetName());
@@ -237,7 +237,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void L10_MakesRoundAndSpiralBars()
+        public void MakesRoundAndSpiralBars()
         {
             REXFamilyType_RebarBarType bar = new REXFamilyType_RebarBarType();
             bar.Parameters.BarDiameter = 0.01;
@@ -257,7 +257,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void L12_KeepsTheAliasMapsOfFamilies()
+        public void KeepsTheAliasMapsOfFamilies()
         {
             IMapConverter map = _Converter.ContentMapper.Converter;
             REXFamilyType_Material target = Material("S355");
@@ -290,7 +290,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void L13_CloseReleasesTheDatabases()
+        public void CloseReleasesTheDatabases()
         {
             WriteNorm(Path.Combine(Dir("a"), "norm.db"), 10);
             Assert.NotNull(_Converter.GetFamilies(Dir("a"), "norm", ECategoryType.REBAR_BARTYPE));

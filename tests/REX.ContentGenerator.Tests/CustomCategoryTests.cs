@@ -109,7 +109,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void L11_ARegisteredCustomCategoryIsUsedThroughItsName()
+        public void ARegisteredCustomCategoryIsUsedThroughItsName()
         {
             Assert.True(_Converter.RegisterCustomFactory<AnchorFamily, AnchorDescription>("Anchors", _Parameters));
 

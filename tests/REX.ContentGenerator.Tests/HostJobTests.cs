@@ -62,7 +62,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void H1_BuildsOnACommandsDocumentReadsItsElementsAndTellsOfNewOnes()
+        public void BuildsOnACommandsDocumentReadsItsElementsAndTellsOfNewOnes()
         {
             Material.Create(_Doc, "S355");
             RVTFamilyConverter converter = new RVTFamilyConverter(new ExternalCommandData(new UIApplication(new UIDocument(_Doc))), true);
@@ -76,7 +76,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void H2_ReadsElementsBackAsTheirLibraryFamilies()
+        public void ReadsElementsBackAsTheirLibraryFamilies()
         {
             REXFamilyType_Material steel = Steel();
             REXFamilyType_Material material = (REXFamilyType_Material)_Converter.GetFamily(_Converter.GetElement(steel, ECategoryType.MATERIAL));
@@ -95,7 +95,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void H3_FindsOrMakesTheElementOfALibraryFamily()
+        public void FindsOrMakesTheElementOfALibraryFamily()
         {
             REXFamilyType_RebarBarType bar = HostRuleTests.BarType(_Library);
             List<REXFamilyType> families = new List<REXFamilyType>() { Steel(), Profile(), bar, _Library.GetFamilyRebarShape("11", false, "barlib7_iso"),
@@ -115,7 +115,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void H4_PlacesShapeDrivenRoundSpiralAndFreeBars()
+        public void PlacesShapeDrivenRoundSpiralAndFreeBars()
         {
             Rebar l = _Converter.CreateRebar(LBar(LContour()), null);
             Assert.Equal("Standard - 11", _Doc.GetElement(l.GetShapeId()).Name);
@@ -136,7 +136,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void H5_ReadsAPlacedBarBackWithItsLayout()
+        public void ReadsAPlacedBarBackWithItsLayout()
         {
             List<REXxyz> contour = LContour();
             Rebar rebar = _Converter.CreateRebar(LBar(contour), null);
@@ -160,7 +160,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void H6_ConvertsADescriptionBetweenHostAndLibraryUnits()
+        public void ConvertsADescriptionBetweenHostAndLibraryUnits()
         {
             REXRebarBarTypeDescription bar = HostRuleTests.BarType(_Library).Parameters;
             REXRebarBarTypeDescription host = (REXRebarBarTypeDescription)_Converter.Recalculate(bar, false, ECategoryType.REBAR_BARTYPE, true);
@@ -172,7 +172,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void H7_WritesMaterialCharacteristicsIntoThePropertySet()
+        public void WritesMaterialCharacteristicsIntoThePropertySet()
         {
             Element material = _Converter.GetElement(Steel(), ECategoryType.MATERIAL);
             REXMaterialCharacteristics characteristics = new REXMaterialCharacteristics() { E = 2e11, NU = 0.25, RE = 4.5e8 };
@@ -186,7 +186,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void H8_ListsNamesInUseAndChecksSupport()
+        public void ListsNamesInUseAndChecksSupport()
         {
             _Converter.GetElement(Steel(), ECategoryType.MATERIAL);
             Assert.Contains("S355", _Converter.GetExistingNames(Steel(), ECategoryType.MATERIAL, true));
@@ -196,7 +196,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void H9_RegistersACustomCategoryAndMakesItsTypes()
+        public void RegistersACustomCategoryAndMakesItsTypes()
         {
             string parameters = Path.Combine(_Dir, "fields.xml"), templates = Path.Combine(_Dir, "templates.xml");
             File.WriteAllText(parameters, "<Fields><Field name='Name' unit='UC_String' identity='1'/><Field name='Length' unit='UC_Length'/></Fields>");
@@ -217,7 +217,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void H10_MapsADocumentElementToALibraryFamily()
+        public void MapsADocumentElementToALibraryFamily()
         {
             IMapConverter map = _Converter;
             Element stahl = _Doc.GetElement(Material.Create(_Doc, "Stahl"));
@@ -238,7 +238,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void H11_CloseStoresTheCertificationForTheNextConverter()
+        public void CloseStoresTheCertificationForTheNextConverter()
         {
             Element bar = _Converter.GetElement(HostRuleTests.BarType(_Library), ECategoryType.REBAR_BARTYPE);
             Element shape = _Converter.GetElement(_Library.GetFamilyRebarShape("21", false, "barlib7_iso"), ECategoryType.REBAR_SHAPE);

@@ -10,9 +10,9 @@ using Xunit;
 namespace REX.ContentGenerator.Tests
 {
     /// <summary>
-    /// Job L9 and the rules it rests on, against small shape catalogues the tests write. The
-    /// catalogue folder is process-wide, so every test that reads catalogues is in the collection
-    /// "Catalogues", whose classes run one after the other.
+    /// Shape recognition and the rules it rests on, against small shape catalogues the tests write.
+    /// The catalogue folder is process-wide, so every test that reads catalogues is in the
+    /// collection "Catalogues", whose classes run one after the other.
     /// </summary>
     [Collection("Catalogues")]
     public class RebarRecognitionTests : IDisposable
@@ -59,7 +59,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void L9_RecognisesTheCatalogueShapeOfA3DContour()
+        public void RecognisesTheCatalogueShapeOfA3DContour()
         {
             List<REXxyz> contour = new List<REXxyz>() { new REXxyz(1, 2, 3), new REXxyz(1, 2.5, 3), new REXxyz(1, 2.5, 3.3) };
             REXFamilyType_RebarHook none = Hook(EHookAngles.none, EHookOrient.left);
@@ -127,7 +127,7 @@ namespace REX.ContentGenerator.Tests
         }
 
         [Fact]
-        public void L3_ListsACatalogueAsStirrupAndOpenShapesWithDefaultLetters()
+        public void ListsACatalogueAsStirrupAndOpenShapesWithDefaultLetters()
         {
             List<REXFamilyType> shapes = _Converter.GetFamilies(_Dir, "barlib7_iso", ECategoryType.REBAR_SHAPE);
             Assert.Equal(4, shapes.Count);

@@ -91,20 +91,20 @@ namespace RebarHooks
 
             REXFamilyRvtFamily<RebarHookType> rvtFamily = new REXFamilyRvtFamily<RebarHookType>(thisInstance, fam);
 
-            REXFamilyType_RebarHook fam_as_Uzel = fam as REXFamilyType_RebarHook;
+            REXFamilyType_RebarHook fam_as_Hook = fam as REXFamilyType_RebarHook;
             // Only hook families add a composite level, an element and optionally a generated
             // entry. Any other family type leaves the collections unchanged.
-            if (fam_as_Uzel != null)
+            if (fam_as_Hook != null)
             {
                 RVTFamilyCompositeLevel<RebarHookType> comp = new RVTFamilyCompositeLevel<RebarHookType>(Level, "RebarElement", thisInstance.Name, rvtFamily);
 
                 Level.Add(comp);
 
-                AddElement(rvtElement, fam_as_Uzel);
+                AddElement(rvtElement, fam_as_Hook);
 
                 if (IsElementGen)
                 {
-                    AddGen(rvtElement, rvtElement, fam_as_Uzel);
+                    AddGen(rvtElement, rvtElement, fam_as_Hook);
                 }
             }
             return true;
@@ -187,12 +187,12 @@ namespace RebarHooks
             REXRebarHookDescription param;
             // The converted angle is always read from the original description, even when a copy
             // is returned.
-            var param_as_LapSplice = desc as REXRebarHookDescription;
+            var param_as_Hook = desc as REXRebarHookDescription;
             // With isAddNeeded, the caller's description is left unchanged and a copy carries the
             // converted angle. Otherwise the description is converted in place.
             if (isAddNeeded)
             {
-                param = new REXRebarHookDescription(param_as_LapSplice); //создаем дескриптор точно такого же размера и значений
+                param = new REXRebarHookDescription(param_as_Hook); //создаем дескриптор точно такого же размера и значений
             }
             else
             {
@@ -206,11 +206,11 @@ namespace RebarHooks
                 {
                     // to_Normative selects the Ru conversion, and the reverse direction selects
                     // the Eu conversion.
-                    param.AngleValue = ProjectUtilities.ConvertHookAngleRu(param_as_LapSplice.AngleValue, 1, "UC_Angle");
+                    param.AngleValue = ProjectUtilities.ConvertHookAngleRu(param_as_Hook.AngleValue, 1, "UC_Angle");
                 }
                 else
                 {
-                    param.AngleValue = ProjectUtilities.ConvertHookAngleEu(param_as_LapSplice.AngleValue, 1, "UC_Angle");
+                    param.AngleValue = ProjectUtilities.ConvertHookAngleEu(param_as_Hook.AngleValue, 1, "UC_Angle");
                 }
             }
 
@@ -220,24 +220,24 @@ namespace RebarHooks
         //Create
         protected override Element CreateElementInProject(REXFamilyType fam, Element instance)
         {
-            REXFamilyType_RebarHook fam_as_Uzel = fam as REXFamilyType_RebarHook;
-            if (fam_as_Uzel == null)
+            REXFamilyType_RebarHook fam_as_Hook = fam as REXFamilyType_RebarHook;
+            if (fam_as_Hook == null)
                 return null;
 
 
             // The DB parameters are loaded before the name and angle are read from Parameters.
-            fam_as_Uzel.Parameters.GetDBParams(true,false);
+            fam_as_Hook.Parameters.GetDBParams(true,false);
 
-            string hookname = BuildFamilyName(fam_as_Uzel);
+            string hookname = BuildFamilyName(fam_as_Hook);
 
             // The line length factor of 5 is also written by CertValuesWriting, so created and
             // updated hooks share the same drawing size.
-            RebarHookType elem = RebarHookType.Create(ProjectUtilities.GetDocument(), fam_as_Uzel.Parameters.AngleValue, 5); //по стандарту размер чертежа
+            RebarHookType elem = RebarHookType.Create(ProjectUtilities.GetDocument(), fam_as_Hook.Parameters.AngleValue, 5); //по стандарту размер чертежа
             // BuildFamilyName has already passed the name through GetCorrectFamName.
             elem.Name = hookname;
 
             //перезапись семейства
-            CertValuesWriting(fam_as_Uzel.Parameters, elem);
+            CertValuesWriting(fam_as_Hook.Parameters, elem);
 
             return elem;
         }
@@ -270,20 +270,20 @@ namespace RebarHooks
 
                         if (item_as_RVT != null)
                         {
-                            var desc2 = item_as_RVT.FamilyRvtREX.FamilyREX.Description as REXRebarHookDescription;
+                            var itemDesc = item_as_RVT.FamilyRvtREX.FamilyREX.Description as REXRebarHookDescription;
 
                             // An empty TypeName matches any certified family. Otherwise the hash
                             // keys must be equal.
                             if ((fam.TypeName == "") || (item_as_RVT.FamilyRvtREX.FamilyREX.GetHashKey() == fam.GetHashKey()))
                             {
-                                // desc2 is dereferenced without a null check, so each certified
+                                // itemDesc is dereferenced without a null check, so each certified
                                 // entry must carry a hook description.
-                                if (param.Seismic == desc2.Seismic &&
-                                    param.Stirrup == desc2.Stirrup &&
-                                    param.Angle == desc2.Angle)
+                                if (param.Seismic == itemDesc.Seismic &&
+                                    param.Stirrup == itemDesc.Stirrup &&
+                                    param.Angle == itemDesc.Angle)
                                 {
                                 //пока для заведомо табличных классов
-                                    if (param.Angle != EHookAngles.angleUser || (Math.Abs(param.AngleValue - desc2.AngleValue) <= 0.001))
+                                    if (param.Angle != EHookAngles.angleUser || (Math.Abs(param.AngleValue - itemDesc.AngleValue) <= 0.001))
                                     {
                                         var instance = item_as_RVT.FamilyRvtREX.RvtElement as RebarHookType;
 
@@ -332,9 +332,9 @@ namespace RebarHooks
             return null;
         }
 
-        protected override REXFamilyRvtFamily<Element> ToRvtFamily(FamilyCollection Element)
+        protected override REXFamilyRvtFamily<Element> ToRvtFamily(FamilyCollection cl)
         {
-            RVTFamilyCompositeLevel<RebarHookType> elem = Element as RVTFamilyCompositeLevel<RebarHookType>;
+            RVTFamilyCompositeLevel<RebarHookType> elem = cl as RVTFamilyCompositeLevel<RebarHookType>;
             // A level that is not a hook composite makes elem null, so this method must only
             // receive hook composites.
             return new REXFamilyRvtFamily<Element>(elem.FamilyRvtREX.RvtElement, elem.FamilyRvtREX.FamilyREX);
@@ -396,14 +396,13 @@ namespace RebarHooks
             {
                 string ListType = instance.Parameters.Stirrup ? ProjectUtilities.GetLocStr("STIRRUP") : ProjectUtilities.GetLocStr("STANDARD");
 
-                string ListSeo = instance.Parameters.Seismic ? " " + ProjectUtilities.GetLocStr("SEISMIC") : "";
-                string sI = ProjectUtilities.GetLocStr("HOOK");
+                string ListSeismic = instance.Parameters.Seismic ? " " + ProjectUtilities.GetLocStr("SEISMIC") : "";
+                string hook = ProjectUtilities.GetLocStr("HOOK");
                 // AngleValue is in radians and is rounded to whole degrees. For example, 2.356 rad
                 // gives 135 and produces "Standard - 135 deg". The localised HOOK string is never
                 // used.
-                int ind = Convert.ToInt32(Math.Abs(instance.Parameters.AngleValue) * 180 / Math.PI);
-                string Params =  ListType + ListSeo + " - " + ind.ToString() + " deg";
-                FamilyName = Params;
+                int angleDeg = Convert.ToInt32(Math.Abs(instance.Parameters.AngleValue) * 180 / Math.PI);
+                FamilyName = ListType + ListSeismic + " - " + angleDeg.ToString() + " deg";
             }
             FamilyName = GetCorrectFamName(FamilyName);
             return FamilyName;

@@ -368,7 +368,7 @@ namespace RebarHooks
             double paramAngle = REXGeometryRvt.GetParameterDbl(instance, BuiltInParameter.REBAR_HOOK_ANGLE);
 
             param.Multiplier = paramScale;
-            param.Stirrup = isStirrup == 1 ? true : false; 
+            param.Stirrup = isStirrup == 1; 
             param.AngleValue = paramAngle;
             param.Angle = HookAngleConverter.GetAngle(paramAngle);
         }

@@ -492,18 +492,18 @@ namespace RebarBarFamilies
 
                   // Finding diameters
                   REXRebarBarTypeDescription
-                    oDesc2 =
+                    oBarDesc =
                     CreateDescription(iSteel,
                                           iDiam
                                           );
 
-                  oDesc2.DBName =
+                  oBarDesc.DBName =
                     sName;
 
-                  oDesc2.Directory =
+                  oBarDesc.Directory =
                     sDir;
 
-                  oDescr.Add(oDesc2);
+                  oDescr.Add(oBarDesc);
 
                   // Return the first found description unless multi search is on
                   if (!GeneratorUtils.MultiSearch)
@@ -558,27 +558,27 @@ namespace RebarBarFamilies
       EHookAngles eAng =
         CategoryService.ProjectFiles.ToHookAngle(dAngle);
 
-      double dRData =
+      double dBendOffset =
         0;
 
       if (eAng == EHookAngles.angle90)
       {
-        dRData =
+        dBendOffset =
           dBendDiam / 2 + dRebarDiam;
       }
       else if (eAng == EHookAngles.angle135)
       {
-        dRData =
+        dBendOffset =
           dBendDiam / 2 + dRebarDiam;
       }
       else if (eAng == EHookAngles.angle180)
       {
-        dRData =
+        dBendOffset =
           dBendDiam / 2 + dRebarDiam;
       }
 
       return
-        dRealHookLength - dRData;
+        dRealHookLength - dBendOffset;
     }//double
 
     private
@@ -758,7 +758,7 @@ namespace RebarBarFamilies
         int iDiam,
         REXRebarBarTypeDescription
           oBarDesc,
-        bool bESC,
+        bool bSeismic,
         bool bStirrup,
         int nUnit,
         double dBendDiam,
@@ -816,7 +816,7 @@ namespace RebarBarFamilies
         }
 
         oBarDesc.SetHookLength(bStirrup,
-                               bESC,
+                               bSeismic,
                                eConvertedAngle,
                                dHL,
                                bHLTypeRelative
@@ -831,66 +831,66 @@ namespace RebarBarFamilies
     private
       double
       ConvertLength(
-        double dSmallNr,
+        double dValue,
         int nUnit
       )
     {
       if (nUnit == 1)
       {
-        dSmallNr =
+        dValue =
           GeneratorUtils.ConvertUnit(
             "mm",
-            dSmallNr,
+            dValue,
             1.0);
       }
       else
       {
-        dSmallNr =
+        dValue =
           GeneratorUtils.ConvertUnit(
             "in",
-            dSmallNr,
+            dValue,
             1.0);
       }
 
-      return dSmallNr;
+      return dValue;
     }//double ConvertLength
 
     private
       double
       ConvertMass(
-        double dSmallNr,
+        double dValue,
         int nUnit
       )
     {
       // Metric mass and stress are used as read; imperial values are converted from lb/ft and psi.
       if (nUnit == 1)
-        return dSmallNr;
+        return dValue;
 
-      dSmallNr =
+      dValue =
         GeneratorUtils.ConvertUnit(
           "lb/ft",
-          dSmallNr, 1.0);
+          dValue, 1.0);
 
-      return dSmallNr;
+      return dValue;
     }//double ConvertMass
 
     private
       double
       ConvertStress(
-        double dSmallNr,
+        double dValue,
         int nUnit
       )
     {
       if (nUnit == 1)
-        return dSmallNr;
+        return dValue;
 
-      dSmallNr =
+      dValue =
         GeneratorUtils.ConvertUnit(
           "psi",
-          dSmallNr,
+          dValue,
           1.0);
 
-      return dSmallNr;
+      return dValue;
     }//double
   }//class RebarBarFamily
 }//namespace

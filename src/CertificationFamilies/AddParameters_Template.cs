@@ -82,12 +82,12 @@ namespace CertificationFamilies
       DbParameters oContentParams
       )
     {
-      Element oElem1 =
+      Element oPrimaryElem =
         GetPrimaryElement(oElem);
 
       DbParameters oCertificateParams;
 
-      if (certifiedRecords.TryGetValue(oElem1.UniqueId,
+      if (certifiedRecords.TryGetValue(oPrimaryElem.UniqueId,
                          out oCertificateParams)
                          )
       {

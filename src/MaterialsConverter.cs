@@ -304,9 +304,9 @@ internal class MaterialsConverter : DatabaseConverter
         }
     }
 
-    public override void ReadMaterial(REX.ContentGenerator.Families.REXFamilyType type, IDbTableRow collection, string elType)
+    public override void ReadMaterial(REX.ContentGenerator.Families.REXFamilyType type, IDbTableRow row, string elType)
     {
-        var value = collection.FieldByName("TYPE").Value;
+        var value = row.FieldByName("TYPE").Value;
         if (value != null)
         {
             type.Material = ToMaterial(System.Convert.ToInt32(value));

@@ -300,7 +300,7 @@ internal class MaterialsConverter : DatabaseConverter
         dataObject = collection.GetObject("TYPE");
         if (dataObject != null)
         {
-            type.Material = (ToMaterial(dataObject.GetInt()));
+            type.Material = ToMaterial(dataObject.GetInt());
         }
     }
 

@@ -47,9 +47,9 @@ namespace RebarShapes
 			if (fam == null)
 				return false;
 
-			string family_name;
+			string path;
 
-			bool ok = RebarUtilities.IsRebarShape(fam.Parameters.Code, fam.Parameters.DBName, out family_name);
+			bool ok = RebarUtilities.IsRebarShape(fam.Parameters.Code, fam.Parameters.DBName, out path);
 
 			return ok;
 		}
@@ -119,9 +119,9 @@ namespace RebarShapes
 		public override bool AddElement2FamList(Element _element, REXFamilyType _FamType, bool _DeepUpd)
 		{
 
-			RebarShape sketch = _element as RebarShape;
+			RebarShape rebar_shape = _element as RebarShape;
 
-			if (sketch == null)
+			if (rebar_shape == null)
 				return false;
 
 			// A null type is treated as uncertified; only a REXFamilyType_RebarShape is added to
@@ -130,15 +130,15 @@ namespace RebarShapes
 
 			CertificationNode familyList = GetCertificationNode(certif);
 
-			REXFamilyRvtFamily<RebarShape> fam_rvt = new REXFamilyRvtFamily<RebarShape>(sketch, _FamType);
+			REXFamilyRvtFamily<RebarShape> fam_rvt = new REXFamilyRvtFamily<RebarShape>(rebar_shape, _FamType);
 
 			REXFamilyType_RebarShape fam_shape = _FamType as REXFamilyType_RebarShape;
 
 			if (fam_shape != null) // certified
 			{
-				RVTFamilyCompositeLevel<RebarShape> vec = new RVTFamilyCompositeLevel<RebarShape>(familyList, "RebarElement", _element.Name, fam_rvt);
+				RVTFamilyCompositeLevel<RebarShape> family = new RVTFamilyCompositeLevel<RebarShape>(familyList, "RebarElement", _element.Name, fam_rvt);
 
-				familyList.Add(vec);
+				familyList.Add(family);
 
 				RegisterCertifiedElement(_element, fam_shape);
 
@@ -221,13 +221,13 @@ namespace RebarShapes
 		/// </summary>
 		public override REXDescription Recalculate(REXDescription _desc, bool fromREXtoREVIT, ECategoryType category, bool clone)
 		{
-			REXRebarShapeDescription currPar, vecPar = _desc as REXRebarShapeDescription;
+			REXRebarShapeDescription currPar, sourcePar = _desc as REXRebarShapeDescription;
 
 			// With clone the input is left untouched and a copy receives the converted values;
-			// without it the values are converted in place, because currPar and vecPar are the
+			// without it the values are converted in place, because currPar and sourcePar are the
 			// same object.
 			if (clone)
-				currPar = new REXRebarShapeDescription(vecPar);
+				currPar = new REXRebarShapeDescription(sourcePar);
 			else
 				currPar = _desc as REXRebarShapeDescription;
 
@@ -243,7 +243,7 @@ namespace RebarShapes
 						// Each dimension is read from the source by property name and passed
 						// through the unit conversion for structural dimensions, Convert toward
 						// Revit and ConvertBack the other way.
-						double currVal = (double)vecPar.Dimensions.GetValue(prop.Name);
+						double currVal = (double)sourcePar.Dimensions.GetValue(prop.Name);
 						// окончательное преобразовывание
 						currVal = RebarUtilities.Convert(currVal, 1, "UC_StructureDim");
 
@@ -257,7 +257,7 @@ namespace RebarShapes
 					{
 						PropertyInfo prop = cp as PropertyInfo;
 
-						double currVal = (double)vecPar.Dimensions.GetValue(prop.Name);
+						double currVal = (double)sourcePar.Dimensions.GetValue(prop.Name);
 						// окончательное преобразовывание
 						currVal = RebarUtilities.ConvertBack(currVal, 1, "UC_StructureDim");
 
@@ -517,13 +517,13 @@ namespace RebarShapes
 		{
 			// The result selects which hook index is treated as the start and whether orientation
 			// is inverted.
-			bool rvt2010 = IsStandardBarCode(desc.DBName, desc.Code);
+			bool exchangeHookDimensions = IsStandardBarCode(desc.DBName, desc.Code);
 
 			desc.Stirrup = rshape.RebarStyle == RebarStyle.StirrupTie;
 
 			int angle;
 
-			if (rvt2010)
+			if (exchangeHookDimensions)
 			{
 				// For codes listed in IsStandardBarCode the model's hook index 1 is read as the
 				// start and index 0 as the end, and the Revit orientation is inverted (Right
@@ -539,9 +539,9 @@ namespace RebarShapes
 			}
 			else
 			{
-				// Inside this branch rvt2010 is always false, so the extra condition has no
+				// Inside this branch exchangeHookDimensions is always false, so the extra condition has no
 				// effect; index 0 is the start and orientations map directly.
-				desc.HookOrientStart = rshape.GetHookOrientation(0) == RebarHookOrientation.Left && !rvt2010 ? EHookOrient.left : EHookOrient.right;
+				desc.HookOrientStart = rshape.GetHookOrientation(0) == RebarHookOrientation.Left && !exchangeHookDimensions ? EHookOrient.left : EHookOrient.right;
 				desc.HookOrientEnd = rshape.GetHookOrientation(1) == RebarHookOrientation.Left ? EHookOrient.left : EHookOrient.right;
 
 				angle = rshape.GetHookAngle(0);
@@ -553,14 +553,14 @@ namespace RebarShapes
 
 		private RebarShape CreateRebarShape(REXRebarShapeDescription desc, RebarShape rshape, Document rvtDoc)
 		{
-			bool rvt2010 = IsStandardBarCode(desc.DBName, desc.Code);
+			bool exchangeHookDimensions = IsStandardBarCode(desc.DBName, desc.Code);
 
 			RebarStyle style = desc.Stirrup ? RebarStyle.StirrupTie : RebarStyle.Standard;
 
 			RebarHookOrientation hookStart, hookEnd;
 			int hookStArg, hookEnArg;
 
-			if (rvt2010)
+			if (exchangeHookDimensions)
 			{
 				// Mirror of the read in UpdateREXParameters for standard codes: start and end are
 				// swapped and orientation inverted, so the Revit start hook takes the
@@ -582,9 +582,9 @@ namespace RebarShapes
 			RebarShapeMultiplanarDefinition shapeMultDef = rshape.GetMultiplanarDefinition();
 			StirrupTieAttachmentType attachment = StirrupTieAttachmentType.InteriorFace;
 			// HigherEnd of the template shape is passed on unchanged as the last Create argument.
-			int topCover = rshape.HigherEnd;
+			int higherEnd = rshape.HigherEnd;
 
-			return RebarShape.Create(rvtDoc, shapeDef, shapeMultDef, style, attachment, hookStArg, hookStart, hookEnArg, hookEnd, topCover);
+			return RebarShape.Create(rvtDoc, shapeDef, shapeMultDef, style, attachment, hookStArg, hookStart, hookEnArg, hookEnd, higherEnd);
 		}
 
 		/// <summary>
@@ -627,9 +627,9 @@ namespace RebarShapes
 			return 0;
 		}
 
-		private RebarHookType CreateRebarHook(EHookAngles type, bool stirrup, bool seismic)
+		private RebarHookType CreateRebarHook(EHookAngles angle, bool stirrup, bool seismic)
 		{
-			switch (type)
+			switch (angle)
 			{
 				case EHookAngles.none:
 				case EHookAngles.angleUser:
@@ -638,7 +638,7 @@ namespace RebarShapes
 
 			REXFamilyType_RebarHook hook = new REXFamilyType_RebarHook();
 
-			hook.Parameters.Angle = type;
+			hook.Parameters.Angle = angle;
 			hook.Parameters.Multiplier = 1;
 			hook.Parameters.Seismic = seismic;
 			hook.Parameters.Stirrup = stirrup;
@@ -701,7 +701,7 @@ namespace RebarShapes
 
 			RebarShape rshape = null;
 
-			string path = BuildFamilyName(_type);
+			string familyName = BuildFamilyName(_type);
 
 			// A hook type is created only when no hook length is given. For none and angleUser
 			// CreateRebarHook returns null without creating anything, and the returned hook is not
@@ -717,34 +717,34 @@ namespace RebarShapes
 			if (createNew)
 			{
 				// поиск подходящего RebarShape
-				string stamp;
+				string path;
 
-				if (RebarUtilities.IsRebarShape(_type.Parameters.Code, _type.Parameters.DBName, out stamp))
+				if (RebarUtilities.IsRebarShape(_type.Parameters.Code, _type.Parameters.DBName, out path))
 				{
 					Family fam = null; // rfa family
 
 					// An empty name cannot be matched after loading, so nothing is created.
-					if (path == "")
+					if (familyName == "")
 						return null;
 					// now file name is internal type name
-					string need2Find = RebarUtilities.GetTempFolder();
+					string tempPath = RebarUtilities.GetTempFolder();
 
-					need2Find += "\\" + path + ".rfa"; // Family
+					tempPath += "\\" + familyName + ".rfa"; // Family
 
 					// The shape family is copied into the temp folder under the built type name,
 					// so after loading, the loaded shape can be located by comparing its name with
-					// path. An existing file of that name is overwritten.
-					File.Copy(stamp, need2Find, true);
+					// familyName. An existing file of that name is overwritten.
+					File.Copy(path, tempPath, true);
 
-					CategoryService.ProjectFiles.FixBadLines(need2Find, true);
+					CategoryService.ProjectFiles.FixBadLines(tempPath, true);
 
-					stamp = need2Find;
+					path = tempPath;
 
-					if (RebarUtilities.GetDocument().LoadFamily(stamp, out fam))
+					if (RebarUtilities.GetDocument().LoadFamily(path, out fam))
 					{
 						foreach (RebarShape famRsh in RebarUtilities.GetDocument().RebarShapes)
 						{
-							if (((Element)famRsh).Name == path)
+							if (((Element)famRsh).Name == familyName)
 							{
 								rshape = famRsh;
 								break;
@@ -772,7 +772,7 @@ namespace RebarShapes
 				if (rshpCreate != null)
 				{
 					// fill the parameter list
-					rshpCreate.Name = path;
+					rshpCreate.Name = familyName;
 
 					UpdateParameters(_type.Parameters.Dimensions, rshpCreate);
 
@@ -814,7 +814,7 @@ namespace RebarShapes
 
 		protected String BuildFamilyName(REXFamilyType_RebarShape _type)
 		{
-			String path = _type.FamilyName;
+			String familyName = _type.FamilyName;
 
 			if (_type.FamilyName == "")
 			{
@@ -822,43 +822,43 @@ namespace RebarShapes
 				// "barlib7_bs" it is "bs-". With no underscore, or one only at index 0, no prefix
 				// is added.
 				int nPos = _type.Parameters.DBName.LastIndexOf("_");
-				String vecPref = "";
+				String prefix = "";
 
 				if (nPos > 0)
 				{
-					vecPref = _type.Parameters.DBName.Substring(nPos + 1) + "-";
+					prefix = _type.Parameters.DBName.Substring(nPos + 1) + "-";
 				}
 
 				String sType = _type.Parameters.Stirrup ? RebarUtilities.GetClearREXSubstring("STIRRUP") : RebarUtilities.GetClearREXSubstring("STANDARD");
-				String ho = _type.Parameters.HookOrientStart == EHookOrient.left ? "L" : "R";
+				String hookOrient = _type.Parameters.HookOrientStart == EHookOrient.left ? "L" : "R";
 
 				String s_end, s_start;
 
-				int n = GetHookAngles(_type.Parameters.HookStart); s_start = n.ToString();
+				int angle = GetHookAngles(_type.Parameters.HookStart); s_start = angle.ToString();
 
 				if (_type.Parameters.HookStart != EHookAngles.none)
 				{
-					s_start += "x" + ho;
+					s_start += "x" + hookOrient;
 				}
 
-				ho = _type.Parameters.HookOrientEnd == EHookOrient.left ? "L" : "R";
-				n = GetHookAngles(_type.Parameters.HookEnd); s_end = n.ToString();
+				hookOrient = _type.Parameters.HookOrientEnd == EHookOrient.left ? "L" : "R";
+				angle = GetHookAngles(_type.Parameters.HookEnd); s_end = angle.ToString();
 
 				if (_type.Parameters.HookEnd != EHookAngles.none)
 				{
-					s_end += "x" + ho;
+					s_end += "x" + hookOrient;
 				}
 
 				// закончено
-				string _path = vecPref + sType + " - " + s_start + " - " + s_end + " - " + _type.Parameters.Code;
+				string _path = prefix + sType + " - " + s_start + " - " + s_end + " - " + _type.Parameters.Code;
 
-				path = _path;
+				familyName = _path;
 			}
 
 			// ограничение сверху на 80 символов имени
-			path = FixNameCharCountTo80(path);
+			familyName = FixNameCharCountTo80(familyName);
 
-			return path;
+			return familyName;
 		}
 
 		#endregion

@@ -49,9 +49,7 @@ namespace RebarShapes
 
 			string path;
 
-			bool ok = RebarUtilities.IsRebarShape(fam.Parameters.Code, fam.Parameters.DBName, out path);
-
-			return ok;
+			return RebarUtilities.IsRebarShape(fam.Parameters.Code, fam.Parameters.DBName, out path);
 		}
 
 		/// <summary>
@@ -340,9 +338,7 @@ namespace RebarShapes
 			if (rebarshape == null)
 				return null;
 
-			Element el = CreateRebarShapeREVIT(rebarshape);
-
-			return el;
+			return CreateRebarShapeREVIT(rebarshape);
 		}
 
 		protected override Boolean IfNameExist(String _Name)
@@ -356,7 +352,7 @@ namespace RebarShapes
 
 					if (fam != null)
 					{
-						if (((Element)fam.FamilyRvtREX.RvtElement).Name == _Name)
+						if (fam.FamilyRvtREX.RvtElement.Name == _Name)
 							return true;
 					}
 				}
@@ -387,7 +383,7 @@ namespace RebarShapes
 		{
 			RVTFamilyCompositeLevel<RebarShape> fam = _fam as RVTFamilyCompositeLevel<RebarShape>;
 
-			return new REXFamilyRvtFamily<Element>((Element)fam.FamilyRvtREX.RvtElement, fam.FamilyRvtREX.FamilyREX);
+			return new REXFamilyRvtFamily<Element>(fam.FamilyRvtREX.RvtElement, fam.FamilyRvtREX.FamilyREX);
 		}
 
 		protected override String GetParameterName()
@@ -645,9 +641,7 @@ namespace RebarShapes
 
 			Element el = m_FactoryHook.CreateElement(hook, ECategoryType.REBAR_HOOK, true);
 
-			RebarHookType rhook = el as RebarHookType;
-
-			return rhook;
+			return el as RebarHookType;
 		}
 
 		#endregion
@@ -677,9 +671,7 @@ namespace RebarShapes
 							// regardless of hooks or stirrup style.
 							if (des.DBName == f_des.DBName && des.Code == f_des.Code)
 							{
-								RebarShape rshp = family.FamilyRvtREX.RvtElement;
-
-								return rshp;
+								return family.FamilyRvtREX.RvtElement;
 							}
 						}
 					}
@@ -744,7 +736,7 @@ namespace RebarShapes
 					{
 						foreach (RebarShape famRsh in RebarUtilities.GetDocument().RebarShapes)
 						{
-							if (((Element)famRsh).Name == familyName)
+							if (famRsh.Name == familyName)
 							{
 								rshape = famRsh;
 								break;
@@ -850,9 +842,7 @@ namespace RebarShapes
 				}
 
 				// закончено
-				string _path = prefix + sType + " - " + s_start + " - " + s_end + " - " + _type.Parameters.Code;
-
-				familyName = _path;
+				familyName = prefix + sType + " - " + s_start + " - " + s_end + " - " + _type.Parameters.Code;
 			}
 
 			// ограничение сверху на 80 символов имени

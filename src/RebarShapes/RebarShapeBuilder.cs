@@ -189,7 +189,7 @@ namespace RebarShapes
                     p1 = points[i];
                     p2 = points[i + 1];
                     p3 = points[i + 2];
-                    if (REXGeometry.IsPointOnLine(p1.getDblArray(), p2.getDblArray(), p3.getDblArray()) == false)
+                    if (!REXGeometry.IsPointOnLine(p1.getDblArray(), p2.getDblArray(), p3.getDblArray()))
                     {
                         found = true;
                         break;
@@ -279,7 +279,7 @@ namespace RebarShapes
                     p1 = points[i];
                     p2 = points[i + 1];
                     p3 = points[i + 2];
-                    if (REXGeometry.IsPointOnLine(p1.getDblArray(), p2.getDblArray(), p3.getDblArray()) == false)
+                    if (!REXGeometry.IsPointOnLine(p1.getDblArray(), p2.getDblArray(), p3.getDblArray()))
                     {
                         found = true;
                         break;
@@ -506,8 +506,7 @@ namespace RebarShapes
             }
             if (result > 0)
             {
-                int currentBar = barId;
-                editor.Open(currentBar, 1);
+                editor.Open(barId, 1);
                 // Bit 1 of the status from the last successful shape call is read as "the matched
                 // shape runs from the other end", which swaps start and end hooks below.
                 bool swapHooks = (status & 1) != 0;
@@ -573,19 +572,16 @@ namespace RebarShapes
                     UpdateHookOrientation(rebar, true);
                 }
                 attribute = data.GetAttribute("RBCR_ATT_BAR_TEMPLATE_LCS", LastIndex);
-                object matrixValue = attribute.GetMatrix3dValue("RBCR_PAR_MATRIX", LastIndex);
-                Array matrix = matrixValue as Array;
+                Array matrix = attribute.GetMatrix3dValue("RBCR_PAR_MATRIX", LastIndex) as Array;
                 // The template matrix rows give the local X and Y axes. Z is rebuilt as their
                 // cross product, and the translation column is scaled back from database units.
                 rebar.TransLoc_2D.BasisX = new double[] { Convert.ToDouble(matrix.GetValue(0, 0)), Convert.ToDouble(matrix.GetValue(0, 1)), Convert.ToDouble(matrix.GetValue(0, 2)) };
                 rebar.TransLoc_2D.BasisY = new double[] { Convert.ToDouble(matrix.GetValue(1, 0)), Convert.ToDouble(matrix.GetValue(1, 1)), Convert.ToDouble(matrix.GetValue(1, 2)) };
                 rebar.TransLoc_2D.BasisZ = REXGeometry.CrossProduct(rebar.TransLoc_2D.BasisX, rebar.TransLoc_2D.BasisY);
                 rebar.TransLoc_2D.Origin = new double[] { (Convert.ToDouble(matrix.GetValue(0, 3)) / unitFactor), (Convert.ToDouble(matrix.GetValue(1, 3)) / unitFactor), (Convert.ToDouble(matrix.GetValue(2, 3)) / unitFactor) };
-                object originValue = attribute.GetPoint3dValue("RBCR_PAR_ORIGIN", LastIndex);
-                Array originArray = originValue as Array;
+                Array originArray = attribute.GetPoint3dValue("RBCR_PAR_ORIGIN", LastIndex) as Array;
                 rebar.Origin = new REXxyz(Convert.ToDouble(originArray.GetValue(0)) / unitFactor, Convert.ToDouble(originArray.GetValue(1)) / unitFactor, Convert.ToDouble(originArray.GetValue(2)) / unitFactor);
-                object vectorValue = attribute.GetPoint3dValue("RBCR_PAR_X_VECTOR", LastIndex);
-                Array vectorArray = vectorValue as Array;
+                Array vectorArray = attribute.GetPoint3dValue("RBCR_PAR_X_VECTOR", LastIndex) as Array;
                 // The X vector is a direction, so it is not divided by the unit factor.
                 rebar.Vector = new REXxyz(Convert.ToDouble(vectorArray.GetValue(0)), Convert.ToDouble(vectorArray.GetValue(1)), Convert.ToDouble(vectorArray.GetValue(2)));
                 int paramCount = data.GetAttributeNumber("RBCR_ATT_BAR_TEMPLATE_PARAM");
@@ -678,7 +674,7 @@ namespace RebarShapes
             // the shape angles are then refreshed from the swapped hooks.
             if (swap)
             {
-                if (reverse == true)
+                if (reverse)
                 {
                     rebar.HookStart.Parameters.ReverseOrient();
                     rebar.HookEnd.Parameters.ReverseOrient();
@@ -693,7 +689,7 @@ namespace RebarShapes
             }
             else
             {
-                if (reverse == true)
+                if (reverse)
                 {
                     rebar.HookStart.Parameters.ReverseOrient();
                     rebar.HookEnd.Parameters.ReverseOrient();

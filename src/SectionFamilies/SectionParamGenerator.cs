@@ -45,9 +45,9 @@ namespace SectionFamilies
 			}
 		}
 
-		public override bool IsValidFamilyType(REXFamilyType b, ECategoryType d)
+		public override bool IsValidFamilyType(REXFamilyType fam, ECategoryType category)
 		{
-			REXFamilyType_ParamSection rexfamilyType_ParamSection = b as REXFamilyType_ParamSection;
+			REXFamilyType_ParamSection rexfamilyType_ParamSection = fam as REXFamilyType_ParamSection;
 			if (rexfamilyType_ParamSection == null)
 			{
 				return false;
@@ -55,31 +55,31 @@ namespace SectionFamilies
 			string materialKey;
 			string applicationID;
 			string additionalID;
-			bool flag = RebarUtilities.TryGetFamilyKeys(b.ElementType, b.Material, rexfamilyType_ParamSection.Parameters.SectionType, rexfamilyType_ParamSection.Parameters.Tapered, rexfamilyType_ParamSection.Parameters.IsTurned, out materialKey, out applicationID, out additionalID);
+			bool flag = RebarUtilities.TryGetFamilyKeys(fam.ElementType, fam.Material, rexfamilyType_ParamSection.Parameters.SectionType, rexfamilyType_ParamSection.Parameters.Tapered, rexfamilyType_ParamSection.Parameters.IsTurned, out materialKey, out applicationID, out additionalID);
 			return flag;
 		}
 
 		/// <summary>
 		/// A family counts as a template only when it has more than one instance.
 		/// </summary>
-		protected override bool HasValidInstanceCount(REXFamilyType b)
+		protected override bool HasValidInstanceCount(REXFamilyType fam)
 		{
-			return b.InstanceCount > 1;
+			return fam.InstanceCount > 1;
 		}
 
-		public override void ApplyParameters(Element b, Element d, REXFamilyType h)
+		public override void ApplyParameters(Element el, Element el2, REXFamilyType fam)
 		{
-			FamilyInstance familyInstance = b as FamilyInstance;
+			FamilyInstance familyInstance = el as FamilyInstance;
 			// Non-instance elements get parameters only when the type is certified.
-			if (familyInstance != null || h.Certified)
+			if (familyInstance != null || fam.Certified)
 			{
-				base.ApplyParameters(b, d, h);
+				base.ApplyParameters(el, el2, fam);
 			}
 		}
 
-		protected override string BuildTypeName(REXFamilyType b)
+		protected override string BuildTypeName(REXFamilyType obj)
 		{
-			REXFamilyType_ParamSection rexfamilyType_ParamSection = b as REXFamilyType_ParamSection;
+			REXFamilyType_ParamSection rexfamilyType_ParamSection = obj as REXFamilyType_ParamSection;
 			if (rexfamilyType_ParamSection == null)
 			{
 				return "";
@@ -104,25 +104,25 @@ namespace SectionFamilies
 		/// Builds the description from stored parameters. Returns null when there is no signature
 		/// or the signature is not SECTION_PARAM. For UNKNOWN shapes it also restores the contour.
 		/// </summary>
-		protected override REXDescription GetCertifiedDescription(DbParameters b, Element d)
+		protected override REXDescription GetCertifiedDescription(DbParameters source, Element el)
 		{
-			object obj = b.GetValue("signature");
+			object obj = source.GetValue("signature");
 			if (obj != null)
 			{
 				int num = Convert.ToInt32(obj);
 				ECategoryType typeCategory = CategoryService.ProjectFiles.GetCategoryFromSignature(num);
 				if (typeCategory == ECategoryType.SECTION_PARAM)
 				{
-					REXSectionParamDescription rexsectionParamDescription = REXSectionParamDescription.FromDbParameters(b);
+					REXSectionParamDescription rexsectionParamDescription = REXSectionParamDescription.FromDbParameters(source);
 					if (rexsectionParamDescription.SectionType == ESectionType.UNKNOWN)
 					{
-						string text = b.GetString("REX.Content.Contour");
+						string text = source.GetString("REX.Content.Contour");
 						// With no stored contour, the contour is taken from the element geometry.
 						// If analysis gives nothing, Contour stays unset.
 						if (string.IsNullOrEmpty(text))
 						{
 							REXAnalizeType type = REXAnalizeType.DEFAULT;
-							REXElement rexelement = this.AnalyseElement.GetElem(d, type);
+							REXElement rexelement = this.AnalyseElement.GetElem(el, type);
 							if (rexelement != null)
 							{
 								rexsectionParamDescription.Contour = new Contour_Compound2D(((REXSectionParams)rexelement.sectionBase).Contour);
@@ -154,13 +154,13 @@ namespace SectionFamilies
 		/// recognised or simplified, then the database profile. Returns null for null input and for
 		/// elements that are not FamilyInstance.
 		/// </summary>
-		protected override REXDescription GetUnCertifiedDescription(Element b)
+		protected override REXDescription GetUnCertifiedDescription(Element el)
 		{
-			if (b != null)
+			if (el != null)
 			{
-				EMaterial material = base.GetMaterial(b);
-				Element element = b;
-				FamilyInstance familyInstance = b as FamilyInstance;
+				EMaterial material = base.GetMaterial(el);
+				Element element = el;
+				FamilyInstance familyInstance = el as FamilyInstance;
 				REXSectionParamDescription rexsectionParamDescription = null;
 				if (familyInstance != null)
 				{
@@ -183,7 +183,7 @@ namespace SectionFamilies
 					REXElement rexelement = this.AnalyseElement.GetElem(element, type, true);
 					if (rexelement != null)
 					{
-						rexsectionParamDescription = new REXSectionParamDescription((REXSectionParams)rexelement.sectionBase, base.GetMaterial(b), CategoryService.ProjectFiles.GetElementType(b.Category));
+						rexsectionParamDescription = new REXSectionParamDescription((REXSectionParams)rexelement.sectionBase, base.GetMaterial(el), CategoryService.ProjectFiles.GetElementType(el.Category));
 						if (rexsectionParamDescription.SectionType != ESectionType.UNKNOWN)
 						{
 							return rexsectionParamDescription;
@@ -200,7 +200,7 @@ namespace SectionFamilies
 								// wrapped as is. Its SectionType may stay UNKNOWN, which leads to
 								// the database fallback.
 								REXCompoundSectionProfile rexcompoundSectionProfile = this.ProfileBuilder.SimplifyProfile(array[0]);
-								rexsectionParamDescription = new REXSectionParamDescription(rexcompoundSectionProfile, base.GetMaterial(b), CategoryService.ProjectFiles.GetElementType(b.Category));
+								rexsectionParamDescription = new REXSectionParamDescription(rexcompoundSectionProfile, base.GetMaterial(el), CategoryService.ProjectFiles.GetElementType(el.Category));
 							}
 						}
 					}
@@ -210,7 +210,7 @@ namespace SectionFamilies
 						if (rexsectionParamDescription2 != null)
 						{
 							// Database values come in internal units, so they are converted from
-							// units in place (l false) before returning.
+							// units in place (create_new false) before returning.
 							this.Recalculate(rexsectionParamDescription2, false, ECategoryType.SECTION_PARAM, false);
 							return rexsectionParamDescription2;
 						}
@@ -226,30 +226,30 @@ namespace SectionFamilies
 		/// shape is UNKNOWN, the type name and family are reset and a matching or contour-built
 		/// family is used.
 		/// </summary>
-		protected override Element CreateElementInProject(REXFamilyType b, Element d)
+		protected override Element CreateElementInProject(REXFamilyType obj, Element pattern)
 		{
-			REXFamilyType_ParamSection rexfamilyType_ParamSection = b as REXFamilyType_ParamSection;
+			REXFamilyType_ParamSection rexfamilyType_ParamSection = obj as REXFamilyType_ParamSection;
 			Element element = null;
 			if (rexfamilyType_ParamSection.Parameters.SectionType != ESectionType.UNKNOWN)
 			{
-				element = this.CreateSectionSymbol(rexfamilyType_ParamSection, d);
+				element = this.CreateSectionSymbol(rexfamilyType_ParamSection, pattern);
 			}
 			if (element == null)
 			{
 				// An empty FamilyName makes FindElementInProject ignore family names.
-				b.FamilyName = "";
-				b.TypeName = b.DefaultTypeName;
-				element = this.FindElementInProject(b);
+				obj.FamilyName = "";
+				obj.TypeName = obj.DefaultTypeName;
+				element = this.FindElementInProject(obj);
 				if (element == null)
 				{
-					element = this.CreateFamilySymbol(b);
+					element = this.CreateFamilySymbol(obj);
 				}
 			}
 			if (element != null)
 			{
 				FamilySymbol familySymbol = element as FamilySymbol;
-				this.SetSymbolMaterial(familySymbol, b.Material);
-				b.IsUpdated = true;
+				this.SetSymbolMaterial(familySymbol, obj.Material);
+				obj.IsUpdated = true;
 			}
 			return element;
 		}
@@ -259,10 +259,10 @@ namespace SectionFamilies
 		/// set), material, language and key. In update mode it also writes the new parameters once
 		/// and marks the entry updated.
 		/// </summary>
-		protected override Element FindElementInProject(REXFamilyType b)
+		protected override Element FindElementInProject(REXFamilyType obj)
 		{
-			CertificationNode familyNodes = this.GetFamilyNodes(b.ElementType, ECategoryType.SECTION_PARAM);
-			REXSectionParamDescription rexsectionParamDescription = b.Description as REXSectionParamDescription;
+			CertificationNode familyNodes = this.GetFamilyNodes(obj.ElementType, ECategoryType.SECTION_PARAM);
+			REXSectionParamDescription rexsectionParamDescription = obj.Description as REXSectionParamDescription;
 			FamilySymbol familySymbol = null;
 			if (rexsectionParamDescription != null)
 			{
@@ -281,19 +281,19 @@ namespace SectionFamilies
 							{
 								throw new ExceptionContentGenerator(typeof(REXSectionParamDescription));
 							}
-							if (rexsectionParamDescription2.SectionType == rexsectionParamDescription.SectionType && rexsectionParamDescription2.Tapered == rexsectionParamDescription.Tapered && rexsectionParamDescription2.IsTurned == rexsectionParamDescription.IsTurned && (b.FamilyName == "" || b.GetFamilyName() == rvtfamilyCompositeLevel.FamilyRvtREX.RvtElement.Family.Name))
+							if (rexsectionParamDescription2.SectionType == rexsectionParamDescription.SectionType && rexsectionParamDescription2.Tapered == rexsectionParamDescription.Tapered && rexsectionParamDescription2.IsTurned == rexsectionParamDescription.IsTurned && (obj.FamilyName == "" || obj.GetFamilyName() == rvtfamilyCompositeLevel.FamilyRvtREX.RvtElement.Family.Name))
 							{
-								if (rvtfamilyCompositeLevel.FamilyRvtREX.FamilyREX.Material == b.Material)
+								if (rvtfamilyCompositeLevel.FamilyRvtREX.FamilyREX.Material == obj.Material)
 								{
-									if (RebarUtilities.IgnoreFamilyNameLanguage || b.Language == rvtfamilyCompositeLevel.FamilyRvtREX.FamilyREX.Language)
+									if (RebarUtilities.IgnoreFamilyNameLanguage || obj.Language == rvtfamilyCompositeLevel.FamilyRvtREX.FamilyREX.Language)
 									{
-										if (rvtfamilyCompositeLevel.FamilyRvtREX.FamilyREX.GetKey() == b.GetKey())
+										if (rvtfamilyCompositeLevel.FamilyRvtREX.FamilyREX.GetKey() == obj.GetKey())
 										{
 											Element rvtElement = rvtfamilyCompositeLevel.FamilyRvtREX.RvtElement;
 											// The language is taken from the matched entry so
 											// that, when language is ignored, later names follow
 											// the found family.
-											b.Language = rvtfamilyCompositeLevel.FamilyRvtREX.FamilyREX.Language;
+											obj.Language = rvtfamilyCompositeLevel.FamilyRvtREX.FamilyREX.Language;
 											familySymbol = (FamilySymbol)rvtElement;
 											// Outside update mode, or once the entry has been
 											// updated, the symbol is returned unchanged.
@@ -327,9 +327,9 @@ namespace SectionFamilies
 		/// Template lookup leaves out IsTurned and the key, and requires more than one instance
 		/// through HasValidInstanceCount.
 		/// </summary>
-		protected override Element FindTemplateInProject(REXFamilyType b)
+		protected override Element FindTemplateInProject(REXFamilyType obj)
 		{
-			REXFamilyType_ParamSection rexfamilyType_ParamSection = b as REXFamilyType_ParamSection;
+			REXFamilyType_ParamSection rexfamilyType_ParamSection = obj as REXFamilyType_ParamSection;
 			Element result;
 			if (rexfamilyType_ParamSection == null)
 			{
@@ -337,7 +337,7 @@ namespace SectionFamilies
 			}
 			else
 			{
-				CertificationNode familyNodes = this.GetFamilyNodes(b.ElementType, ECategoryType.SECTION_PARAM);
+				CertificationNode familyNodes = this.GetFamilyNodes(obj.ElementType, ECategoryType.SECTION_PARAM);
 				foreach (CertificationNode familyNode in familyNodes)
 				{
 					foreach (CertificationNode childNode in familyNode)
@@ -346,8 +346,8 @@ namespace SectionFamilies
 						if (rvtfamilyCompositeLevel != null && rvtfamilyCompositeLevel.FamilyRvtREX.FamilyREX.IsLoaded && rvtfamilyCompositeLevel.FamilyRvtREX.FamilyREX.Description != null)
 						{
 							REXSectionParamDescription rexsectionParamDescription = rvtfamilyCompositeLevel.FamilyRvtREX.FamilyREX.Description as REXSectionParamDescription;
-							// An empty family name on b accepts any family.
-							if (b.GetFamilyName() != "" && rvtfamilyCompositeLevel.FamilyRvtREX.FamilyREX.GetFamilyName() != b.GetFamilyName())
+							// An empty family name on obj accepts any family.
+							if (obj.GetFamilyName() != "" && rvtfamilyCompositeLevel.FamilyRvtREX.FamilyREX.GetFamilyName() != obj.GetFamilyName())
 							{
 								continue;
 							}
@@ -355,7 +355,7 @@ namespace SectionFamilies
 							{
 								continue;
 							}
-							if (rvtfamilyCompositeLevel.FamilyRvtREX.FamilyREX.Material != b.Material)
+							if (rvtfamilyCompositeLevel.FamilyRvtREX.FamilyREX.Material != obj.Material)
 							{
 								continue;
 							}
@@ -386,27 +386,27 @@ namespace SectionFamilies
 		}
 
 		/// <summary>
-		/// Converts a description between internal and display units. d true converts to units,
-		/// false from units. l true works on a copy so b stays unchanged; otherwise b is changed in
+		/// Converts a description between internal and display units. fromInterface true converts to units,
+		/// false from units. create_new true works on a copy so desc stays unchanged; otherwise desc is changed in
 		/// place.
 		/// </summary>
-		public override REXDescription Recalculate(REXDescription b, bool d, ECategoryType h, bool l)
+		public override REXDescription Recalculate(REXDescription desc, bool fromInterface, ECategoryType category, bool create_new)
 		{
 			REXSectionParamDescription rexsectionParamDescription;
-			if (l)
+			if (create_new)
 			{
-				rexsectionParamDescription = new REXSectionParamDescription(b as REXSectionParamDescription);
+				rexsectionParamDescription = new REXSectionParamDescription(desc as REXSectionParamDescription);
 			}
 			else
 			{
-				rexsectionParamDescription = (b as REXSectionParamDescription);
+				rexsectionParamDescription = (desc as REXSectionParamDescription);
 			}
 			if (rexsectionParamDescription != null)
 			{
-				REXSectionParamDescription rexsectionParamDescription2 = b as REXSectionParamDescription;
+				REXSectionParamDescription rexsectionParamDescription2 = desc as REXSectionParamDescription;
 				Contour_Compound2D contour_Compound2D = null;
 				double num;
-				if (d)
+				if (fromInterface)
 				{
 					// num is the length scale for one unit of section dimension. Contour and
 					// dimensions are multiplied by it. Angle and area are converted separately
@@ -445,10 +445,10 @@ namespace SectionFamilies
 		/// Only "angle" and "GAMMA" are angle parameters; every other name, null included, is a
 		/// length.
 		/// </summary>
-		protected override ParameterType GetParameterType(string b)
+		protected override ParameterType GetParameterType(string name)
 		{
 			ParameterType result;
-			if (b != null && (b == "angle" || b == "GAMMA"))
+			if (name != null && (name == "angle" || name == "GAMMA"))
 			{
 				result = ParameterType.Angle;
 			}
@@ -464,9 +464,9 @@ namespace SectionFamilies
 		/// description. Returns null when no database family is found, when it is not certified, or
 		/// when its type has no case below.
 		/// </summary>
-		private REXSectionParamDescription DescriptionFromDbSection(FamilyInstance b)
+		private REXSectionParamDescription DescriptionFromDbSection(FamilyInstance instance)
 		{
-			REXFamilyType_DBSection rexfamilyType_DBSection = this.familyDatabase.GetFamily(b, ECategoryType.SECTION_DB) as REXFamilyType_DBSection;
+			REXFamilyType_DBSection rexfamilyType_DBSection = this.familyDatabase.GetFamily(instance, ECategoryType.SECTION_DB) as REXFamilyType_DBSection;
 			if (rexfamilyType_DBSection != null)
 			{
 				if (rexfamilyType_DBSection.Certified)
@@ -563,25 +563,25 @@ namespace SectionFamilies
 			return null;
 		}
 
-		protected FamilySymbol FindSymbolForSection(REXFamilyType_ParamSection b, out bool d, Element h)
+		protected FamilySymbol FindSymbolForSection(REXFamilyType_ParamSection fam, out bool isThisTypeInFamily, Element pattern)
 		{
-			d = false;
+			isThisTypeInFamily = false;
 			bool tapered = false;
 			bool isTurned = false;
-			int sectionType = (int)b.Parameters.SectionType;
-			tapered = b.Parameters.Tapered;
-			isTurned = b.Parameters.IsTurned;
-			return this.FindFamilySymbol(b, out d, tapered, isTurned, sectionType, h);
+			int sectionType = (int)fam.Parameters.SectionType;
+			tapered = fam.Parameters.Tapered;
+			isTurned = fam.Parameters.IsTurned;
+			return this.FindFamilySymbol(fam, out isThisTypeInFamily, tapered, isTurned, sectionType, pattern);
 		}
 
 		/// <summary>
 		/// Uses the family's own type when isThisTypeInFamily is true, renaming it; otherwise it
 		/// duplicates the found symbol under the new name. Returns null when no symbol is found.
 		/// </summary>
-		protected Element CreateSectionSymbol(REXFamilyType_ParamSection b, Element d)
+		protected Element CreateSectionSymbol(REXFamilyType_ParamSection fam, Element pattern)
 		{
 			bool isThisTypeInFamily = false;
-			REXSectionParamDescription rexsectionParamDescription = b.Description as REXSectionParamDescription;
+			REXSectionParamDescription rexsectionParamDescription = fam.Description as REXSectionParamDescription;
 			if (rexsectionParamDescription == null)
 			{
 				throw new ExceptionContentGenerator(typeof(REXSectionParamDescription));
@@ -590,13 +590,13 @@ namespace SectionFamilies
 			// with the type.
 			DbParameters dbparams = rexsectionParamDescription.GetDBParams(false, true);
 			DbParameters dbparams2 = rexsectionParamDescription.GetDBParams(true, false);
-			FamilySymbol familySymbol = this.FindSymbolForSection(b, out isThisTypeInFamily, d);
+			FamilySymbol familySymbol = this.FindSymbolForSection(fam, out isThisTypeInFamily, pattern);
 			if (familySymbol == null)
 			{
 				return null;
 			}
-			b.IsLoaded = true;
-			string symbolName = this.BuildSymbolName(b.TypeName, b.FamilyName, b.ElementType);
+			fam.IsLoaded = true;
+			string symbolName = this.BuildSymbolName(fam.TypeName, fam.FamilyName, fam.ElementType);
 			FamilySymbol familySymbol2;
 			if (isThisTypeInFamily)
 			{
@@ -608,7 +608,7 @@ namespace SectionFamilies
 				familySymbol2 = (FamilySymbol)familySymbol.Duplicate(symbolName);
 			}
 			this.SetSymbolParameters(familySymbol2, dbparams);
-			this.RegisterFamilyType(familySymbol2, b, dbparams2, true);
+			this.RegisterFamilyType(familySymbol2, fam, dbparams2, true);
 			familySymbol = familySymbol2;
 			return familySymbol2;
 		}
@@ -618,10 +618,10 @@ namespace SectionFamilies
 		/// shape with no contour or with an empty one, and null when no template path is found or
 		/// creation fails.
 		/// </summary>
-		protected Element CreateFamilySymbol(REXFamilyType b)
+		protected Element CreateFamilySymbol(REXFamilyType fam)
 		{
-			REXFamilyType_ParamSection rexfamilyType_ParamSection = b as REXFamilyType_ParamSection;
-			REXSectionParamDescription rexsectionParamDescription = b.Description as REXSectionParamDescription;
+			REXFamilyType_ParamSection rexfamilyType_ParamSection = fam as REXFamilyType_ParamSection;
+			REXSectionParamDescription rexsectionParamDescription = fam.Description as REXSectionParamDescription;
 			if (rexsectionParamDescription == null)
 			{
 				throw new ExceptionContentGenerator(typeof(REXSectionParamDescription));
@@ -639,7 +639,7 @@ namespace SectionFamilies
 			}
 			DbParameters dbparams = rexsectionParamDescription.GetDBParams(false, true);
 			DbParameters dbparams2 = rexsectionParamDescription.GetDBParams(true, false);
-			string text = b.TypeName;
+			string text = fam.TypeName;
 			// Backslashes and slashes in the type name are replaced with dots before it is used as
 			// the name of the new family.
 			text = text.Replace("\\", ".");
@@ -652,13 +652,13 @@ namespace SectionFamilies
 				return null;
 			}
 			// The last argument marks a contour-only section, with no parametric shape.
-			FamilySymbol familySymbol = this.CreateSymbolFromContour(contour, dbparams, b.ElementType, b.Material, text2, text, rexsectionParamDescription.SectionType == ESectionType.UNKNOWN);
+			FamilySymbol familySymbol = this.CreateSymbolFromContour(contour, dbparams, fam.ElementType, fam.Material, text2, text, rexsectionParamDescription.SectionType == ESectionType.UNKNOWN);
 			if (familySymbol == null)
 			{
 				return null;
 			}
 			this.SetSymbolParameters(familySymbol, dbparams);
-			this.RegisterFamilyType(familySymbol, b, dbparams2, false);
+			this.RegisterFamilyType(familySymbol, fam, dbparams2, false);
 			return familySymbol;
 		}
 	}

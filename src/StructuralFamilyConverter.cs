@@ -86,9 +86,9 @@ internal class StructuralFamilyConverter : ElementConverter
         return dbSectionConverter;
     }
 
-    public override string GetElementName(global::Autodesk.Revit.DB.Element mv)
+    public override string GetElementName(global::Autodesk.Revit.DB.Element el)
     {
-        return dbSectionConverter.GetElementName(mv);
+        return dbSectionConverter.GetElementName(el);
     }
 
     /// <summary>
@@ -121,35 +121,35 @@ internal class StructuralFamilyConverter : ElementConverter
             GetConverter(type.CategoryType).GetFamilyNames(type, onlyparam);
     }
 
-    public override global::Autodesk.Revit.DB.Element GetTypeElement(global::Autodesk.Revit.DB.Element mv)
+    public override global::Autodesk.Revit.DB.Element GetTypeElement(global::Autodesk.Revit.DB.Element el)
     {
-        return dbSectionConverter.GetTypeElement(mv);
+        return dbSectionConverter.GetTypeElement(el);
     }
 
-    public override bool IsSupported(global::Autodesk.Revit.DB.Element mv)
+    public override bool IsSupported(global::Autodesk.Revit.DB.Element el)
     {
-        return dbSectionConverter.IsSupported(mv);
+        return dbSectionConverter.IsSupported(el);
     }
 
-    public override bool AddElement(global::Autodesk.Revit.DB.Element mv)
+    public override bool AddElement(global::Autodesk.Revit.DB.Element el)
     {
         // A Family is taken here and reported as handled, even when AddEmptyFamily records
         // nothing.
-        if (mv is global::Autodesk.Revit.DB.Family)
+        if (el is global::Autodesk.Revit.DB.Family)
         {
-            AddEmptyFamily((global::Autodesk.Revit.DB.Family)mv);
+            AddEmptyFamily((global::Autodesk.Revit.DB.Family)el);
 
             return
                 true;
         }
 
-        if (!(mv is global::Autodesk.Revit.DB.FamilySymbol))
+        if (!(el is global::Autodesk.Revit.DB.FamilySymbol))
         {
             return
                 false;
         }
 
-        var symbol = (global::Autodesk.Revit.DB.FamilySymbol)mv;
+        var symbol = (global::Autodesk.Revit.DB.FamilySymbol)el;
 
         // Symbols without a category are rejected before the id cast below.
         if (symbol.Category == null)
@@ -219,12 +219,12 @@ internal class StructuralFamilyConverter : ElementConverter
             if (sectionType == REX.ContentGenerator.Families.ECategoryType.SECTION_PARAM)
             {
                 paramSectionConverter.RegisterCertified(
-                    mv, mv, familyType);
+                    el, el, familyType);
             }
             else
             {
                 dbSectionConverter.RegisterCertified(
-                                     mv, mv,
+                                     el, el,
                                      familyType);
             }
         }
@@ -294,10 +294,10 @@ internal class StructuralFamilyConverter : ElementConverter
             null;
     }
 
-    public override REX.ContentGenerator.Families.REXFamilyType GetFamilyType(global::Autodesk.Revit.DB.Element mv, REX.ContentGenerator.Families.ECategoryType sectionType)
+    public override REX.ContentGenerator.Families.REXFamilyType GetFamilyType(global::Autodesk.Revit.DB.Element el, REX.ContentGenerator.Families.ECategoryType sectionType)
     {
         return
-            GetConverter(sectionType).GetFamilyType(mv, sectionType);
+            GetConverter(sectionType).GetFamilyType(el, sectionType);
     }
 
     public override global::Autodesk.Revit.DB.Element GetElement(REX.ContentGenerator.Families.REXFamilyType type, REX.ContentGenerator.Families.ECategoryType sectionType, bool create)
@@ -391,12 +391,12 @@ internal class StructuralFamilyConverter : ElementConverter
             node;
     }
 
-    public override bool AddElement(global::Autodesk.Revit.DB.Element mv, REX.ContentGenerator.Families.REXFamilyType type)
+    public override bool AddElement(global::Autodesk.Revit.DB.Element el, REX.ContentGenerator.Families.REXFamilyType type)
     {
         throw new Exception("The method or operation is not implemented.");
     }
 
-    protected override String GetFamilyName(global::Autodesk.Revit.DB.Element mv)
+    protected override String GetFamilyName(global::Autodesk.Revit.DB.Element el)
     {
         throw new Exception("The method or operation is not implemented.");
     }
@@ -423,12 +423,12 @@ internal class StructuralFamilyConverter : ElementConverter
         throw new Exception("The method or operation is not implemented.");
     }
 
-    protected override REX.ContentGenerator.Families.REXDescription ReadDescription(DbParameters st, global::Autodesk.Revit.DB.Element mv)
+    protected override REX.ContentGenerator.Families.REXDescription ReadDescription(DbParameters source, global::Autodesk.Revit.DB.Element el)
     {
         throw new Exception("The method or operation is not implemented.");
     }
 
-    protected override REX.ContentGenerator.Families.REXDescription GetDescription(global::Autodesk.Revit.DB.Element mv)
+    protected override REX.ContentGenerator.Families.REXDescription GetDescription(global::Autodesk.Revit.DB.Element el)
     {
         throw new Exception("The method or operation is not implemented.");
     }

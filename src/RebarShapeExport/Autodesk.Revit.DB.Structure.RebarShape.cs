@@ -115,14 +115,14 @@ namespace RebarShapeExport
                     // Works for both a shape and a placed bar, since GetRebarShape resolves a
                     // Rebar to its shape.
                     RebarShape rsh = (RebarShape)GetRebarShape(rvtElement);
-                    REXRebarShapeDescription d = new REXRebarShapeDescription();
+                    REXRebarShapeDescription desc = new REXRebarShapeDescription();
 
                     string dbName;
                     if (class_record_data.TryGetValue("db", out dbName))
-                        d.DBName = dbName;
+                        desc.DBName = dbName;
                     string code;
                     if (class_record_data.TryGetValue("Code", out code))
-                        d.Code = code;
+                        desc.Code = code;
 
                     DbParameters dimParams = class_record_data;
                     Rebar rbr = rvtElement as Rebar;
@@ -132,12 +132,12 @@ namespace RebarShapeExport
                         dimParams = GetRebarParameters(rbr);
 
                     foreach (DTableDataObject dataObject in dimParams.GetDataTable().DataList)
-                        d.Dimensions.SetValue(dataObject.column, dataObject.data);
+                        desc.Dimensions.SetValue(dataObject.column, dataObject.data);
 
                     // Hooks and style come from the shape after the dimensions are set. DBName and
                     // Code must already be filled in, because they choose the hook index mapping.
-                    ApplyRebarShapeToDesc(d, rsh);
-                    return d;
+                    ApplyRebarShapeToDesc(desc, rsh);
+                    return desc;
                 }
             }
             return null;
@@ -146,16 +146,16 @@ namespace RebarShapeExport
         {
             return new REXRebarShapeDescription();
         }
-        public override REXDescription ConvertDescription(REXDescription d, bool fromRvt, ECategoryType cat, bool duplicate)
+        public override REXDescription ConvertDescription(REXDescription desc, bool fromRvt, ECategoryType cat, bool duplicate)
         {
             REXRebarShapeDescription TDesc = null;
-            REXRebarShapeDescription dProp = d as REXRebarShapeDescription;
+            REXRebarShapeDescription dProp = desc as REXRebarShapeDescription;
             // With duplicate set, the input is copied and left unchanged. Otherwise it is
             // converted in place.
             if (duplicate)
                 TDesc = new REXRebarShapeDescription(dProp);
             else
-                TDesc = d as REXRebarShapeDescription;
+                TDesc = desc as REXRebarShapeDescription;
             
             if (TDesc != null)
             {

@@ -457,8 +457,8 @@ namespace RebarShapeExport
 
             // Hook angles use the same indices as the orientations above. Angles with no preset
             // (none or user) are written as 0.
-            rbrShape.set_HookAngle(inStart, airtPresetAngleToInt(desc.HookStart));
-            rbrShape.set_HookAngle(inEnd, airtPresetAngleToInt(desc.HookEnd));
+            rbrShape.set_HookAngle(inStart, presetAngleToInt(desc.HookStart));
+            rbrShape.set_HookAngle(inEnd, presetAngleToInt(desc.HookEnd));
         }
         void ApplyRebarShapeToDesc(REXRebarShapeDescription desc, RebarShape rsh)
         {
@@ -511,7 +511,7 @@ namespace RebarShapeExport
                     return EHookAngles.angleUser;
             }
         }
-        int airtPresetAngleToInt(EHookAngles pAngle)
+        int presetAngleToInt(EHookAngles pAngle)
         {
             switch (pAngle)
             {
@@ -696,14 +696,14 @@ namespace RebarShapeExport
                 string style = pFamily.Parameters.Stirrup ? ExportUtils.GetResourceString("STIRRUP") : ExportUtils.GetResourceString("STANDARD");
 
                 string side = (pFamily.Parameters.HookOrientStart == EHookOrient.left ? "L" : "R");
-                string hookStart = airtPresetAngleToInt(pFamily.Parameters.HookStart).ToString();
+                string hookStart = presetAngleToInt(pFamily.Parameters.HookStart).ToString();
                 // A missing hook is written as "0" with no side letter, since its orientation does
                 // not matter.
                 if (pFamily.Parameters.HookStart != EHookAngles.none)
                     hookStart = hookStart + "x" + side;
 
                 side = (pFamily.Parameters.HookOrientEnd == EHookOrient.left ? "L" : "R");
-                string hookEnd = airtPresetAngleToInt(pFamily.Parameters.HookEnd).ToString();
+                string hookEnd = presetAngleToInt(pFamily.Parameters.HookEnd).ToString();
                 if (pFamily.Parameters.HookEnd != EHookAngles.none)
                     hookEnd = hookEnd + "x" + side;
 

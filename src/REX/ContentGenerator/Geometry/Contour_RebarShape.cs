@@ -31,7 +31,7 @@ public class Contour_RebarShape : Contour_Compound2D
         var rad = 0.0;
         var offset = 0.0;
         var shift = 0.0;
-        var ydist = 0.0;
+        var topLen = 0.0;
         var ang1 = 0.0;
         var ang2 = 0.0;
         // The hook angles below use only quarter, three-eighths and half turns. The name twoPiBy4
@@ -1848,18 +1848,18 @@ public class Contour_RebarShape : Contour_Compound2D
                         offset = dimensions.A / 10;
                         // The top leg is drawn twice as long as B, and its dimension is labelled
                         // E.
-                        ydist = 2 * dimensions.B;
+                        topLen = 2 * dimensions.B;
                         StartContour(0, dimensions.A);
-                        LineToX(ydist);
+                        LineToX(topLen);
                         LineToY(-dimensions.A);
                         LineToX(-dimensions.B);
                         // The last vertical leg stops two offsets short of the top, leaving room
                         // for the hook at its end.
                         LineToY(dimensions.A - 2 * offset);
-                        DrawHook(ydist - dimensions.B, 0, ydist - dimensions.B, dimensions.A - 2 * offset, twoPiBy4, offset, offset);
-                        DimensionLine(0, dimensions.A, ydist, dimensions.A, 1, true, "E");
-                        DimensionLine(ydist - dimensions.B, 0, ydist, 0, 1, false, "B");
-                        DimensionLine(ydist, 0, ydist, dimensions.A, 1, false, "A");
+                        DrawHook(topLen - dimensions.B, 0, topLen - dimensions.B, dimensions.A - 2 * offset, twoPiBy4, offset, offset);
+                        DimensionLine(0, dimensions.A, topLen, dimensions.A, 1, true, "E");
+                        DimensionLine(topLen - dimensions.B, 0, topLen, 0, 1, false, "B");
+                        DimensionLine(topLen, 0, topLen, dimensions.A, 1, false, "A");
                         return;
                     //Bending Inline9
                     case "74":

@@ -39,7 +39,7 @@ public class Contour_RebarShape : Contour_Compound2D
         const double twoPiBy4 = Math.PI / 2.0;
         const double threePiBy4 = 3 * Math.PI / 4.0;
         const double pi = Math.PI;
-        var d = 0.0;
+        var hookSize = 0.0;
         // Catalogue names are matched exactly and are case sensitive.
         switch (DBname)
         {
@@ -1008,14 +1008,14 @@ public class Contour_RebarShape : Contour_Compound2D
                         LineTo(dimensions.B, 0);
                         // The hook radius and tail are one tenth of the bar length, so the picture
                         // scales with the bar. With B = 1200, both are 120.
-                        d = dimensions.B / 10;
+                        hookSize = dimensions.B / 10;
                         // The hook at x = B takes the leg direction from 0 to B. The hook at x = 0
                         // reverses the direction, so each hook bends away from its own end.
-                        DrawHook(0, 0, dimensions.B, 0, ang2, d, d);
-                        DrawHook(dimensions.B, 0, 0, 0, ang1, d, d);
-                        // The dimension runs past both ends by d, so it spans the hook tails as
+                        DrawHook(0, 0, dimensions.B, 0, ang2, hookSize, hookSize);
+                        DrawHook(dimensions.B, 0, 0, 0, ang1, hookSize, hookSize);
+                        // The dimension runs past both ends by hookSize, so it spans the hook tails as
                         // well.
-                        DimensionLine(-d, 0, dimensions.B + d, 0, 2, false, "B");
+                        DimensionLine(-hookSize, 0, dimensions.B + hookSize, 0, 2, false, "B");
                         return;
 
                     //Inline06 bending
@@ -1043,20 +1043,20 @@ public class Contour_RebarShape : Contour_Compound2D
                         LineToX(dimensions.F);
                         // These shapes use B/5 for the hooks, twice the relative size used for the
                         // straight bars.
-                        d = dimensions.B / 5;
-                        DrawHook(dimensions.B, dimensions.H, 0, dimensions.H, ang1, d, d);
+                        hookSize = dimensions.B / 5;
+                        DrawHook(dimensions.B, dimensions.H, 0, dimensions.H, ang1, hookSize, hookSize);
                         // The far hook sits at the end of the last leg. Its x is the sum of every
                         // leg before it, plus F for the direction point.
                         DrawHook(dimensions.B + lenAR + dimensions.D + lenCD, dimensions.H, dimensions.B + lenAR + dimensions.D + lenCD +
-                            dimensions.F, dimensions.H, ang2, d, d);
-                        DimensionLine(-d, dimensions.H, dimensions.B, dimensions.H, 1, true, "B");
+                            dimensions.F, dimensions.H, ang2, hookSize, hookSize);
+                        DimensionLine(-hookSize, dimensions.H, dimensions.B, dimensions.H, 1, true, "B");
                         DimensionLine(0, 0, 0, dimensions.H, 1, true, "H");
                         DimensionLine(dimensions.B, dimensions.H, dimensions.B + lenAR, 0, 1, true, "C");
                         DimensionLine(dimensions.B + lenAR, 0, dimensions.B + lenAR + dimensions.D, 0, 1, false, "D");
                         DimensionLine(dimensions.B + lenAR + dimensions.D, 0, dimensions.B + lenAR + dimensions.D + lenCD,
                                                 dimensions.H, 1, false, "E");
                         DimensionLine(dimensions.B + lenAR + dimensions.D + lenCD, dimensions.H, dimensions.B + lenAR +
-                                                dimensions.D + lenCD + dimensions.F + d, dimensions.H, 1, true, "F");
+                                                dimensions.D + lenCD + dimensions.F + hookSize, dimensions.H, 1, true, "F");
                         return;
 
                     //Inline04 bending
@@ -1100,13 +1100,13 @@ public class Contour_RebarShape : Contour_Compound2D
                         LineToX(dimensions.B);
                         LineTo(lenAR, -dimensions.H, true);
                         LineToX(dimensions.D);
-                        d = dimensions.B / 5;
-                        DrawHook(dimensions.B, dimensions.H, 0, dimensions.H, ang1, d, d);
-                        DrawHook(dimensions.B + lenAR, 0, dimensions.B + lenAR + dimensions.D, 0, ang2, d, d);
-                        DimensionLine(-d, dimensions.H, dimensions.B, dimensions.H, 1, true, "B");
+                        hookSize = dimensions.B / 5;
+                        DrawHook(dimensions.B, dimensions.H, 0, dimensions.H, ang1, hookSize, hookSize);
+                        DrawHook(dimensions.B + lenAR, 0, dimensions.B + lenAR + dimensions.D, 0, ang2, hookSize, hookSize);
+                        DimensionLine(-hookSize, dimensions.H, dimensions.B, dimensions.H, 1, true, "B");
                         DimensionLine(0, 0, 0, dimensions.H, 1, true, "H");
                         DimensionLine(dimensions.B, dimensions.H, dimensions.B + lenAR, 0, 1, true, "C");
-                        DimensionLine(dimensions.B + lenAR, 0, dimensions.B + lenAR + dimensions.D + d, 0, 1, false, "D");
+                        DimensionLine(dimensions.B + lenAR, 0, dimensions.B + lenAR + dimensions.D + hookSize, 0, 1, false, "D");
                         return;
 
                     //Inline02 bending
@@ -1121,15 +1121,15 @@ public class Contour_RebarShape : Contour_Compound2D
                         LineTo(dimensions.K, lenCD, true);
 
                         // Here the hook size comes from C, not B.
-                        d = dimensions.C / 10;
-                        DrawHook(dimensions.K, 0, 0, lenAR, -pi, d, d);
+                        hookSize = dimensions.C / 10;
+                        DrawHook(dimensions.K, 0, 0, lenAR, -pi, hookSize, hookSize);
                         // The far hook's direction point is the top of the second slope, at 2*K +
                         // D. The hook therefore follows the slope and not the bottom leg.
-                        DrawHook(dimensions.K + dimensions.D, 0, 2 * dimensions.K + dimensions.D, lenCD, pi, d, d);
-                        DimensionLine(-d, 0, dimensions.K, 0, 1, false, "K");
-                        DimensionLine(-d, lenAR, dimensions.K, 0, 1, true, "C");
+                        DrawHook(dimensions.K + dimensions.D, 0, 2 * dimensions.K + dimensions.D, lenCD, pi, hookSize, hookSize);
+                        DimensionLine(-hookSize, 0, dimensions.K, 0, 1, false, "K");
+                        DimensionLine(-hookSize, lenAR, dimensions.K, 0, 1, true, "C");
                         DimensionLine(dimensions.K, 0, dimensions.K + dimensions.D, 0, 1, false, "D");
-                        DimensionLine(dimensions.K + dimensions.D, 0, 2 * dimensions.K + dimensions.D + d, lenCD, 1, true, "E");
+                        DimensionLine(dimensions.K + dimensions.D, 0, 2 * dimensions.K + dimensions.D + hookSize, lenCD, 1, true, "E");
                         return;
                     //Inline05 bending
                     case "9":
@@ -1158,13 +1158,13 @@ public class Contour_RebarShape : Contour_Compound2D
                         LineToX(dimensions.C);
                         LineTo(lenAR, -dimensions.H, true);
 
-                        d = dimensions.B / 10;
+                        hookSize = dimensions.B / 10;
                         // The hook sits at the top of the first vertical leg, pointing along that
                         // leg.
-                        DrawHook(0, dimensions.B, 0, 0, ang1, d, d);
+                        DrawHook(0, dimensions.B, 0, 0, ang1, hookSize, hookSize);
 
-                        // The B dimension starts at -d so that it includes the hook tail.
-                        DimensionLine(0, -d, 0, dimensions.B, 1, true, "B");
+                        // The B dimension starts at -hookSize so that it includes the hook tail.
+                        DimensionLine(0, -hookSize, 0, dimensions.B, 1, true, "B");
                         DimensionLine(0, dimensions.B, dimensions.C, dimensions.B, 1, true, "C");
                         DimensionLine(dimensions.C + lenAR, dimensions.B - dimensions.H, dimensions.C + lenAR, dimensions.B, 1, false, "H");
                         DimensionLine(dimensions.C, dimensions.B, dimensions.C + lenAR, dimensions.B - dimensions.H, 1, false, "D");
@@ -1344,9 +1344,9 @@ public class Contour_RebarShape : Contour_Compound2D
                         DimensionLine(dimensions.K, 0, dimensions.K + dimensions.D, 0, 1, false, "D");
                         DimensionLine(dimensions.K + dimensions.D, 0, dimensions.K * 2 + dimensions.D, -lenCD, 1, true, "E");
 
-                        d = dimensions.C / 10;
-                        DrawHook(dimensions.K, 0, 0, lenAR, -pi, d, d);
-                        DrawHook(dimensions.K + dimensions.D, 0, 2 * dimensions.K + dimensions.D, -lenCD, pi, d, d);
+                        hookSize = dimensions.C / 10;
+                        DrawHook(dimensions.K, 0, 0, lenAR, -pi, hookSize, hookSize);
+                        DrawHook(dimensions.K + dimensions.D, 0, 2 * dimensions.K + dimensions.D, -lenCD, pi, hookSize, hookSize);
                         return;
                     //Bending Glassbar
                     case "20":
@@ -1382,18 +1382,18 @@ public class Contour_RebarShape : Contour_Compound2D
                         LineToX(dimensions.D);
                         LineTo(lenCD, dimensions.K, true);
                         LineToX(dimensions.F);
-                        d = dimensions.B / 5;
-                        DrawHook(dimensions.B, dimensions.H, 0, dimensions.H, ang1, d, d);
+                        hookSize = dimensions.B / 5;
+                        DrawHook(dimensions.B, dimensions.H, 0, dimensions.H, ang1, hookSize, hookSize);
                         DrawHook(dimensions.B + lenAR + dimensions.D + lenCD, dimensions.K, dimensions.B + lenAR +
-                            dimensions.D + lenCD + dimensions.F, dimensions.K, ang2, d, d);
-                        DimensionLine(-d, dimensions.H, dimensions.B, dimensions.H, 1, true, "B");
+                            dimensions.D + lenCD + dimensions.F, dimensions.K, ang2, hookSize, hookSize);
+                        DimensionLine(-hookSize, dimensions.H, dimensions.B, dimensions.H, 1, true, "B");
                         DimensionLine(0, 0, 0, dimensions.H, 1, true, "H");
                         DimensionLine(dimensions.B, dimensions.H, dimensions.B + lenAR, 0, 1, true, "C");
                         DimensionLine(dimensions.B + lenAR, 0, dimensions.B + lenAR + dimensions.D, 0, 1, false, "D");
                         DimensionLine(dimensions.B + lenAR + dimensions.D, 0, dimensions.B + lenAR + dimensions.D + lenCD,
                             dimensions.K, 1, false, "E");
                         DimensionLine(dimensions.B + lenAR + dimensions.D + lenCD, dimensions.K, dimensions.B + lenAR +
-                            dimensions.D + lenCD + dimensions.F + d, dimensions.K, 1, true, "F");
+                            dimensions.D + lenCD + dimensions.F + hookSize, dimensions.K, 1, true, "F");
                         DimensionLine(dimensions.B + lenAR + dimensions.D + lenCD + dimensions.F, 0, dimensions.B + lenAR +
                             dimensions.D + lenCD + dimensions.F, dimensions.K, 1, false, "K");
                         return;
@@ -1416,21 +1416,21 @@ public class Contour_RebarShape : Contour_Compound2D
                     case "T2":
                     case "43":
                     case "41":
-                        // shift is the temporary change to B and E for T1 (-d) and T2 (+d). For 41
+                        // shift is the temporary change to B and E for T1 (-hookSize) and T2 (+hookSize). For 41
                         // and 43 it stays 0.
                         shift = 0.0;
-                        d = dimensions.B / 10;
+                        hookSize = dimensions.B / 10;
                         if (Shape == "T1")
                         {
                             ang1 = threePiBy4;
                             ang2 = -threePiBy4;
-                            shift = -d;
+                            shift = -hookSize;
                         }
                         else if (Shape == "T2")
                         {
                             ang1 = twoPiBy4;
                             ang2 = -twoPiBy4;
-                            shift = d;
+                            shift = hookSize;
                         }
                         else if (Shape == "41")
                         {
@@ -1439,9 +1439,9 @@ public class Contour_RebarShape : Contour_Compound2D
                         }
                         else if (Shape == "43")
                         {
-                            // For "43", d = 0 makes DrawHook get a zero radius and tail. Since
+                            // For "43", hookSize = 0 makes DrawHook get a zero radius and tail. Since
                             // ang1 and ang2 are also left at 0, no hooks are drawn.
-                            d = 0.0;
+                            hookSize = 0.0;
                         }
                         // B and E are changed on the shared dimensions object so that the legs and
                         // hooks come out longer or shorter. The same amount is taken off again
@@ -1453,14 +1453,14 @@ public class Contour_RebarShape : Contour_Compound2D
                         LineToY(-dimensions.C);
                         LineToX(dimensions.D);
                         LineToY(dimensions.E);
-                        DrawHook(0, dimensions.C, dimensions.B, dimensions.C, ang1, d, d);
-                        DrawHook(dimensions.D, 0, dimensions.D, dimensions.E, ang2, d, d);
+                        DrawHook(0, dimensions.C, dimensions.B, dimensions.C, ang1, hookSize, hookSize);
+                        DrawHook(dimensions.D, 0, dimensions.D, dimensions.E, ang2, hookSize, hookSize);
                         DimensionLine(0, 0, 0, dimensions.C, 1, true, "C");
                         DimensionLine(0, 0, dimensions.D, 0, 1, false, "D");
-                        // The B and E dimensions are lengthened by d so that they cover the hook
+                        // The B and E dimensions are lengthened by hookSize so that they cover the hook
                         // tails.
-                        DimensionLine(0, dimensions.C, dimensions.B + d, dimensions.C, 2, true, "B");
-                        DimensionLine(dimensions.D, 0, dimensions.D, dimensions.E + d, 2, false, "E");
+                        DimensionLine(0, dimensions.C, dimensions.B + hookSize, dimensions.C, 2, true, "B");
+                        DimensionLine(dimensions.D, 0, dimensions.D, dimensions.E + hookSize, 2, false, "E");
                         // This restores the changes made above. It must stay on every path that
                         // changes B or E.
                         dimensions.B = dimensions.B - shift;
@@ -1570,20 +1570,20 @@ public class Contour_RebarShape : Contour_Compound2D
                         }
                         StartContour(0, 0);
                         LineTo(dimensions.A, 0);
-                        d = dimensions.A / 10;
+                        hookSize = dimensions.A / 10;
                         var endExt = 0.0;
                         var startExt = 0.0;
-                        // The dimension grows by d only at ends that actually got a hook, so a bar
+                        // The dimension grows by hookSize only at ends that actually got a hook, so a bar
                         // with one hook is dimensioned out to that one tail only.
                         if (Math.Abs(ang2) > 0)
                         {
-                            DrawHook(0, 0, dimensions.A, 0, ang2, d, d);
-                            endExt = d;
+                            DrawHook(0, 0, dimensions.A, 0, ang2, hookSize, hookSize);
+                            endExt = hookSize;
                         }
                         if (Math.Abs(ang1) > 0)
                         {
-                            DrawHook(dimensions.A, 0, 0, 0, ang1, d, d);
-                            startExt = d;
+                            DrawHook(dimensions.A, 0, 0, 0, ang1, hookSize, hookSize);
+                            startExt = hookSize;
                         }
                         DimensionLine(-startExt, 0, dimensions.A + endExt, 0, 2, false, "A");
                         return;
@@ -1640,16 +1640,16 @@ public class Contour_RebarShape : Contour_Compound2D
                     case "41":
                     case "42":
                         lenAR = GeneralFunctions.Pitagoras(dimensions.B, dimensions.D);
-                        // d stays 0 for "41", so the C dimension is not lengthened. For "42", d =
+                        // hookSize stays 0 for "41", so the C dimension is not lengthened. For "42", hookSize =
                         // C/5 and the hook is drawn first.
-                        d = 0.0;
+                        hookSize = 0.0;
                         if (Shape == "42")
                         {
-                            d = dimensions.C / 5;
+                            hookSize = dimensions.C / 5;
                             // The hook is drawn before the bar contour. This works because
                             // DrawHook starts its own contour at the leg end.
                             DrawHook(dimensions.A + lenAR, dimensions.D, dimensions.A + lenAR + dimensions.C, dimensions.D,
-                                twoPiBy4, d, d);
+                                twoPiBy4, hookSize, hookSize);
                         }
                         StartContour(0, 0);
                         LineToX(dimensions.A);
@@ -1657,7 +1657,7 @@ public class Contour_RebarShape : Contour_Compound2D
                         LineToX(dimensions.C);
                         DimensionLine(0, 0, dimensions.A, 0, 1, false, "A");
                         DimensionLine(dimensions.A, 0, dimensions.A + lenAR, dimensions.D, 1, true, "B");
-                        DimensionLine(dimensions.A + lenAR, dimensions.D, dimensions.A + lenAR + dimensions.C + d, dimensions.D,
+                        DimensionLine(dimensions.A + lenAR, dimensions.D, dimensions.A + lenAR + dimensions.C + hookSize, dimensions.D,
                             1, true, "C");
                         DimensionLine(dimensions.A + lenAR + dimensions.C, 0, dimensions.A + lenAR + dimensions.C, dimensions.D,
                             1, false, "D");

@@ -1930,7 +1930,7 @@ public class Contour_RebarShape : Contour_Compound2D
             return;
         double[] stpt = [xst, yst, 0];
         double[] endpt = [xend, yend, 0];
-        var dir = Math.Abs(ang);
+        var sweep = Math.Abs(ang);
         var trans = new TransformDbl();
         // The local frame has its x axis along the leg, pointing towards the hook end, and its
         // origin at the leg start. That lets the arc be built in one fixed orientation whatever
@@ -1945,18 +1945,18 @@ public class Contour_RebarShape : Contour_Compound2D
         trans.BasisX = basisX;
         trans.BasisY = basisY;
         trans.Origin = stpt;
-        var p2 = REXGeometry.TransformSinglePt2Local(endpt, trans);
+        var endLocal = REXGeometry.TransformSinglePt2Local(endpt, trans);
         // In local coordinates the end point is (legLength, 0), so the bend centre sits r beside
         // it. For example, a 1000 leg with r = 100 puts the centre at (1000, 100).
-        double[] cpt = [p2[0], r, 0];
-        REXGeometry.Subtract(p2, cpt);
+        double[] cpt = [endLocal[0], r, 0];
+        REXGeometry.Subtract(endLocal, cpt);
         const int minNumOfPts = 10; // Min broj segmenata
         // The bend is split into 10 equal straight chords. For a half-turn hook (ang = pi) each
         // step is 18 degrees; for a quarter turn it is 9 degrees.
-        var stepAng = dir / minNumOfPts;
+        var stepAng = sweep / minNumOfPts;
         // This is the radius vector from the bend centre to the hook start. It is (0, -r) locally
         // and is rotated step by step to trace the arc.
-        var psp = REXGeometry.Subtract(p2, cpt);
+        var radiusVec = REXGeometry.Subtract(endLocal, cpt);
         var beg = new[] { endpt[0], endpt[1], endpt[2] };
         double[] end = [endpt[0], endpt[1], endpt[2]];
         // The hook starts a new contour at the leg end instead of continuing the bar contour. That
@@ -1964,11 +1964,11 @@ public class Contour_RebarShape : Contour_Compound2D
         StartContour(xend, yend);
         for (var i = 0; i < minNumOfPts; i++)
         {
-            psp = REXGeometry.RotateXYAntiClockwise(psp, stepAng);
+            radiusVec = REXGeometry.RotateXYAntiClockwise(radiusVec, stepAng);
             // end keeps the previous arc point. Once the loop finishes, end to beg is the last
             // chord, which gives the tail direction for odd angles.
             end = new[] { beg[0], beg[1], beg[2] };
-            beg = REXGeometry.Add(psp, cpt);
+            beg = REXGeometry.Add(radiusVec, cpt);
             beg = REXGeometry.TransformSinglePt2Global(beg, trans);
             LineTo(beg[0], beg[1]);
         }
@@ -1976,9 +1976,9 @@ public class Contour_RebarShape : Contour_Compound2D
         // For exact quarter and half turns, the tail direction comes straight from the frame axes.
         // Any other angle, such as 3*pi/4, uses the direction of the last chord, which only
         // approximates the tangent.
-        if (Math.Abs(dir - (Math.PI / 2)) < REXGeometry.EpsilonRadian)
+        if (Math.Abs(sweep - (Math.PI / 2)) < REXGeometry.EpsilonRadian)
             pvec = basisY;
-        else if (Math.Abs(dir - Math.PI) < REXGeometry.EpsilonRadian)
+        else if (Math.Abs(sweep - Math.PI) < REXGeometry.EpsilonRadian)
             pvec = new[] { -basisX[0], -basisX[1], 0 };
         else
         {
@@ -1989,7 +1989,7 @@ public class Contour_RebarShape : Contour_Compound2D
         // pvec is a unit vector on every branch, so the tail ends up exactly l long.
         pvec[0] *= l;
         pvec[1] *= l;
-        double[] bp = REXGeometry.Add(beg, pvec);
-        LineTo(bp[0], bp[1]);
+        double[] tailEnd = REXGeometry.Add(beg, pvec);
+        LineTo(tailEnd[0], tailEnd[1]);
     }
 }

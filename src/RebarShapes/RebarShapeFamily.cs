@@ -535,8 +535,8 @@ namespace RebarShapes
 			}
 			else
 			{
-				// Inside this branch exchangeHookDimensions is always false, so the extra condition has no
-				// effect; index 0 is the start and orientations map directly.
+				// Inside this branch exchangeHookDimensions is always false, so the extra condition has
+				// no effect; index 0 is the start and orientations map directly.
 				desc.HookOrientStart = rshape.GetHookOrientation(0) == RebarHookOrientation.Left && !exchangeHookDimensions ? EHookOrient.left : EHookOrient.right;
 				desc.HookOrientEnd = rshape.GetHookOrientation(1) == RebarHookOrientation.Left ? EHookOrient.left : EHookOrient.right;
 

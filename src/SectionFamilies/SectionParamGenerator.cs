@@ -386,9 +386,9 @@ namespace SectionFamilies
 		}
 
 		/// <summary>
-		/// Converts a description between internal and display units. fromInterface true converts to units,
-		/// false from units. create_new true works on a copy so desc stays unchanged; otherwise desc is changed in
-		/// place.
+		/// Converts a description between internal and display units. fromInterface true converts to
+		/// units, false from units. create_new true works on a copy so desc stays unchanged;
+		/// otherwise desc is changed in place.
 		/// </summary>
 		public override REXDescription Recalculate(REXDescription desc, bool fromInterface, ECategoryType category, bool create_new)
 		{

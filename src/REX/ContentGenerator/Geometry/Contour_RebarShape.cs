@@ -1013,8 +1013,8 @@ public class Contour_RebarShape : Contour_Compound2D
                         // reverses the direction, so each hook bends away from its own end.
                         DrawHook(0, 0, dimensions.B, 0, ang2, hookSize, hookSize);
                         DrawHook(dimensions.B, 0, 0, 0, ang1, hookSize, hookSize);
-                        // The dimension runs past both ends by hookSize, so it spans the hook tails as
-                        // well.
+                        // The dimension runs past both ends by hookSize, so it spans the hook tails
+                        // as well.
                         DimensionLine(-hookSize, 0, dimensions.B + hookSize, 0, 2, false, "B");
                         return;
 
@@ -1416,8 +1416,8 @@ public class Contour_RebarShape : Contour_Compound2D
                     case "T2":
                     case "43":
                     case "41":
-                        // shift is the temporary change to B and E for T1 (-hookSize) and T2 (+hookSize). For 41
-                        // and 43 it stays 0.
+                        // shift is the temporary change to B and E for T1 (-hookSize) and T2
+                        // (+hookSize). For 41 and 43 it stays 0.
                         shift = 0.0;
                         hookSize = dimensions.B / 10;
                         if (Shape == "T1")
@@ -1439,8 +1439,8 @@ public class Contour_RebarShape : Contour_Compound2D
                         }
                         else if (Shape == "43")
                         {
-                            // For "43", hookSize = 0 makes DrawHook get a zero radius and tail. Since
-                            // ang1 and ang2 are also left at 0, no hooks are drawn.
+                            // For "43", hookSize = 0 makes DrawHook get a zero radius and tail.
+                            // Since ang1 and ang2 are also left at 0, no hooks are drawn.
                             hookSize = 0.0;
                         }
                         // B and E are changed on the shared dimensions object so that the legs and
@@ -1457,8 +1457,8 @@ public class Contour_RebarShape : Contour_Compound2D
                         DrawHook(dimensions.D, 0, dimensions.D, dimensions.E, ang2, hookSize, hookSize);
                         DimensionLine(0, 0, 0, dimensions.C, 1, true, "C");
                         DimensionLine(0, 0, dimensions.D, 0, 1, false, "D");
-                        // The B and E dimensions are lengthened by hookSize so that they cover the hook
-                        // tails.
+                        // The B and E dimensions are lengthened by hookSize so that they cover the
+                        // hook tails.
                         DimensionLine(0, dimensions.C, dimensions.B + hookSize, dimensions.C, 2, true, "B");
                         DimensionLine(dimensions.D, 0, dimensions.D, dimensions.E + hookSize, 2, false, "E");
                         // This restores the changes made above. It must stay on every path that
@@ -1573,8 +1573,8 @@ public class Contour_RebarShape : Contour_Compound2D
                         hookSize = dimensions.A / 10;
                         var endExt = 0.0;
                         var startExt = 0.0;
-                        // The dimension grows by hookSize only at ends that actually got a hook, so a bar
-                        // with one hook is dimensioned out to that one tail only.
+                        // The dimension grows by hookSize only at ends that actually got a hook, so
+                        // a bar with one hook is dimensioned out to that one tail only.
                         if (Math.Abs(ang2) > 0)
                         {
                             DrawHook(0, 0, dimensions.A, 0, ang2, hookSize, hookSize);
@@ -1640,8 +1640,8 @@ public class Contour_RebarShape : Contour_Compound2D
                     case "41":
                     case "42":
                         lenAR = GeneralFunctions.Pitagoras(dimensions.B, dimensions.D);
-                        // hookSize stays 0 for "41", so the C dimension is not lengthened. For "42", hookSize =
-                        // C/5 and the hook is drawn first.
+                        // hookSize stays 0 for "41", so the C dimension is not lengthened. For
+                        // "42", hookSize = C/5 and the hook is drawn first.
                         hookSize = 0.0;
                         if (Shape == "42")
                         {

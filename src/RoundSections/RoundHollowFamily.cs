@@ -19,7 +19,7 @@ namespace RoundSections
         {
         }
 
-        protected override bool FillDimensions(REXCompoundSectionProfile profile, REXSectionParamDimensions param)
+        protected override bool FillDimensions(REXCompoundSectionProfile group, REXSectionParamDimensions dimensions)
         {
             return true;
         }
@@ -29,26 +29,26 @@ namespace RoundSections
             return false;
         }
 
-        public override REXSectionParamDescription DescribeSection(REXCompoundSectionProfile section1, REXCompoundSectionProfile section2, TransformREXxyz tr)
+        public override REXSectionParamDescription DescribeSection(REXCompoundSectionProfile start, REXCompoundSectionProfile end, TransformREXxyz plane)
         {
             double d1, d2, angle;
             REXxyz center1, center2;
 
             // Only a single closed outline is accepted at both ends; a hollow ring split into
             // several profiles is not recognised here.
-            if (section1.Profiles.Count != 1 || section2.Profiles.Count != 1)
+            if (start.Profiles.Count != 1 || end.Profiles.Count != 1)
                 return null;
 
             //похоже, что по другому не распознать, что это секущий конус (или другие конусы)
             //это сделано только для этого случая (просто ни разу не встречалось)
-            if (section1.Profiles[0].Shape.Points.Count < 6 || section2.Profiles[0].Shape.Points.Count < 6)
+            if (start.Profiles[0].Shape.Points.Count < 6 || end.Profiles[0].Shape.Points.Count < 6)
                 return null;
 
             // GetDiamCenter's value is doubled below and compared with the largest point-to-point
             // distance, so it is treated as a radius.
-            if (!GetDiamCenter(section1.Profiles[0].Shape, out d1, out center1))
+            if (!GetDiamCenter(start.Profiles[0].Shape, out d1, out center1))
                 return null;
-            if (!GetDiamCenter(section2.Profiles[0].Shape, out d2, out center2))
+            if (!GetDiamCenter(end.Profiles[0].Shape, out d2, out center2))
                 return null;
 
             // Rotation is measured from the downward Y axis to the chord that spans the largest
@@ -57,12 +57,12 @@ namespace RoundSections
             int ind1, ind;
             // The same ind1 and ind are reused for the end section, so each chord must be read
             // before the next GetMaxDiam call.
-            double d1_2 = GetMaxDiam(section1.Profiles[0].Shape.Points, out ind1, out ind);
-            var v1 = section1.Profiles[0].Shape.Points[ind] - section1.Profiles[0].Shape.Points[ind1];
+            double d1_2 = GetMaxDiam(start.Profiles[0].Shape.Points, out ind1, out ind);
+            var v1 = start.Profiles[0].Shape.Points[ind] - start.Profiles[0].Shape.Points[ind1];
             angle = REXGeometry.AngleBetween(vy, v1);
 
-            double d2_2 = GetMaxDiam(section2.Profiles[0].Shape.Points, out ind1, out ind);
-            var v2 = section2.Profiles[0].Shape.Points[ind] - section2.Profiles[0].Shape.Points[ind1];
+            double d2_2 = GetMaxDiam(end.Profiles[0].Shape.Points, out ind1, out ind);
+            var v2 = end.Profiles[0].Shape.Points[ind] - end.Profiles[0].Shape.Points[ind1];
             double angle2 = REXGeometry.AngleBetween(vy, v2);
 
             // If the widest chord equals twice the radius, the outline has no protruding corners.
@@ -84,27 +84,27 @@ namespace RoundSections
             return param;
         }
 
-        public override REXSectionParamDescription DescribeSection(REXCompoundSectionProfile section, TransformREXxyz tr)
+        public override REXSectionParamDescription DescribeSection(REXCompoundSectionProfile group, TransformREXxyz plane)
         {
-            if (section.Profiles.Count != 1)
+            if (group.Profiles.Count != 1)
                 return null;
             //похоже, что по другому не распознать, что это секущий конус (или другие конусы)
             //это сделано только для этого случая (просто ни разу не встречалось)
-            if (section.Profiles[0].Shape.Points.Count < 6)
+            if (group.Profiles[0].Shape.Points.Count < 6)
                 return null;
 
             double d; REXxyz center;
 
             // The overload for a single section checks the same conditions as the overload for two
             // sections, but it reports no end dimensions and is never tapered.
-            if (GetDiamCenter(section.Profiles[0].Shape, out d, out center))
+            if (GetDiamCenter(group.Profiles[0].Shape, out d, out center))
             {
                 REXxyz vy = new REXxyz(0, -1);
                 int ind1, ind;
 
-                double d2 = GetMaxDiam(section.Profiles[0].Shape.Points, out ind1, out ind); 
+                double d2 = GetMaxDiam(group.Profiles[0].Shape.Points, out ind1, out ind); 
 
-                var v1 = section.Profiles[0].Shape.Points[ind] - section.Profiles[0].Shape.Points[ind1];
+                var v1 = group.Profiles[0].Shape.Points[ind] - group.Profiles[0].Shape.Points[ind1];
 
                 double angle = REXGeometry.AngleBetween(vy, v1);
 

@@ -52,12 +52,12 @@ namespace SectionProfileMatching
             return null;
         }
 
-        public virtual REXSectionParamDescription DescribeSection(REXCompoundSectionProfile source, REXCompoundSectionProfile end, TransformREXxyz plane)
+        public virtual REXSectionParamDescription DescribeSection(REXCompoundSectionProfile start, REXCompoundSectionProfile end, TransformREXxyz plane)
         {
             REXSectionParamDescription result = new REXSectionParamDescription();
             // Both ends must yield dimensions; if either fails the section is not described at
             // all.
-            if (TryBuildDimensions(source, result.Dimensions) && TryBuildDimensions(end, result.DimensionsEnd))
+            if (TryBuildDimensions(start, result.Dimensions) && TryBuildDimensions(end, result.DimensionsEnd))
             {
                 result.SectionType = GetSectionType();
                 // The section counts as tapered only when the start and end dimensions differ.

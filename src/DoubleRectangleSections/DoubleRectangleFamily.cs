@@ -40,18 +40,18 @@ namespace DoubleRectangleSections
             _StandardSectionProfiles.Profiles.Add(profile1);
         }
 
-        protected override bool FillDimensions(REXCompoundSectionProfile profile, REXSectionParamDimensions param)
+        protected override bool FillDimensions(REXCompoundSectionProfile group, REXSectionParamDimensions dimensions)
         {
             // прямоугольные профили у DRect должны иметь одинаковую высоту, ширину и смещение по Y
-            REXSectionShape shape1 = profile.Profiles[0].Shape;
-            REXSectionShape shape2 = profile.Profiles[1].Shape;
+            REXSectionShape shape1 = group.Profiles[0].Shape;
+            REXSectionShape shape2 = group.Profiles[1].Shape;
 
             // Order the plates so that shape1 is the left one. Point 1 is used as the right edge
             // and point 0 as the left edge, so the point order of the matched outline is assumed.
             if (shape2.Points[1].x < shape1.Points[1].x)
             {
-                shape1 = profile.Profiles[1].Shape;
-                shape2 = profile.Profiles[0].Shape;
+                shape1 = group.Profiles[1].Shape;
+                shape2 = group.Profiles[0].Shape;
             }
 
             // All four corner Y values must match, which means the plates have the same height and
@@ -75,11 +75,11 @@ namespace DoubleRectangleSections
             if (shape2.Points[0].x < shape1.Points[1].x) // расстояние от правого края первой пластины до левого края 2-й пластины не может быть меньше 0
                 return false;
 
-            param.b = shape1w;
-            param.h = shape1.Points[2].y - shape1.Points[1].y;
+            dimensions.b = shape1w;
+            dimensions.h = shape1.Points[2].y - shape1.Points[1].y;
             // d is the clear gap between the plates. For example, left plate x 0..0.2 and right
             // plate x 0.5..0.7 give d = 0.3.
-            param.d = shape2.Points[0].x - shape1.Points[1].x;
+            dimensions.d = shape2.Points[0].x - shape1.Points[1].x;
 
             return true;
         }

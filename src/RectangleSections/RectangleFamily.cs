@@ -34,17 +34,17 @@ namespace RectangleSections
             _StandardSectionProfiles.Profiles.Add(shape);
         }
 
-        protected override bool FillDimensions(REXCompoundSectionProfile profile, REXSectionParamDimensions param)
+        protected override bool FillDimensions(REXCompoundSectionProfile group, REXSectionParamDimensions dimensions)
         {
             REXxyz p1, p2;
 
             // Only the bounding box is used, so any outline that matches is measured by its
             // axis-aligned extents. For example, min (0,0) and max (0.3,0.5) give b = 0.3 and h =
             // 0.5.
-            profile.GetMinMax(out p1, out p2); // получам границы прямоугольного сечения
+            group.GetMinMax(out p1, out p2); // получам границы прямоугольного сечения
 
-            param.b = p2.x - p1.x;
-            param.h = p2.y - p1.y;
+            dimensions.b = p2.x - p1.x;
+            dimensions.h = p2.y - p1.y;
 
             return true;
         }

@@ -28,7 +28,7 @@ namespace RoundSectionFamilies
     }//void Initialize
 
 
-    protected override bool TryBuildDimensions(REXCompoundSectionProfile oShape, REXSectionParamDimensions oSizes)
+    protected override bool TryBuildDimensions(REXCompoundSectionProfile group, REXSectionParamDimensions dimensions)
     {
       return true;
     }//protected override 
@@ -42,21 +42,21 @@ namespace RoundSectionFamilies
     }
 
     public override REXSectionParamDescription DescribeSection(
-      REXCompoundSectionProfile oStartShape,
-      REXCompoundSectionProfile oEndShape,
-      TransformREXxyz oTransform)
+      REXCompoundSectionProfile start,
+      REXCompoundSectionProfile end,
+      TransformREXxyz plane)
     {
-      if (oStartShape.Profiles.Count != 1 ||
-        oEndShape.Profiles.Count != 1)
+      if (start.Profiles.Count != 1 ||
+        end.Profiles.Count != 1)
         return null;
 
-      if (oStartShape.Profiles[0].Holes.Count > 0 ||
-        oEndShape.Profiles[0].Holes.Count > 0)
+      if (start.Profiles[0].Holes.Count > 0 ||
+        end.Profiles[0].Holes.Count > 0)
         return null;
 
       // A polygon with fewer than 6 points is not treated as a circle.
-      if (oStartShape.Profiles[0].Shape.Points.Count < 6 ||
-        oEndShape.Profiles[0].Shape.Points.Count < 6)
+      if (start.Profiles[0].Shape.Points.Count < 6 ||
+        end.Profiles[0].Shape.Points.Count < 6)
         return null;
 
       double
@@ -67,8 +67,8 @@ namespace RoundSectionFamilies
 
       // Both ends must fit a circle. The centre is read but not used, and the end value overwrites
       // the start.
-      if (TryGetShapeCircle(oStartShape.Profiles[0].Shape, out startRadius, out center) &&
-        TryGetShapeCircle(oEndShape.Profiles[0].Shape, out endRadius, out center))
+      if (TryGetShapeCircle(start.Profiles[0].Shape, out startRadius, out center) &&
+        TryGetShapeCircle(end.Profiles[0].Shape, out endRadius, out center))
       {
         REXSectionParamDescription oDescription =
           new
@@ -94,22 +94,22 @@ namespace RoundSectionFamilies
     }
 
     public override REXSectionParamDescription DescribeSection(
-      REXCompoundSectionProfile oShape,
-      TransformREXxyz oTransform)
+      REXCompoundSectionProfile group,
+      TransformREXxyz plane)
     {
-      if (oShape.Profiles.Count != 1)
+      if (group.Profiles.Count != 1)
         return null;
 
-      if (oShape.Profiles[0].Holes.Count > 0)
+      if (group.Profiles[0].Holes.Count > 0)
         return null;
 
-      if (oShape.Profiles[0].Shape.Points.Count < 6)
+      if (group.Profiles[0].Shape.Points.Count < 6)
         return null;
 
       double radius;
       REXxyz center;
 
-      if (TryGetShapeCircle(oShape.Profiles[0].Shape, out radius, out center))
+      if (TryGetShapeCircle(group.Profiles[0].Shape, out radius, out center))
       {
         REXSectionParamDescription oDescription =
           new

@@ -16,8 +16,8 @@ namespace ResourceCulture
         private static string m_CultureName = "";
         private static CultureInfo m_DefaultUICulture = null;
         private static CultureInfo m_DefaultCulture = null;
-        private static CultureInfo m_curthr = null;
-        private static CultureInfo m_curthr1 = null;
+        private static CultureInfo m_SavedUICulture = null;
+        private static CultureInfo m_SavedCulture = null;
 
         #endregion //Private Fields
 
@@ -171,8 +171,8 @@ namespace ResourceCulture
         {
             // Saves the current cultures so RestoreCulture can bring them back; calling SetCulture
             // twice overwrites the saved ones with the first change.
-            m_curthr = System.Threading.Thread.CurrentThread.CurrentUICulture;
-            m_curthr1 = System.Threading.Thread.CurrentThread.CurrentCulture;
+            m_SavedUICulture = System.Threading.Thread.CurrentThread.CurrentUICulture;
+            m_SavedCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
             System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(language, true);
             System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(language, true);
         }
@@ -184,8 +184,8 @@ namespace ResourceCulture
         public static void RestoreCulture()
         {
             // Must follow SetCulture; before it the saved cultures are null.
-            System.Threading.Thread.CurrentThread.CurrentUICulture = m_curthr;
-            System.Threading.Thread.CurrentThread.CurrentCulture = m_curthr1;
+            System.Threading.Thread.CurrentThread.CurrentUICulture = m_SavedUICulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = m_SavedCulture;
         }
         #endregion //Public Static Methods
     }

@@ -267,13 +267,13 @@ namespace SteelSectionCatalog
 
         public const string YoungsModulus = "E";  // модуль Юнга
         public const string PoissonsRatio = "NU";  // коэффициент Пуассона
-        public const string LengthX = "LX";  // тепловое расширение при 20град
+        public const string ThermalExpansion = "LX";  // тепловое расширение при 20град
 
-        public const string RootRadius = "RO";  // ?плотность
-        public const string ReinforcementRatio = "RE";
+        public const string UnitWeight = "RO";  // ?плотность
+        public const string YieldStrength = "RE";
         public const string ReinforcementAxialCompression = "RE_AXCOMP";
         public const string CompressiveStrength = "CS";  // скорость распространения волн
-        public const string TensionRatio = "RT";  // ?
+        public const string TensileStrength = "RT";  // ?
         public const string ReinforcementBending = "RE_BENDING";
         public const string ReinforcementAxialTension = "RE_AXTENS";  // предел прочности на сжатие/растяжение (axial compression)
         public const string ReinforcementTransverseTension = "RE_TRTENS";  // предел прочности на изгиб в плоскости

@@ -30,7 +30,7 @@ internal class RVTRebarShapeFactory : RVTRebarFactoryCommon
     public override List<string> GetExistingNames(REXFamilyType obj, bool type) { return GetExistingNames<RebarShape>(Rebars); }
 
 	public override Element GetElement4ParamIdentity(Element el) {
-		if (el is RebarShape forFTCreation) return forFTCreation;
+		if (el is RebarShape rebarShape) return rebarShape;
         if (el is Rebar rebarElement) {
             // A Rebar resolves to its shape, so identity data is read from and written to the
             // shape.
@@ -61,10 +61,10 @@ internal class RVTRebarShapeFactory : RVTRebarFactoryCommon
 		return true;
 	}
 
-	protected override string GetFamilyName(Element obj) { return ""; }
+	protected override string GetFamilyName(Element el) { return ""; }
 	protected override REXFamilyType CreateNewREXFamily() { return new REXFamilyType_RebarShape(); }
 	protected override ECategoryType GetCategory() { return ECategoryType.REBAR_SHAPE; }
-	protected override EMaterial GetMaterial(Element re) { return EMaterial.UNKNOWN; }
+	protected override EMaterial GetMaterial(Element el) { return EMaterial.UNKNOWN; }
 
 	protected override REXDescription GetCertifiedDescription(REXDBParams source, Element el) {
 		// A certified description requires both a signature and a non-empty db entry; otherwise it
@@ -73,7 +73,7 @@ internal class RVTRebarShapeFactory : RVTRebarFactoryCommon
 			object Sdb = source.GetObject("db");
 			if (Sdb != null && Sdb.ToString() != "") {
                 REXRebarShapeDescription ret = new();
-				RebarShape rbarshap = (RebarShape)GetElement4ParamIdentity(el);
+				RebarShape rebarShape = (RebarShape)GetElement4ParamIdentity(el);
 				if (source.GetString("db", out string sdb)) { ret.DBName	= sdb; }
 				if (source.GetString("Code", out string Code)) { ret.Code = Code; }
 				REXDBParams Params = source;
@@ -83,7 +83,7 @@ internal class RVTRebarShapeFactory : RVTRebarFactoryCommon
 				foreach (DTableDataObject dt in Params.ParamsCollection.DataList) {
 					ret.Dimensions.SetValue(dt.column, dt.data);
 				}
-				GetSizeParametersFromRebarShape(ret, rbarshap);
+				GetSizeParametersFromRebarShape(ret, rebarShape);
 				return ret;
 			}
 		}
@@ -93,23 +93,23 @@ internal class RVTRebarShapeFactory : RVTRebarFactoryCommon
 	protected override REXDescription GetUnCertifiedDescription(Element el) { return new REXRebarShapeDescription(); }
 
 	public override REXDescription Recalculate(REXDescription DBdesc, bool fromInterface, ECategoryType category, bool create_new) {
-		REXRebarShapeDescription SourceA = DBdesc as REXRebarShapeDescription, desc;
-		if (create_new) desc = new REXRebarShapeDescription(SourceA);
+		REXRebarShapeDescription sourceDesc = DBdesc as REXRebarShapeDescription, desc;
+		if (create_new) desc = new REXRebarShapeDescription(sourceDesc);
 		else desc = DBdesc as REXRebarShapeDescription;
 		if (desc != null) {
 			if (fromInterface) {
 				foreach (object o in desc.Dimensions) {
 					PropertyInfo pi = o as PropertyInfo;
-					// Values are read from SourceA while being written to desc. With create_new
+					// Values are read from sourceDesc while being written to desc. With create_new
 					// false these are the same object, so each value is converted in place.
-					double val = (double)SourceA.Dimensions.GetValue(pi.Name);
+					double val = (double)sourceDesc.Dimensions.GetValue(pi.Name);
 					val = _Settings.GetBaseFromInterface(val, 1, "UC_StructureDim");
 					pi.SetValue(desc.Dimensions, val, new Object[0]);
 				}
 			} else {
 				foreach (object o in desc.Dimensions) {
 					PropertyInfo pi = o as PropertyInfo;
-					double val = (double)SourceA.Dimensions.GetValue(pi.Name);
+					double val = (double)sourceDesc.Dimensions.GetValue(pi.Name);
 					val = _Settings.GetInterfaceFromBase(val, 1, "UC_StructureDim");
 					pi.SetValue(desc.Dimensions, val, new Object[0]);
 				}
@@ -162,9 +162,9 @@ internal class RVTRebarShapeFactory : RVTRebarFactoryCommon
 
     protected override bool IfNameExist(string Name) {
 		foreach (CompositeLevel cl in Rebars) {
-			foreach (CompositeLevel level3 in cl) {
-				RVTFamilyCompositeLevel<RebarShape> level4 = level3 as RVTFamilyCompositeLevel<RebarShape>;
-                if (level4 != null && level4.FamilyRvtREX.RvtElement.Name == Name) return true;
+			foreach (CompositeLevel entry in cl) {
+				RVTFamilyCompositeLevel<RebarShape> listed = entry as RVTFamilyCompositeLevel<RebarShape>;
+                if (listed != null && listed.FamilyRvtREX.RvtElement.Name == Name) return true;
             }
 		}
 		return false;
@@ -289,10 +289,10 @@ internal class RVTRebarShapeFactory : RVTRebarFactoryCommon
         return false;
     }
 
-    private void GetSizeParametersFromRebarShape(REXRebarShapeDescription desc, RebarShape barType) {
+    private void GetSizeParametersFromRebarShape(REXRebarShapeDescription desc, RebarShape rebarShape) {
 		bool ExchangeHookDimensions = HookExChangeNeeded(desc.DBName,desc.Code,out bool changeOrientation);
-		desc.Stirrup = (barType.RebarStyle == RebarStyle.StirrupTie);
-		RebarShapeTerminationsData terminationData = barType.GetTerminationsData();
+		desc.Stirrup = (rebarShape.RebarStyle == RebarStyle.StirrupTie);
+		RebarShapeTerminationsData terminationData = rebarShape.GetTerminationsData();
 		if (changeOrientation) {
 			// The start orientation is taken from the shape's end termination and inverted, and
 			// the end orientation from its start. The library codes listed in HookExChangeNeeded
@@ -340,7 +340,7 @@ internal class RVTRebarShapeFactory : RVTRebarFactoryCommon
 			hookStart = GetHookAngle(desc.HookStart);
         }
 		RebarShapeDefinition def = shapeTemplate.GetRebarShapeDefinition();
-        RebarShapeMultiplanarDefinition def2 = shapeTemplate.GetMultiplanarDefinition();
+        RebarShapeMultiplanarDefinition multiplanarDef = shapeTemplate.GetMultiplanarDefinition();
         StirrupTieAttachmentType sta = StirrupTieAttachmentType.InteriorFace;
         int HigherEnd = shapeTemplate.HigherEnd;
         RebarShapeTerminationsData RS = shapeTemplate.GetTerminationsData();
@@ -348,7 +348,7 @@ internal class RVTRebarShapeFactory : RVTRebarFactoryCommon
         RS.TerminationOrientationAtEnd = orienEnd;
         RS.HookAngleAtStart = hookStart;
         RS.HookAngleAtEnd = hookEnd;
-        return RebarShape.Create(doc, def, def2, style, sta, HigherEnd, RS);
+        return RebarShape.Create(doc, def, multiplanarDef, style, sta, HigherEnd, RS);
 	}
 
 	private EHookAngles GetHookAngle(int ang) {
@@ -494,21 +494,21 @@ internal class RVTRebarShapeFactory : RVTRebarFactoryCommon
             int ind = fam.Parameters.DBName.LastIndexOf("_");
             string DBCode = "";
             if (ind > 0) DBCode = fam.Parameters.DBName.Substring(ind+1) + "-";
-			string Dobl = fam.Parameters.Stirrup ? _Settings.GetGeneralResource("STIRRUP") : _Settings.GetGeneralResource("STANDARD");
-			string hookOrientStart = fam.Parameters.HookOrientStart == EHookOrient.left ? "L" : "R";
+			string styleName = fam.Parameters.Stirrup ? _Settings.GetGeneralResource("STIRRUP") : _Settings.GetGeneralResource("STANDARD");
+			string hookOrient = fam.Parameters.HookOrientStart == EHookOrient.left ? "L" : "R";
 			string hookStart = Convert.ToString(GetHookAngle(fam.Parameters.HookStart));
 			// An end with a hook gets its angle and side appended, for example "90xL". An end with
 			// no hook is written as "0".
-			if (fam.Parameters.HookStart != EHookAngles.none) hookStart = hookStart + "x" + hookOrientStart;
-			hookOrientStart = fam.Parameters.HookOrientEnd == EHookOrient.left ? "L" : "R";
+			if (fam.Parameters.HookStart != EHookAngles.none) hookStart = hookStart + "x" + hookOrient;
+			hookOrient = fam.Parameters.HookOrientEnd == EHookOrient.left ? "L" : "R";
 			string hookEnd = Convert.ToString(GetHookAngle(fam.Parameters.HookEnd));
-			if (fam.Parameters.HookEnd != EHookAngles.none) hookEnd = hookEnd + "x" + hookOrientStart;
+			if (fam.Parameters.HookEnd != EHookAngles.none) hookEnd = hookEnd + "x" + hookOrient;
 			// aci and sabs names leave out the hook parts even when shapes define hooks. Because
 			// of this, two shapes that differ only in hooks can clash, and VerifyName then has to
 			// tell them apart.
 			family_name = (RebarShapeDefinesHooks && DBCode != "aci-" && DBCode != "sabs-") ? 
-                $"{Dobl} - {hookStart} - {hookEnd} - {fam.Parameters.Code}" :
-                $"{Dobl} - {fam.Parameters.Code}";
+                $"{styleName} - {hookStart} - {hookEnd} - {fam.Parameters.Code}" :
+                $"{styleName} - {fam.Parameters.Code}";
         }
         family_name = VerifyName(family_name);
         return family_name;

@@ -108,19 +108,19 @@ namespace REX.ContentGenerator.Converters
             REXFamilyRvtFamily<RebarBarType> ftRelement =
                 new REXFamilyRvtFamily<RebarBarType>(revElement, ft);
             
-            REXFamilyType_RebarBarType ft2 = ft as REXFamilyType_RebarBarType;
+            REXFamilyType_RebarBarType barTypeFamily = ft as REXFamilyType_RebarBarType;
             // Only a bar type family registers a child in the level tree and identity data; for
             // any other family type this still returns true without registering anything.
-            if (ft2 != null)
+            if (barTypeFamily != null)
             {
                 RVTFamilyCompositeLevel<RebarBarType> CL_child = new RVTFamilyCompositeLevel<RebarBarType>(
                     CL, "RebarElement", revElement.Name, ftRelement);
                 CL.AddChild(CL_child);
-                RegisterCertifiedInIdentityData(el, ft2);
+                RegisterCertifiedInIdentityData(el, barTypeFamily);
                 if (addToDict)
                 {
                     //Add element to dictionary - it is usefull only if user went throught the certification
-                    AddFamily2ProjectDictionary(el, el, ft2);
+                    AddFamily2ProjectDictionary(el, el, barTypeFamily);
                 }
             }
             return true;
@@ -130,9 +130,9 @@ namespace REX.ContentGenerator.Converters
         /// <summary>
         /// Get family name (in current converter not useful, cause family name is combination of material type code description parameter together with an id of related family)
         /// </summary>
-        /// <param name="obj"></param>
+        /// <param name="el"></param>
         /// <returns></returns>
-        protected override string GetFamilyName(Autodesk.Revit.DB.Element obj)
+        protected override string GetFamilyName(Autodesk.Revit.DB.Element el)
         {
             return "";
         }
@@ -155,9 +155,9 @@ namespace REX.ContentGenerator.Converters
         /// <summary>
         /// Returns REX material of specific element. Only material of host element where the rebar is assigned.
         /// </summary>
-        /// <param name="re"></param>
+        /// <param name="el"></param>
         /// <returns></returns>
-        protected override EMaterial GetMaterial(Autodesk.Revit.DB.Element re)
+        protected override EMaterial GetMaterial(Autodesk.Revit.DB.Element el)
         {
             return EMaterial.UNKNOWN;
         }
@@ -358,8 +358,8 @@ namespace REX.ContentGenerator.Converters
         protected override REXFamilyRvtFamily<Autodesk.Revit.DB.Element> GetFTfromCL(CompositeLevel cl)
         {
             // Assumes the level holds bar types; any other level fails on the null cast.
-            var cl2 = cl as RVTFamilyCompositeLevel<Autodesk.Revit.DB.Structure.RebarBarType>;
-            return new REXFamilyRvtFamily<Autodesk.Revit.DB.Element>(cl2.FamilyRvtREX.RvtElement, cl2.FamilyRvtREX.FamilyREX);
+            var sysCL = cl as RVTFamilyCompositeLevel<Autodesk.Revit.DB.Structure.RebarBarType>;
+            return new REXFamilyRvtFamily<Autodesk.Revit.DB.Element>(sysCL.FamilyRvtREX.RvtElement, sysCL.FamilyRvtREX.FamilyREX);
         }
         /// <summary>
         /// Returns string identifies identity data parameter name which is an important part of a given converter, useful to check another parameters

@@ -205,9 +205,9 @@ namespace REX.ContentGenerator.Converters
                             // Elements passing the section factory are first read as database
                             // sections, and only when that yields nothing are they read again as
                             // parametric sections.
-                            var d = GetFamily(el, ECategoryType.SECTION_DB);
-                            if (d != null)
-                                return d;
+                            var fam = GetFamily(el, ECategoryType.SECTION_DB);
+                            if (fam != null)
+                                return fam;
                             else
                                 return GetFamily(el, ECategoryType.SECTION_PARAM);
                         }
@@ -269,10 +269,10 @@ namespace REX.ContentGenerator.Converters
             RVTMaterialFactory fac = GetFactory(ECategoryType.MATERIAL) as RVTMaterialFactory;
             if(fac!=null)
             {
-                var fac2 = fac.GetPropertySetFactory();
-                if(fac2!=null)
+                var propertySetFactory = fac.GetPropertySetFactory();
+                if(propertySetFactory!=null)
                 {
-                    fac2.ApplyCharacteristic2PropertySet(MatChar, mat, matType);
+                    propertySetFactory.ApplyCharacteristic2PropertySet(MatChar, mat, matType);
                 }
             }
         }

@@ -555,8 +555,7 @@ namespace REX.ContentGenerator.Converters
                 GeneralFunctions.GetDBNameAndDir(path, out dir, out dbName);
 
 
-                var result = GetFactory(type).GetAllFamilies(dir, dbName, filter);
-                return result;
+                return GetFactory(type).GetAllFamilies(dir, dbName, filter);
 
             }
             catch
@@ -589,8 +588,7 @@ namespace REX.ContentGenerator.Converters
                 string dbName, dir;
                 GeneralFunctions.GetDBNameAndDir(path, out dir, out dbName);
 
-                var result = CustomFactories[customCategory].GetAllFamilies(dir, dbName, filter);
-                return result;
+                return CustomFactories[customCategory].GetAllFamilies(dir, dbName, filter);
 
             }
             catch

@@ -341,9 +341,9 @@ namespace REX.ContentGenerator.Converters
         {
             foreach (Tuple<REXDescription, PropertyInfo, FieldParams> field in GetFields(desc, category, ""))
             {
-                double d = (double)field.Item2.GetValue(field.Item1, null);
+                double value = (double)field.Item2.GetValue(field.Item1, null);
                 FieldParams fp = field.Item3;
-                field.Item2.SetValue(field.Item1, fromInterface ? _Settings.GetBaseFromInterface(d, fp.power, fp.unitName) : _Settings.GetInterfaceFromBase(d, fp.power, fp.unitName), null);
+                field.Item2.SetValue(field.Item1, fromInterface ? _Settings.GetBaseFromInterface(value, fp.power, fp.unitName) : _Settings.GetInterfaceFromBase(value, fp.power, fp.unitName), null);
             }
         }
 
@@ -404,14 +404,14 @@ namespace REX.ContentGenerator.Converters
         /// ';', '=' or '@' is left in them. withSignature adds the signature, the name of the
         /// family's description type, unless the data has one.
         /// </summary>
-        protected string GetIdentityDataString(REXDBParams p, REXFamilyType fam, bool withSignature)
+        protected string GetIdentityDataString(REXDBParams identity, REXFamilyType fam, bool withSignature)
         {
             List<string> fields = new List<string>();
-            foreach (DTableDataObject o in p.ParamsCollection.DataList)
+            foreach (DTableDataObject o in identity.ParamsCollection.DataList)
             {
                 fields.Add(o.column + "=" + Uri.EscapeDataString(Convert.ToString(o.data, CultureInfo.InvariantCulture)));
             }
-            if (withSignature && p.GetObject("signature") == null)
+            if (withSignature && identity.GetObject("signature") == null)
             {
                 fields.Add("signature=" + Uri.EscapeDataString(fam.Description.GetType().ToString()));
             }

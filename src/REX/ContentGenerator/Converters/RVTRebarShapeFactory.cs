@@ -51,10 +51,10 @@ internal class RVTRebarShapeFactory : RVTRebarFactoryCommon
         if (!(el is RebarShape rs)) return false;
         bool Certified = ft != null && ft.Certified;
 		CompositeLevel cl = GetCompositeLevel(Certified);
-		REXFamilyRvtFamily<RebarShape> FT = new(rs, ft);
+		REXFamilyRvtFamily<RebarShape> ftRelement = new(rs, ft);
 		if (ft is REXFamilyType_RebarShape REXObj) {
-			RVTFamilyCompositeLevel<RebarShape> CL = new(cl, "RebarElement", rs.Name, FT);
-			cl.AddChild(CL);
+			RVTFamilyCompositeLevel<RebarShape> CL_child = new(cl, "RebarElement", rs.Name, ftRelement);
+			cl.AddChild(CL_child);
 			RegisterCertifiedInIdentityData(el, REXObj);
 			if (addToDict) AddFamily2ProjectDictionary(el, el, REXObj);
 		}

@@ -41,11 +41,11 @@ namespace REX.ContentGenerator.Converters
         {
             Rebars = new CompositeLevel(null, "", "");
 
-            CompositeLevel zdrojE = new CompositeLevel(Rebars, "", "Certify");
-            Rebars.AddChild(zdrojE);
+            CompositeLevel certifiedLevel = new CompositeLevel(Rebars, "", "Certify");
+            Rebars.AddChild(certifiedLevel);
 
-            CompositeLevel zdrojD = new CompositeLevel(Rebars, "", "Uncertify");
-            Rebars.AddChild(zdrojD);
+            CompositeLevel uncertifiedLevel = new CompositeLevel(Rebars, "", "Uncertify");
+            Rebars.AddChild(uncertifiedLevel);
 
             IdentityDict = new Dictionary<string, REXDBParams>();
             LoadElementsFromProjectInfo();
@@ -56,8 +56,7 @@ namespace REX.ContentGenerator.Converters
         protected override void FillParamsFromIdentityData(Element el, REXDBParams dbpar)
         {
             Element elementWithParameters = GetElement4ParamIdentity(el);
-            string identStr = "";
-            identStr = GetIdentityDataStringFromEntity(elementWithParameters);
+            string identStr = GetIdentityDataStringFromEntity(elementWithParameters);
 
             // Identity data stored on the element itself wins; the project-wide dictionary is only
             // a fallback, looked up by the element's UniqueId.

@@ -29,9 +29,9 @@ namespace REX.ContentGenerator.Converters
             return GetExistingNames<RebarHookType>(Rebars);
         }
 
-        public override Element GetElement4ParamIdentity(Element e)
+        public override Element GetElement4ParamIdentity(Element el)
         {
-            var re = e as RebarHookType;
+            var re = el as RebarHookType;
             if (re != null)
             {
                 return re;
@@ -39,21 +39,21 @@ namespace REX.ContentGenerator.Converters
             return null;
         }
 
-        public override bool AddElement2FamList(Element e)
+        public override bool AddElement2FamList(Element el)
         {
-            if (!(e is RebarHookType))
+            if (!(el is RebarHookType))
             {
                 return false;
             }
-            var fam = GetFamily(e, ECategoryType.REBAR_HOOK, true);
-            AddElement2FamList(e, fam, true);
+            var fam = GetFamily(el, ECategoryType.REBAR_HOOK, true);
+            AddElement2FamList(el, fam, true);
 
             return true;
         }
 
-        public override bool AddElement2FamList(Element e, REXFamilyType ft, bool addToDict)
+        public override bool AddElement2FamList(Element el, REXFamilyType ft, bool addToDict)
         {
-            var re = e as RebarHookType;
+            var re = el as RebarHookType;
             if (re == null)
             {
                 return false;
@@ -71,17 +71,17 @@ namespace REX.ContentGenerator.Converters
                 var cl = new RVTFamilyCompositeLevel<RebarHookType>(lev, "RebarElement", re.Name, fam);
                 lev.AddChild(cl);
 
-                RegisterCertifiedInIdentityData(e, rfam);
+                RegisterCertifiedInIdentityData(el, rfam);
                 if (addToDict)
                 {
-                    AddFamily2ProjectDictionary(e, e, rfam);
+                    AddFamily2ProjectDictionary(el, el, rfam);
                 }
             }
 
             return true;
         }
 
-        protected override string GetFamilyName(Element obj)
+        protected override string GetFamilyName(Element el)
         {
             return "";
         }
@@ -96,7 +96,7 @@ namespace REX.ContentGenerator.Converters
             return ECategoryType.REBAR_HOOK;
         }
 
-        protected override EMaterial GetMaterial(Element re)
+        protected override EMaterial GetMaterial(Element el)
         {
             return EMaterial.UNKNOWN;
         }
@@ -199,9 +199,9 @@ namespace REX.ContentGenerator.Converters
             return hk_el;
         }
 
-        public override bool ValidateElement(Element e)
+        public override bool ValidateElement(Element el)
         {
-            if (e is RebarHookType)
+            if (el is RebarHookType)
             {
                 return true;
             }
@@ -308,11 +308,11 @@ namespace REX.ContentGenerator.Converters
             return new List<BuiltInCategory>() { BuiltInCategory.OST_ProjectInformation };
         }
 
-        private void GetSizeParametersFromRebarHook(REXRebarHookDescription desc, RebarHookType barType)
+        private void GetSizeParametersFromRebarHook(REXRebarHookDescription desc, RebarHookType hookType)
         {
-            var iStirrup = barType.get_Parameter(BuiltInParameter.REBAR_HOOK_STYLE).AsInteger();
-            var mult = barType.GetParameterDbl(BuiltInParameter.REBAR_HOOK_LINE_LEN_FACTOR);
-            var angl = barType.GetParameterDbl(BuiltInParameter.REBAR_HOOK_ANGLE);
+            var iStirrup = hookType.get_Parameter(BuiltInParameter.REBAR_HOOK_STYLE).AsInteger();
+            var mult = hookType.GetParameterDbl(BuiltInParameter.REBAR_HOOK_LINE_LEN_FACTOR);
+            var angl = hookType.GetParameterDbl(BuiltInParameter.REBAR_HOOK_ANGLE);
             desc.Multiplier = mult;
             // A hook style value of 1 is read as a stirrup hook and any other value as standard;
             // ApplySizeParameters2RebarHook writes back 1 or 0.
@@ -323,15 +323,15 @@ namespace REX.ContentGenerator.Converters
             desc.Angle = GeneralFunctions.GetAngleRad(angl);
         }
 
-        private void ApplySizeParameters2RebarHook(REXRebarHookDescription desc, RebarHookType barType)
+        private void ApplySizeParameters2RebarHook(REXRebarHookDescription desc, RebarHookType hookType)
         {
-            var hookStirrup = barType.get_Parameter(BuiltInParameter.REBAR_HOOK_STYLE);
+            var hookStirrup = hookType.get_Parameter(BuiltInParameter.REBAR_HOOK_STYLE);
             int iStirr = desc.Stirrup ? 1 : 0;
             hookStirrup.Set(iStirr);
-            barType.SetParameter(BuiltInParameter.REBAR_HOOK_ANGLE, desc.AngleValue);
+            hookType.SetParameter(BuiltInParameter.REBAR_HOOK_ANGLE, desc.AngleValue);
             // The multiplier held in the description is not written; every hook updated here ends
             // with a line length factor of 5.
-            barType.SetParameter(BuiltInParameter.REBAR_HOOK_LINE_LEN_FACTOR, 5);
+            hookType.SetParameter(BuiltInParameter.REBAR_HOOK_LINE_LEN_FACTOR, 5);
         }
 
         protected string SetFamilyName(REXFamilyType_RebarHook fam)

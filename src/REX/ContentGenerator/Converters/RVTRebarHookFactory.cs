@@ -153,7 +153,7 @@ namespace REX.ContentGenerator.Converters
             }
             else
             {
-                desc = DBdesc as REXRebarHookDescription;
+                desc = desc_in;
             }
             if (desc != null)
             {
@@ -326,8 +326,7 @@ namespace REX.ContentGenerator.Converters
         private void ApplySizeParameters2RebarHook(REXRebarHookDescription desc, RebarHookType hookType)
         {
             var hookStirrup = hookType.get_Parameter(BuiltInParameter.REBAR_HOOK_STYLE);
-            int iStirr = desc.Stirrup ? 1 : 0;
-            hookStirrup.Set(iStirr);
+            hookStirrup.Set(desc.Stirrup ? 1 : 0);
             hookType.SetParameter(BuiltInParameter.REBAR_HOOK_ANGLE, desc.AngleValue);
             // The multiplier held in the description is not written; every hook updated here ends
             // with a line length factor of 5.

@@ -61,7 +61,7 @@ namespace REX.ContentGenerator.Converters
         /// </summary>
         public Autodesk.Revit.DB.Structure.Rebar CreateRebar(REXFamilyType_Rebar rebar, Element host)
         {
-            Rebar r = null;
+            Rebar revitRebar = null;
             try
             {
                 if (rebar == null)
@@ -158,22 +158,22 @@ namespace REX.ContentGenerator.Converters
                         rebarLocation = new XYZ(rebarLocation.X - sourceLocation.X, rebarLocation.Y - sourceLocation.Y, rebarLocation.Z - sourceLocation.Z);
                     }
 
-                    r = Rebar.CreateFromRebarShape(_Settings.RevitDocument, DBShape, DBBarType, host, rebarLocation, new XYZ(basisX[0], basisX[1], basisX[2]), new XYZ(basisY[0], basisY[1], basisY[2]));
+                    revitRebar = Rebar.CreateFromRebarShape(_Settings.RevitDocument, DBShape, DBBarType, host, rebarLocation, new XYZ(basisX[0], basisX[1], basisX[2]), new XYZ(basisY[0], basisY[1], basisY[2]));
                     // The document is regenerated before parameters are read or set, so the new
                     // bar's parameters reflect its created geometry.
                     _Settings.RevitDocument.Regenerate();
 
-                    if (r != null)
+                    if (revitRebar != null)
                     {
                         // A spiral is sized by height, pitch and radius rather than by its letter
                         // dimensions.
                         if (rebar.Shape.Parameters.Code != "Spiral")
                         {
-                            ApplyDimension2Rebar(r, rebar.Shape.Parameters.Dimensions, rebar.Shape.Parameters.Code, rebar.Shape.Parameters.DBName);
+                            ApplyDimension2Rebar(revitRebar, rebar.Shape.Parameters.Dimensions, rebar.Shape.Parameters.Code, rebar.Shape.Parameters.DBName);
                         }
                         else
                         {
-                            ApplySpiralDimensionParameter2Rebar(r, rebar.SpiralHeight, rebar.SpiralPitch, rebar.Shape.Parameters.Dimensions.R);
+                            ApplySpiralDimensionParameter2Rebar(revitRebar, rebar.SpiralHeight, rebar.SpiralPitch, rebar.Shape.Parameters.Dimensions.R);
                         }
 
                         // This is the second half of the offset placement, and it runs only after
@@ -184,12 +184,12 @@ namespace REX.ContentGenerator.Converters
                             // The regeneration must come first so the move acts on the bar after
                             // its dimensions have been applied. Moving before that would let the
                             // later resizing shift the bar again.
-                            ElementTransformUtils.MoveElement(_Settings.RevitDocument, r.Id, sourceLocation);
+                            ElementTransformUtils.MoveElement(_Settings.RevitDocument, revitRebar.Id, sourceLocation);
                         }
 
                         if (DBHookStart != null)
                         {
-                            r.SetHookTypeId(0, DBHookStart.Id);
+                            revitRebar.SetHookTypeId(0, DBHookStart.Id);
                             // Orientation is written as a parameter only when the document does
                             // not let the shape define hooks. When the shape defines hooks, the
                             // shape alone governs orientation.
@@ -200,22 +200,22 @@ namespace REX.ContentGenerator.Converters
                                 // start uses right, the end uses left. Keep them paired if either
                                 // mapping is changed.
                                 int val = rebar.HookStart.Parameters.HookOrient == EHookOrient.right ? 1 : 3;
-                                REXGeometryRvt.SetParameter(r, param, val);
+                                REXGeometryRvt.SetParameter(revitRebar, param, val);
                             }
                         }
                         if (DBHookEnd != null)
                         {
-                            r.SetHookTypeId(1, DBHookEnd.Id);
+                            revitRebar.SetHookTypeId(1, DBHookEnd.Id);
                             if (!RebarShapeDefinesHooks)
                             {
                                 BuiltInParameter param = (BuiltInParameter)(-1017009);
                                 int val = rebar.HookEnd.Parameters.HookOrient == EHookOrient.left ? 1 : 3;
-                                REXGeometryRvt.SetParameter(r, param, val);
+                                REXGeometryRvt.SetParameter(revitRebar, param, val);
                             }
                         }
                     }
 
-                    return r;
+                    return revitRebar;
                 }
                 else if (rebar.Shape.Parameters.Code != "Round" && rebar.Shape.Parameters.Code != "Spiral")
                 {
@@ -239,9 +239,9 @@ namespace REX.ContentGenerator.Converters
             }
             catch 
             {            
-                if (r != null)
+                if (revitRebar != null)
                 {
-                    _Settings.RevitDocument.Delete(r.Id);
+                    _Settings.RevitDocument.Delete(revitRebar.Id);
                 }
             }
             return null;
@@ -508,7 +508,7 @@ namespace REX.ContentGenerator.Converters
         #endregion
 
         #region GetTransVector
-        private XYZ GetTransVector(Rebar r, REXFamilyType_Rebar rebar)
+        private XYZ GetTransVector(Rebar revitRebar, REXFamilyType_Rebar rebar)
         {
             try
             {
@@ -516,7 +516,7 @@ namespace REX.ContentGenerator.Converters
                 double spacing;
                 int count;
                 REXxyz distribution;
-                Contour_3D cont = GetRebarContour(r, out normal, out spacing, out count, out distribution);
+                Contour_3D cont = GetRebarContour(revitRebar, out normal, out spacing, out count, out distribution);
 
                 BoundingBoxREXxyz boxCreate = GetBoundingBox(cont);
                 BoundingBoxREXxyz boxLocal = GetBoundingBox(rebar.Contour3D);

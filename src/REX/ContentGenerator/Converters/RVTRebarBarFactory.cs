@@ -958,7 +958,7 @@ namespace REX.ContentGenerator.Converters
         }
 
         /// <summary>
-        /// Cases 15, 25 and the other helper calls reuse the _dy and _dz names, but the first out
+        /// Cases 15, 25 and the other helper calls use _dx and _dy: the first out
         /// value is the x shift and the second is the y shift.
         /// </summary>
         private REXxyz GetTransVectorAndRepairDimBS(REXRebarShapeDimensions requiredShape, REXRebarShapeDimensions existingShape, REXFamilyType_RebarBarType rebarType, string shapeCode, List<REXxyz> localContour)
@@ -967,7 +967,7 @@ namespace REX.ContentGenerator.Converters
             Vector.y = -rebarType.Parameters.BarDiameter / 2;
             Vector.z = -rebarType.Parameters.BarDiameter / 2;
             double _barDiam = rebarType.Parameters.BarDiameter / 2;
-            double _dx, _dy, _dz, a, b, c;
+            double _dx, _dy, a, b, c;
 
             List<REXxyz> _localContour = new List<REXxyz>();
             List<double> reqs = new List<double>();
@@ -1002,8 +1002,8 @@ namespace REX.ContentGenerator.Converters
                     _localContour = new List<REXxyz>() { localContour[2], localContour[1], localContour[0] };
                     reqs = new List<double>() { requiredShape.B, requiredShape.D, requiredShape.A };
                     existingParams = new List<double>() { existingShape.B, existingShape.D, existingShape.A };
-                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "a", out _dy, out _dz);
-                    Vector.x = _dy;
+                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "a", out _dx, out _dy);
+                    Vector.x = _dx;
                     requiredShape.B = reqs[0];
                     requiredShape.D = reqs[1];
                     break;
@@ -1028,8 +1028,8 @@ namespace REX.ContentGenerator.Converters
                     _localContour = new List<REXxyz>() { localContour[3], localContour[2], localContour[1], localContour[0] };
                     reqs = new List<double>() { requiredShape.C, requiredShape.F, requiredShape.A, requiredShape.E, requiredShape.J, requiredShape.D, requiredShape.B };
                     existingParams = new List<double>() { existingShape.C, existingShape.F, existingShape.A, existingShape.E, existingShape.J, existingShape.D, existingShape.B };
-                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "b", out _dy, out _dz);
-                    Vector.x = _dy;
+                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "b", out _dx, out _dy);
+                    Vector.x = _dx;
                     requiredShape.C = reqs[0];
                     requiredShape.F = reqs[1];
                     requiredShape.A = reqs[2];
@@ -1043,8 +1043,8 @@ namespace REX.ContentGenerator.Converters
                     _localContour = new List<REXxyz>(localContour);
                     reqs = new List<double>() { requiredShape.A, requiredShape.E, requiredShape.D, requiredShape.B, requiredShape.C };
                     existingParams = new List<double>() { existingShape.A, existingShape.E, existingShape.D, existingShape.B, existingShape.C };
-                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "d", out _dy, out _dz);
-                    Vector.x = _dy;
+                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "d", out _dx, out _dy);
+                    Vector.x = _dx;
                     requiredShape.A = reqs[0];
                     requiredShape.E = reqs[1];
                     requiredShape.D = reqs[2];
@@ -1061,8 +1061,8 @@ namespace REX.ContentGenerator.Converters
                     _localContour = new List<REXxyz>(localContour);
                     reqs = new List<double>() { requiredShape.A, requiredShape.D, requiredShape.F, requiredShape.B, requiredShape.C, requiredShape.F, requiredShape.D, requiredShape.B, requiredShape.E };
                     existingParams = new List<double>() { existingShape.A, existingShape.D, existingShape.F, existingShape.B, existingShape.C, existingShape.F, existingShape.D, existingShape.B, existingShape.E };
-                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "c", out _dy, out _dz);
-                    Vector.x = _dy;
+                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "c", out _dx, out _dy);
+                    Vector.x = _dx;
                     requiredShape.A = reqs[0];
                     requiredShape.D = reqs[1];
                     requiredShape.F = reqs[2];
@@ -1077,27 +1077,27 @@ namespace REX.ContentGenerator.Converters
                     _localContour = new List<REXxyz>(localContour);
                     reqs = new List<double>() { requiredShape.E, requiredShape.D, requiredShape.A, requiredShape.B, requiredShape.C };
                     existingParams = new List<double>() { existingShape.E, existingShape.D, existingShape.A, existingShape.B, existingShape.C };
-                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "e", out _dy, out _dz);
-                    Vector.x = _dy;
+                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "e", out _dx, out _dy);
+                    Vector.x = _dx;
                     requiredShape.E = reqs[0];
                     requiredShape.D = reqs[1];
                     requiredShape.A = reqs[2];
                     requiredShape.B = reqs[3];
-                    Vector.x = _dy;
-                    Vector.y += _dz;
+                    Vector.x = _dx;
+                    Vector.y += _dy;
                     break;
                 case "28":
                     _localContour = new List<REXxyz>(localContour);
                     reqs = new List<double>() { requiredShape.E, requiredShape.D, requiredShape.A, requiredShape.B, requiredShape.C };
                     existingParams = new List<double>() { existingShape.E, existingShape.D, existingShape.A, existingShape.B, existingShape.C };
-                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "f", out _dy, out _dz);
-                    Vector.x = _dy;
+                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "f", out _dx, out _dy);
+                    Vector.x = _dx;
                     requiredShape.E = reqs[0];
                     requiredShape.D = reqs[1];
                     requiredShape.A = reqs[2];
                     requiredShape.B = reqs[3];
-                    Vector.x = _dy;
-                    Vector.y += _dz;
+                    Vector.x = _dx;
+                    Vector.y += _dy;
                     break;
                 case "29":
                     // x is the larger of the two candidate offsets.
@@ -1123,31 +1123,31 @@ namespace REX.ContentGenerator.Converters
                     _localContour = new List<REXxyz>(localContour);
                     reqs = new List<double>() { requiredShape.A, requiredShape.F, requiredShape.D, requiredShape.B, requiredShape.C, requiredShape.E };
                     existingParams = new List<double>() { existingShape.A, existingShape.F, existingShape.D, existingShape.B, existingShape.C, existingShape.E };
-                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "g", out _dy, out _dz);
-                    Vector.x = _dy;
+                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "g", out _dx, out _dy);
+                    Vector.x = _dx;
                     requiredShape.A = reqs[0];
                     requiredShape.F = reqs[1];
                     requiredShape.D = reqs[2];
                     requiredShape.B = reqs[3];
                     requiredShape.C = reqs[4];
                     requiredShape.E = reqs[5];
-                    Vector.x = _dy;
-                    Vector.y += _dz;
+                    Vector.x = _dx;
+                    Vector.y += _dy;
                     break;
                 case "35":
                     _localContour = new List<REXxyz>(localContour);
                     reqs = new List<double>() { requiredShape.A, requiredShape.F, requiredShape.D, requiredShape.B, requiredShape.C, requiredShape.E };
                     existingParams = new List<double>() { existingShape.A, existingShape.F, existingShape.D, existingShape.B, existingShape.C, existingShape.E };
-                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "h", out _dy, out _dz);
-                    Vector.x = _dy;
+                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "h", out _dx, out _dy);
+                    Vector.x = _dx;
                     requiredShape.A = reqs[0];
                     requiredShape.F = reqs[1];
                     requiredShape.D = reqs[2];
                     requiredShape.B = reqs[3];
                     requiredShape.C = reqs[4];
                     requiredShape.E = reqs[5];
-                    Vector.x = _dy;
-                    Vector.y += _dz;
+                    Vector.x = _dx;
+                    Vector.y += _dy;
                     break;
                 case "36":
                     // E is reduced by the bar diameter times the cosine of the deflection at
@@ -1200,7 +1200,7 @@ namespace REX.ContentGenerator.Converters
             Vector.y = -rebarType.Parameters.BarDiameter / 2;
             Vector.z = -rebarType.Parameters.BarDiameter / 2;
             double _barDiam = rebarType.Parameters.BarDiameter / 2;
-            double a, b, c, _dx, _dy, _dz;
+            double a, b, c, _dx, _dy;
 
             List<REXxyz> _localContour = new List<REXxyz>();
             List<double> reqs = new List<double>();
@@ -1222,8 +1222,8 @@ namespace REX.ContentGenerator.Converters
                     _localContour = new List<REXxyz>() { localContour[2], localContour[1], localContour[0] };
                     reqs = new List<double>() { requiredShape.C, requiredShape.D, requiredShape.A };
                     existingParams = new List<double>() { existingShape.C, existingShape.D, existingShape.A };
-                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "a", out _dy, out _dz);
-                    Vector.x = _dy;
+                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "a", out _dx, out _dy);
+                    Vector.x = _dx;
                     requiredShape.C = reqs[0];
                     requiredShape.D = reqs[1];
                     break;
@@ -1235,8 +1235,8 @@ namespace REX.ContentGenerator.Converters
                     _localContour = new List<REXxyz>() { localContour[3], localContour[2], localContour[1], localContour[0] };
                     reqs = new List<double>() { requiredShape.D, requiredShape.F, requiredShape.A, requiredShape.B, requiredShape.G, requiredShape.E, requiredShape.C };
                     existingParams = new List<double>() { existingShape.D, existingShape.F, existingShape.A, existingShape.B, existingShape.G, existingShape.E, existingShape.C };
-                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "b", out _dy, out _dz);
-                    Vector.x = _dy;
+                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "b", out _dx, out _dy);
+                    Vector.x = _dx;
                     requiredShape.D = reqs[0];
                     requiredShape.F = reqs[1];
                     requiredShape.A = reqs[2];
@@ -1250,8 +1250,8 @@ namespace REX.ContentGenerator.Converters
                     _localContour = new List<REXxyz>() { localContour[0], localContour[1], localContour[2], localContour[3] };
                     reqs = new List<double>() { requiredShape.A, requiredShape.E, requiredShape.D, requiredShape.B, requiredShape.C };
                     existingParams = new List<double>() { existingShape.A, existingShape.E, existingShape.D, existingShape.B, existingShape.C };
-                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "d", out _dy, out _dz);
-                    Vector.x = _dy;
+                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "d", out _dx, out _dy);
+                    Vector.x = _dx;
                     requiredShape.A = reqs[0];
                     requiredShape.E = reqs[1];
                     requiredShape.D = reqs[2];
@@ -1268,8 +1268,8 @@ namespace REX.ContentGenerator.Converters
                     _localContour = new List<REXxyz>(localContour);
                     reqs = new List<double>() { requiredShape.A, requiredShape.D, requiredShape.F, requiredShape.B, requiredShape.C, requiredShape.F, requiredShape.D, requiredShape.B, requiredShape.E };
                     existingParams = new List<double>() { existingShape.A, existingShape.D, existingShape.F, existingShape.B, existingShape.C, existingShape.F, existingShape.D, existingShape.B, existingShape.E };
-                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "c", out _dy, out _dz);
-                    Vector.x = _dy;
+                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "c", out _dx, out _dy);
+                    Vector.x = _dx;
                     requiredShape.A = reqs[0];
                     requiredShape.D = reqs[1];
                     requiredShape.F = reqs[2];
@@ -1296,8 +1296,8 @@ namespace REX.ContentGenerator.Converters
                     _localContour = new List<REXxyz>(localContour);
                     reqs = new List<double>() { requiredShape.A, requiredShape.F, requiredShape.K, requiredShape.B, requiredShape.C, requiredShape.J, requiredShape.G, requiredShape.D, requiredShape.E };
                     existingParams = new List<double>() { existingShape.A, existingShape.F, existingShape.K, existingShape.B, existingShape.C, existingShape.J, existingShape.G, existingShape.D, existingShape.E };
-                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "c", out _dy, out _dz);
-                    Vector.x = _dy;
+                    AnalyzeShapeWithSlantedRebars(_localContour, rebarType.Parameters.BarDiameter, reqs, existingParams, "c", out _dx, out _dy);
+                    Vector.x = _dx;
                     requiredShape.A = reqs[0];
                     requiredShape.F = reqs[1];
                     requiredShape.K = reqs[2];

@@ -966,7 +966,7 @@ namespace REX.ContentGenerator.Converters
             REXxyz Vector = new REXxyz();
             Vector.y = -rebarType.Parameters.BarDiameter / 2;
             Vector.z = -rebarType.Parameters.BarDiameter / 2;
-            double _barDiam = rebarType.Parameters.BarDiameter / 2;
+            double sh = rebarType.Parameters.BarDiameter / 2;
             double _dx, _dy, a, b, c;
 
             List<REXxyz> _localContour = new List<REXxyz>();
@@ -976,7 +976,7 @@ namespace REX.ContentGenerator.Converters
             switch (shapeCode)
             {
                 case "00":
-                    Vector.x = requiredShape.A - existingShape.A - _barDiam;
+                    Vector.x = requiredShape.A - existingShape.A - sh;
                     break;
                 case "11":
                 case "12":
@@ -1021,7 +1021,7 @@ namespace REX.ContentGenerator.Converters
                 case "24":
                     // This needs B of at least D, otherwise the square root is NaN.
                     a = Math.Sqrt(requiredShape.B * requiredShape.B - requiredShape.D * requiredShape.D);
-                    Vector.x = a - existingShape.E + requiredShape.A - existingShape.A - _barDiam;
+                    Vector.x = a - existingShape.E + requiredShape.A - existingShape.A - sh;
                     break;
 
                 case "25":
@@ -1054,7 +1054,7 @@ namespace REX.ContentGenerator.Converters
 
 
                 case "44":
-                    Vector.x = requiredShape.A - existingShape.A - _barDiam;
+                    Vector.x = requiredShape.A - existingShape.A - sh;
                     break;
 
                 case "46":
@@ -1110,7 +1110,7 @@ namespace REX.ContentGenerator.Converters
                     break;
                 case "32":
                     Vector.x = -rebarType.Parameters.BarDiameter / 2;
-                    Vector.y = requiredShape.D - existingShape.D + requiredShape.B - existingShape.B - _barDiam;
+                    Vector.y = requiredShape.D - existingShape.D + requiredShape.B - existingShape.B - sh;
                     break;
                 case "33":
                     Vector.x = requiredShape.A - existingShape.A;
@@ -1153,8 +1153,8 @@ namespace REX.ContentGenerator.Converters
                     // E is reduced by the bar diameter times the cosine of the deflection at
                     // contour point 3. For example, with a 45° deflection and a diameter of 0.02,
                     // E drops by about 0.0141.
-                    double gr45 = Math.PI - GeneralFunctions.GetAngle(localContour[2], localContour[3], localContour[4]);
-                    requiredShape.E = requiredShape.E - Math.Cos(gr45) * rebarType.Parameters.BarDiameter;
+                    double deflection = Math.PI - GeneralFunctions.GetAngle(localContour[2], localContour[3], localContour[4]);
+                    requiredShape.E = requiredShape.E - Math.Cos(deflection) * rebarType.Parameters.BarDiameter;
                     Vector.x = -rebarType.Parameters.BarDiameter / 2;
                     break;
                 case "41":
@@ -1170,7 +1170,7 @@ namespace REX.ContentGenerator.Converters
                     requiredShape.D = Math.Sqrt((localContour[3].x - localContour[4].x) * (localContour[3].x - localContour[4].x) + requiredShape.B * requiredShape.B);
                     requiredShape.A = Math.Abs(localContour[5].x - localContour[4].x);
                     Vector.x = -rebarType.Parameters.BarDiameter;
-                    Vector.y -= _barDiam;
+                    Vector.y -= sh;
                     break;
                 case "63":
                     Vector.x = -rebarType.Parameters.BarDiameter;
@@ -1182,7 +1182,7 @@ namespace REX.ContentGenerator.Converters
                     {
                         Vector.x += requiredShape.E - requiredShape.C;
                     }
-                    Vector.y -= _barDiam;
+                    Vector.y -= sh;
                     break;
 
             }
@@ -1199,7 +1199,7 @@ namespace REX.ContentGenerator.Converters
             REXxyz Vector = new REXxyz();
             Vector.y = -rebarType.Parameters.BarDiameter / 2;
             Vector.z = -rebarType.Parameters.BarDiameter / 2;
-            double _barDiam = rebarType.Parameters.BarDiameter / 2;
+            double sh = rebarType.Parameters.BarDiameter / 2;
             double a, b, c, _dx, _dy;
 
             List<REXxyz> _localContour = new List<REXxyz>();
@@ -1261,7 +1261,7 @@ namespace REX.ContentGenerator.Converters
 
 
                 case "44":
-                    Vector.x = requiredShape.A - existingShape.A - _barDiam;
+                    Vector.x = requiredShape.A - existingShape.A - sh;
                     break;
 
                 case "46":
@@ -1280,7 +1280,7 @@ namespace REX.ContentGenerator.Converters
                     requiredShape.E = reqs[8];
                     break;
                 case "33":
-                    Vector.x = requiredShape.C - existingShape.C - _barDiam;
+                    Vector.x = requiredShape.C - existingShape.C - sh;
                     if (requiredShape.A > requiredShape.C)
                     {
                         Vector.x += requiredShape.A - existingShape.C;
@@ -1318,8 +1318,8 @@ namespace REX.ContentGenerator.Converters
                 case "99-3":
                     // This is the same cosine reduction of E as BS 36, but taken at contour points
                     // 1 to 3.
-                    double _45 = Math.PI - GeneralFunctions.GetAngle(localContour[1], localContour[2], localContour[3]);
-                    requiredShape.E = requiredShape.E - Math.Cos(_45) * rebarType.Parameters.BarDiameter;
+                    double deflection = Math.PI - GeneralFunctions.GetAngle(localContour[1], localContour[2], localContour[3]);
+                    requiredShape.E = requiredShape.E - Math.Cos(deflection) * rebarType.Parameters.BarDiameter;
                     Vector.x = -rebarType.Parameters.BarDiameter / 2;
                     break;
                 case "99-4":
@@ -1338,7 +1338,7 @@ namespace REX.ContentGenerator.Converters
                     }
                     break;
                 case "99-6":
-                    Vector.x = -_barDiam;
+                    Vector.x = -sh;
                     break;
                 case "Round":
                     // Round and Spiral are placed relative to their centre, so both axes are

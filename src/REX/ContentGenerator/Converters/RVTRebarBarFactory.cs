@@ -285,12 +285,10 @@ namespace REX.ContentGenerator.Converters
         /// </summary>
         private XYZ GetAndTransformXYZ(REXxyz pt)
         {
-            XYZ p = new XYZ();
             double x = this._Settings.GetInterfaceFromBase(pt.x, 1, "UC_StructureDim");
             double y = this._Settings.GetInterfaceFromBase(pt.y, 1, "UC_StructureDim");
             double z = this._Settings.GetInterfaceFromBase(pt.z, 1, "UC_StructureDim");
-            p = new XYZ(x, y, z);
-            return p;
+            return new XYZ(x, y, z);
         }
 
 
@@ -417,12 +415,10 @@ namespace REX.ContentGenerator.Converters
         /// </summary>
         private XYZ GetPointAndTransform(double[] pt)
         {
-            XYZ p = new XYZ();
             double x = this._Settings.GetInterfaceFromBase(pt[0], 1, "UC_StructureDim");
             double y = this._Settings.GetInterfaceFromBase(pt[1], 1, "UC_StructureDim");
             double z = this._Settings.GetInterfaceFromBase(pt[2], 1, "UC_StructureDim");
-            p = new XYZ(x, y, z);
-            return p;
+            return new XYZ(x, y, z);
         }
 
 

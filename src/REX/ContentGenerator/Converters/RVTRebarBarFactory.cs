@@ -988,10 +988,10 @@ namespace REX.ContentGenerator.Converters
                     requiredShape.A = (localContour[2] - localContour[1]).GetLength();
                     Vector.x = requiredShape.C - existingShape.C;
                     // If the combined length from A and B exceeds C, x grows by the excess.
-                    double _fi = GeneralFunctions.Pitagoras(requiredShape.A, requiredShape.B);
-                    if (_fi > requiredShape.C)
+                    double diagonal = GeneralFunctions.Pitagoras(requiredShape.A, requiredShape.B);
+                    if (diagonal > requiredShape.C)
                     {
-                        Vector.x += _fi - requiredShape.C;
+                        Vector.x += diagonal - requiredShape.C;
                     }
                     break;
                 case "15":
@@ -2167,8 +2167,8 @@ namespace REX.ContentGenerator.Converters
             {
                 // Hook presence is true only for a positive element id, so an absent parameter or
                 // an empty id means no hook.
-                Autodesk.Revit.DB.Parameter ahk = this.RevitRebar.get_Parameter((BuiltInParameter)(-1017006));
-                Autodesk.Revit.DB.Parameter bhk = this.RevitRebar.get_Parameter((BuiltInParameter)(-1017008));
+                Autodesk.Revit.DB.Parameter hookStartParam = this.RevitRebar.get_Parameter((BuiltInParameter)(-1017006));
+                Autodesk.Revit.DB.Parameter hookEndParam = this.RevitRebar.get_Parameter((BuiltInParameter)(-1017008));
 
                 Autodesk.Revit.DB.Parameter bdiam = this.RevitRebar.get_Parameter((BuiltInParameter)(-1017038));
                 // Without this parameter the contour cannot be built, so null is returned.
@@ -2178,8 +2178,8 @@ namespace REX.ContentGenerator.Converters
                 }
                 Autodesk.Revit.DB.Parameter diam = this.RevitRebar.get_Parameter((BuiltInParameter)(-1017037));
 
-                this.hookStart = ahk != null && ahk.AsElementId().Value > 0;
-                this.hookEnd = bhk != null && bhk.AsElementId().Value > 0;
+                this.hookStart = hookStartParam != null && hookStartParam.AsElementId().Value > 0;
+                this.hookEnd = hookEndParam != null && hookEndParam.AsElementId().Value > 0;
                 this.bendDiameter = bdiam.AsDouble();
                 this.diameter = diam.AsDouble();
 
@@ -2313,8 +2313,8 @@ namespace REX.ContentGenerator.Converters
                             // and its normal comes from an arbitrary perpendicular frame. This
                             // needs at least two points.
                             REXxyz pt_0 = listOfPts[0];
-                            REXxyz pt_1 = (listOfPts[1] - pt_0).GetUnitVector();
-                            TransformDbl tr = REXGeometry.GetAnyTransformOfPlane(new double[] { 0, 0, 0 }, pt_1.getDblArray());
+                            REXxyz direction = (listOfPts[1] - pt_0).GetUnitVector();
+                            TransformDbl tr = REXGeometry.GetAnyTransformOfPlane(new double[] { 0, 0, 0 }, direction.getDblArray());
                             normal = new REXxyz(tr.BasisX[0], tr.BasisX[1], tr.BasisX[2]);
                         }
 
@@ -2322,8 +2322,8 @@ namespace REX.ContentGenerator.Converters
                     else
                     {
                         REXxyz pt_0 = listOfPts[0];
-                        REXxyz pt_1 = (listOfPts[1] - pt_0).GetUnitVector();
-                        TransformDbl tr = REXGeometry.GetAnyTransformOfPlane(new double[] { 0, 0, 0 }, pt_1.getDblArray());
+                        REXxyz direction = (listOfPts[1] - pt_0).GetUnitVector();
+                        TransformDbl tr = REXGeometry.GetAnyTransformOfPlane(new double[] { 0, 0, 0 }, direction.getDblArray());
                         normal = new REXxyz(tr.BasisX[0], tr.BasisX[1], tr.BasisX[2]);
                     }
 

@@ -216,9 +216,9 @@ namespace REX.ContentGenerator.Converters
                 var lev = GetCompositeLevel(true);
                 if (lev != null)
                 {
-                    foreach (CompositeLevel l in lev)
+                    foreach (CompositeLevel child in lev)
                     {
-                        var cl = l as RVTFamilyCompositeLevel<RebarHookType>;
+                        var cl = child as RVTFamilyCompositeLevel<RebarHookType>;
                         if (cl != null)
                         {
                             var desc = cl.FamilyRvtREX.FamilyREX.Description as REXRebarHookDescription;
@@ -261,11 +261,11 @@ namespace REX.ContentGenerator.Converters
         {
             // Names are looked up two levels deep, going through every group in Rebars and every
             // entry within each group.
-            foreach (CompositeLevel l in Rebars)
+            foreach (CompositeLevel group in Rebars)
             {
-                foreach (CompositeLevel ll in l)
+                foreach (CompositeLevel entry in group)
                 {
-                    var cl = ll as RVTFamilyCompositeLevel<RebarHookType>;
+                    var cl = entry as RVTFamilyCompositeLevel<RebarHookType>;
                     if (cl != null)
                     {
                         if (cl.FamilyRvtREX.RvtElement.Name == Name)

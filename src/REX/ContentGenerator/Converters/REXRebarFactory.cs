@@ -167,21 +167,21 @@ namespace REX.ContentGenerator.Converters
 			rb.Contour2D.Transform(rb.Trans3D_2D, true);
 		}
 
-		private TransformDbl GetTransformObj2(List<REXxyz> l, REXxyz normal, REXxyz X)
+		private TransformDbl GetTransformObj2(List<REXxyz> points, REXxyz normal, REXxyz X)
 		{
 			bool found = false;
 			// Without a given normal, the first three consecutive non-collinear points set the
 			// plane; if all points are collinear, normal stays null.
-			if (l.Count > 2 && normal == null)
+			if (points.Count > 2 && normal == null)
 			{
 				REXxyz p1 = null;
 				REXxyz p2 = null;
 				REXxyz p3 = null;
-				for (int i = 0; i < l.Count - 2; i++)
+				for (int i = 0; i < points.Count - 2; i++)
 				{
-					p1 = l[i];
-					p2 = l[i + 1];
-					p3 = l[i + 2];
+					p1 = points[i];
+					p2 = points[i + 1];
+					p3 = points[i + 2];
 					if (!REXGeometry.IsPointOnLine(p1.getDblArray(), p2.getDblArray(), p3.getDblArray()))
 					{
 						found = true;
@@ -199,7 +199,7 @@ namespace REX.ContentGenerator.Converters
 					}
 				}
 			}
-			REXxyz origin = l[0];
+			REXxyz origin = points[0];
 			if (X == null)
 			{
 				return GetAnyTransformOfPlane(origin.getDblArray(), normal.getDblArray());
@@ -238,12 +238,12 @@ namespace REX.ContentGenerator.Converters
 			{
 				z = Origin[2];
 			}
-			double[] dbl = REXGeometry.NewPoint(x - Origin[0], y - Origin[1], z - Origin[2]);
-			double[] dbl2 = REXGeometry.CrossProduct(Normal, dbl);
+			double[] inPlane = REXGeometry.NewPoint(x - Origin[0], y - Origin[1], z - Origin[2]);
+			double[] perpendicular = REXGeometry.CrossProduct(Normal, inPlane);
 			return new TransformDbl
 			{
-				BasisX = REXGeometry.GetUnitVector(dbl),
-				BasisY = REXGeometry.GetUnitVector(dbl2),
+				BasisX = REXGeometry.GetUnitVector(inPlane),
+				BasisY = REXGeometry.GetUnitVector(perpendicular),
 				BasisZ = REXGeometry.GetUnitVector(Normal),
 				Origin = Origin
 			};
@@ -261,20 +261,20 @@ namespace REX.ContentGenerator.Converters
 			};
 		}
 
-		private TransformDbl GetTransformObj(List<REXxyz> l, REXxyz normal)
+		private TransformDbl GetTransformObj(List<REXxyz> points, REXxyz normal)
 		{
 			bool found = false;
 			TransformDbl result = new TransformDbl();
-			if (l.Count > 2 && normal == null)
+			if (points.Count > 2 && normal == null)
 			{
 				REXxyz p1 = null;
 				REXxyz p2 = null;
 				REXxyz p3 = null;
-				for (int i = 0; i < l.Count - 2; i++)
+				for (int i = 0; i < points.Count - 2; i++)
 				{
-					p1 = l[i];
-					p2 = l[i + 1];
-					p3 = l[i + 2];
+					p1 = points[i];
+					p2 = points[i + 1];
+					p3 = points[i + 2];
 					if (!REXGeometry.IsPointOnLine(p1.getDblArray(), p2.getDblArray(), p3.getDblArray()))
 					{
 						found = true;
@@ -286,8 +286,8 @@ namespace REX.ContentGenerator.Converters
 					normal = (p2 - p1).CrossProduct(p3 - p2).GetUnitVector();
 				}
 			}
-			REXxyz direction = l[1] - l[0];
-			REXxyz origin = l[0];
+			REXxyz direction = points[1] - points[0];
+			REXxyz origin = points[0];
 			// For a straight bar with no normal, the plane is built around the first segment's
 			// direction, which then becomes X with the plane's X and Z swapped.
 			if (normal == null)
@@ -415,8 +415,8 @@ namespace REX.ContentGenerator.Converters
 				{
 					hookLengthEnd = 1.0 * unitCoeff;
 				}
-				double hookAngleStart = (double)rebar.HookStart.Parameters.AngleValue;
-				double hookAngleEnd = (double)rebar.HookEnd.Parameters.AngleValue;
+				double hookAngleStart = rebar.HookStart.Parameters.AngleValue;
+				double hookAngleEnd = rebar.HookEnd.Parameters.AngleValue;
 				// Hook angles are signed: a right orientation is passed as a negative angle, and
 				// the same convention is used when reading the result back.
 				if (rebar.HookStart.Parameters.HookOrient == EHookOrient.right)
@@ -489,8 +489,7 @@ namespace REX.ContentGenerator.Converters
 			}
 			if (result > 0)
 			{
-				int idBar = barId;
-				editor.Open(idBar, 1);
+				editor.Open(barId, 1);
 				// Bit 0 of the catalogue's last status flags that the matched shape runs the
 				// contour in the opposite direction, so the start and end hooks swap.
 				bool reversedEnds = (status & 1) != 0;
@@ -527,8 +526,8 @@ namespace REX.ContentGenerator.Converters
 				if (setHooks)
 				{
 					RbctAttribute shapeParams = data.GetAttribute("RBCR_ATT_BAR_DEFPARAM");
-					double angleStart = (double)rebar.HookStart.Parameters.AngleValue;
-					double angleEnd = (double)rebar.HookEnd.Parameters.AngleValue;
+					double angleStart = rebar.HookStart.Parameters.AngleValue;
+					double angleEnd = rebar.HookEnd.Parameters.AngleValue;
 					if (rebar.HookStart.Parameters.HookOrient == EHookOrient.right)
 					{
 						angleStart = 0.0 - angleStart;
@@ -542,9 +541,9 @@ namespace REX.ContentGenerator.Converters
 					// Signs of the requested and matched hook angles are compared end to end, crosswise
 					// when the ends are reversed; any opposite sign means hook orientations must be
 					// flipped.
-					bool orient = actualAngleStart * (reversedEnds ? angleEnd : angleStart) < 0.0;
-					bool ends = actualAngleEnd * (reversedEnds ? angleStart : angleEnd) < 0.0;
-					bool reverseOrient = orient | ends;
+					bool startSignDiffers = actualAngleStart * (reversedEnds ? angleEnd : angleStart) < 0.0;
+					bool endSignDiffers = actualAngleEnd * (reversedEnds ? angleStart : angleEnd) < 0.0;
+					bool reverseOrient = startSignDiffers | endSignDiffers;
 					ReverseHooks(rebar, reverseOrient, reversedEnds);
 				}
 				// A mirrored match flips both hook orientations, on top of any correction made

@@ -85,10 +85,10 @@ namespace REX.ContentGenerator.Converters
             // stays active on the shared accessor for every later call, including GetDimensions.
             ShapeDBAccess.SetShapeDatabase(dbname + GetExt());
 
-            int assizes = ShapeDBAccess.GetShapeSize();
+            int shapeCount = ShapeDBAccess.GetShapeSize();
             // Shapes are enumerated by position. Every non-skipped shape adds zero, one or two
             // families, stirrup first, so the result can hold up to twice the shape count.
-            for (int i = 0; i < assizes; ++i)
+            for (int i = 0; i < shapeCount; ++i)
             {
                 string code = ShapeDBAccess.GetShapeName(i);
 
@@ -431,12 +431,12 @@ namespace REX.ContentGenerator.Converters
         /// Writes all four hook fields together so that every listed code sets angle and
         /// orientation for both ends in one step.
         /// </summary>
-        void SetHooksParams(REXFamilyType_RebarShape rs, EHookAngles hookStart, EHookAngles hookEnd, EHookOrient hookStartOrient, EHookOrient hookendOrient)
+        void SetHooksParams(REXFamilyType_RebarShape rs, EHookAngles hookStart, EHookAngles hookEnd, EHookOrient hookStartOrient, EHookOrient hookEndOrient)
         {
             rs.Parameters.HookStart = hookStart;
             rs.Parameters.HookEnd = hookEnd;
             rs.Parameters.HookOrientStart = hookStartOrient;
-            rs.Parameters.HookOrientEnd = hookendOrient;
+            rs.Parameters.HookOrientEnd = hookEndOrient;
         }
 
         REXRebarShapeDimensions GetDimensions(string shape)

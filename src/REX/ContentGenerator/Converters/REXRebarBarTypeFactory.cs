@@ -119,12 +119,12 @@ namespace REX.ContentGenerator.Converters
 				return null;
 			IBarNormDbAccess db = NormDbAccess;
 			db.Load(path);
-			int steel = db.SteelSize();
-			for (int i = 0; i < steel; i++){
-				int diam = db.Steel_DiamSize(i);
+			int steelCount = db.SteelSize();
+			for (int i = 0; i < steelCount; i++){
+				int diamCount = db.Steel_DiamSize(i);
 				if (db.GetSteel(i) != rebarDesc.Steel)
 					continue;
-				for (int j = 0; j < diam; j++){
+				for (int j = 0; j < diamCount; j++){
 					if (db.GetSteelDiam_Name(i, j) != rebarDesc.BarSize)
 						continue;
 					barType.Description = GetRebarBarTypeDescription(i,j);
@@ -142,10 +142,10 @@ namespace REX.ContentGenerator.Converters
 			if (File.Exists(path)){
 				IBarNormDbAccess db = NormDbAccess;
 				db.Load(path);
-				int steel = db.SteelSize();
-				for (int i = 0; i < steel; i++){
-					int diam = db.Steel_DiamSize(i);
-					for (int j = 0; j < diam; j++){
+				int steelCount = db.SteelSize();
+				for (int i = 0; i < steelCount; i++){
+					int diamCount = db.Steel_DiamSize(i);
+					for (int j = 0; j < diamCount; j++){
 						REXFamilyType_RebarBarType barType = new REXFamilyType_RebarBarType();
 						barType.ElementType = EElementType.UNKNOWN;
 						barType.Description = GetRebarBarTypeDescription(i,j);
@@ -174,13 +174,13 @@ namespace REX.ContentGenerator.Converters
 						{
 							IBarNormDbAccess db = NormDbAccess;
 							db.Load(path);
-							int steel = db.SteelSize();
-							for (int i = 0; i < steel; i++)
+							int steelCount = db.SteelSize();
+							for (int i = 0; i < steelCount; i++)
 							{
-								int diam = db.Steel_DiamSize(i);
+								int diamCount = db.Steel_DiamSize(i);
 								if (db.GetSteel(i) != rebarDesc.Steel)
 									continue;
-								for (int j = 0; j < diam; j++)
+								for (int j = 0; j < diamCount; j++)
 								{
 									if (db.GetSteelDiam_Name(i, j) != rebarDesc.BarSize)
 										continue;

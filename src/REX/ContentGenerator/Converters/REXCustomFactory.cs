@@ -57,9 +57,9 @@ namespace REX.ContentGenerator.Converters
             CompositeLevel xml = LoadXML(filePath);
             if (xml != null)
             {
-                List<REXFamilyType> l = this.GetAllFamilies(xml, dbname, dir);
-                FilterList(l, filter);
-                return l;
+                List<REXFamilyType> fams = this.GetAllFamilies(xml, dbname, dir);
+                FilterList(fams, filter);
+                return fams;
             }
             return new List<REXFamilyType>();
         }
@@ -90,12 +90,12 @@ namespace REX.ContentGenerator.Converters
 
             foreach (var paramInfo in fam.Description)
             {
-                var p = paramInfo as System.Reflection.PropertyInfo;
-                FieldParams paramDesc = _Settings.GetParamsForField(p.Name, this.m_CategoryName);
+                var property = paramInfo as System.Reflection.PropertyInfo;
+                FieldParams paramDesc = _Settings.GetParamsForField(property.Name, this.m_CategoryName);
                 if (paramDesc != null)
                 {
                     object val = ConvertValue(paramDesc, paramDesc.defaultString);
-                    fam.Description.SetValue(p.Name, val);
+                    fam.Description.SetValue(property.Name, val);
                 }
             }
             return fam;
@@ -188,15 +188,15 @@ namespace REX.ContentGenerator.Converters
             // Units may be absent; values are then kept as written in the file.
             CompositeLevel units = database.GetChildOfLevel("Units");
 
-            List<REXFamilyType> l = new List<REXFamilyType>();
+            List<REXFamilyType> fams = new List<REXFamilyType>();
             // Each child of "Families" becomes one family type, in file order.
-            foreach (CompositeLevel cl in families)
+            foreach (CompositeLevel record in families)
             {
                 //Create the family and add it
-                REXFamilyType fam = CreateFamilyTypeCompositeBased(cl, units, dbName, dir);
-                l.Add(fam);
+                REXFamilyType fam = CreateFamilyTypeCompositeBased(record, units, dbName, dir);
+                fams.Add(fam);
             }
-            return l;
+            return fams;
         }
         /// <summary>
         /// Builds one family from an XML record: the record name, then its attributes, then its
@@ -231,12 +231,12 @@ namespace REX.ContentGenerator.Converters
                 }
                 
                 //Get properties as child
-                foreach (CompositeLevel l in xmlRecord)
+                foreach (CompositeLevel child in xmlRecord)
                 {
                     // A child's value is read as text before conversion, as attribute values are; an
                     // empty child has none and leaves a number unchanged.
-                    string val = l.value;
-                    paramDesc = this._Settings.GetParamsForDatabaseName(l.level, m_CategoryName);
+                    string val = child.value;
+                    paramDesc = this._Settings.GetParamsForDatabaseName(child.level, m_CategoryName);
                     if (paramDesc != null)
                     {
                         object convertedVal = ConvertValue(paramDesc, val);
@@ -310,7 +310,7 @@ namespace REX.ContentGenerator.Converters
                     // attribute only when there is no value.
                     if (unit.value != null)
                     {
-                        symbol = ((object)unit.value).ToString();
+                        symbol = unit.value;
                     }
                     else
                     {
@@ -366,8 +366,7 @@ namespace REX.ContentGenerator.Converters
         /// </summary>
         protected REXFamilyType GetFamilyOfDescription(List<REXFamilyType> families, REXCustomDescription description, ConversionSettings settings)
         {
-            int i;
-            for (i = 0; i < families.Count; i++)
+            for (int i = 0; i < families.Count; i++)
             {
                 if (description.IsOfSameIdentity((REXCustomDescription)families[i].Description, settings, m_CategoryName))
                 {

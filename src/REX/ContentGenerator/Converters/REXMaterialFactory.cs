@@ -28,7 +28,7 @@ namespace REX.ContentGenerator.Converters
 
 		public override REXFamilyType GetFamilyTemplate(EElementType el, EMaterial mat)
 		{
-			return (REXFamilyType)(new REXFamilyType_Material("","",el,true,mat));
+			return new REXFamilyType_Material("","",el,true,mat);
 		}
 
 		/// <summary>
@@ -65,25 +65,25 @@ namespace REX.ContentGenerator.Converters
 		}
 
 		public override REXFamilyType						GetFamilyDefault(EElementType el, EMaterial mat, string type){
-			REXFamilyType_Material matfy = new REXFamilyType_Material("","",el,true,mat);
+			REXFamilyType_Material family = new REXFamilyType_Material("","",el,true,mat);
 			// GENERIC has no defaults of its own, so the defaults are taken from the STEEL
 			// material name.
-			EMaterial newm = mat == EMaterial.GENERIC ? EMaterial.STEEL : mat;
-			foreach (PropertyInfo pi in matfy.Parameters.Characteristics){
+			EMaterial defaultsMaterial = mat == EMaterial.GENERIC ? EMaterial.STEEL : mat;
+			foreach (PropertyInfo pi in family.Parameters.Characteristics){
 				FieldParams fp = this._Settings.GetParamsForField(pi.Name,ECategoryType.MATERIAL);
 				if (fp != null)
-					pi.SetValue(matfy.Parameters.Characteristics,fp.GetDefaultValue(_Settings.GetMaterialName(newm)),null);
+					pi.SetValue(family.Parameters.Characteristics,fp.GetDefaultValue(_Settings.GetMaterialName(defaultsMaterial)),null);
 			}
-			foreach (PropertyInfo pi in matfy.Parameters.Description){
+			foreach (PropertyInfo pi in family.Parameters.Description){
 				FieldParams fp = this._Settings.GetParamsForField(pi.Name,ECategoryType.MATERIAL);
 				if (fp != null)
-					pi.SetValue(matfy.Parameters.Description,fp.GetDefaultValue(_Settings.GetMaterialName(newm)),null);
+					pi.SetValue(family.Parameters.Description,fp.GetDefaultValue(_Settings.GetMaterialName(defaultsMaterial)),null);
 			}
 			
 			// An empty type keeps the NAME default taken from the field settings.
 			if (type != "")
-				matfy.Parameters.Description.NAME = type;
-			return matfy;
+				family.Parameters.Description.NAME = type;
+			return family;
 		}
 
 		/// <summary>
@@ -165,23 +165,23 @@ namespace REX.ContentGenerator.Converters
 		/// </summary>
 		public override void					FillDBDescription(IDbDatabase db, IDbTableRow row, REXDBDescription desc, string dir, string dbname, bool recalc, int tableIndex, Dictionary<string, int> ColumnDict, bool forMapping)
 		{
-			REXMaterialDBDescription m = desc as REXMaterialDBDescription;
+			REXMaterialDBDescription matDesc = desc as REXMaterialDBDescription;
 			IDbTableDescr table = (IDbTableDescr) db.TableDescrByName(Table);
 			for (int i = 0; i < row.FieldsCount; ++i){
-			  IDbFieldDescr column = (IDbFieldDescr) table.FieldByIndex(i);
-			  object val = ((IDbFieldValue) row.FieldByIndex(i)).Value;
+			  IDbFieldDescr column = table.FieldByIndex(i);
+			  object val = row.FieldByIndex(i).Value;
 			  if (forMapping)
-				m.Description.SetValue(column.Name, val);
-			  else if (!m.Characteristics.SetValue(column.Name, val))
-				m.Description.SetValue(column.Name, val);
+				matDesc.Description.SetValue(column.Name, val);
+			  else if (!matDesc.Characteristics.SetValue(column.Name, val))
+				matDesc.Description.SetValue(column.Name, val);
 			}
-			m.DBName = dbname;
-			m.Directory = dir;
+			matDesc.DBName = dbname;
+			matDesc.Directory = dir;
 			string dbPath = Path.Combine(dir,dbname) + GetExt();
 			// Values are only rescaled to base units outside mapping, because mapping keeps the
 			// raw description values.
 			if (recalc && !forMapping)
-				RecalculatDBDesc(m,dbPath,dbname,true);
+				RecalculatDBDesc(matDesc,dbPath,dbname,true);
 		}
 
 		public override REXDBDescription GetNewDescription()
@@ -196,8 +196,8 @@ namespace REX.ContentGenerator.Converters
 
 		public override bool CompareRows(bool certified, REXDescription ft, IDbTableRow row, DbDatabase db, Dictionary<string, int> ColumnDict)
 		{
-			REXMaterialDBDescription tf = ft as REXMaterialDBDescription;
-			return ((IDbFieldValue)row.FieldByIndex(GetIndexOfColumn(db, "NAME", ColumnDict))).Value.ToString() == tf.Description.NAME;
+			REXMaterialDBDescription matDesc = ft as REXMaterialDBDescription;
+			return row.FieldByIndex(GetIndexOfColumn(db, "NAME", ColumnDict)).Value.ToString() == matDesc.Description.NAME;
 		}
 
 				 public override REXDBDescription GetNewDescription(string dir, string dbName, DTableDataObjectCollection objCol)
@@ -227,9 +227,9 @@ namespace REX.ContentGenerator.Converters
 
 				 public override void FillFamilyTypeProperties(REXFamilyType fam, IDbTableRow row, string path, string dbName)
 				{
-					  object tmp = ((IDbFieldValue) row.FieldByName("TYPE")).Value;
-					  if (tmp != null)
-					fam.Material = GetMaterial(Convert.ToInt32(tmp));
+					  object typeValue = row.FieldByName("TYPE").Value;
+					  if (typeValue != null)
+					fam.Material = GetMaterial(Convert.ToInt32(typeValue));
 				}
 
 				 /// <summary>

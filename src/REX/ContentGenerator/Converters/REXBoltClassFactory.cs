@@ -39,8 +39,8 @@ namespace REX.ContentGenerator.Converters
         public override bool CompareRows(bool certified, REXDescription ft, IDbTableRow row, DbDatabase db, Dictionary<string, int> ColumnDict)
         {
             REXBoltClassDescription desc = ft as REXBoltClassDescription;
-            string desc2 = row.FieldByIndex(GetIndexOfColumn(db, "Symbol", ColumnDict)).Value.ToString();
-            return desc.Symbol == desc2;
+            string symbol = row.FieldByIndex(GetIndexOfColumn(db, "Symbol", ColumnDict)).Value.ToString();
+            return desc.Symbol == symbol;
         }
         public override REXDBDescription GetNewDescription(string dir, string dbName, DTableDataObjectCollection dtdoc)
         {

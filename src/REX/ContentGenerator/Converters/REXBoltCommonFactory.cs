@@ -123,34 +123,34 @@ namespace REX.ContentGenerator.Converters
         /// Converts in place every double-typed property that has a unit entry in the database;
         /// fromInterface true goes interface to base, false goes base to interface.
         /// </summary>
-        public override void RecalculatDBDesc(REXDBDescription sec, string DBPath, string DBName, bool fromInterface)
+        public override void RecalculatDBDesc(REXDBDescription desc, string DBPath, string DBName, bool fromInterface)
         {
             REXDBParams dbParams = GetProperties(DBPath, DBName);
             if (dbParams != null)
             {
-                foreach (var paramInfo in sec)
+                foreach (var paramInfo in desc)
                 {
-                    var p = paramInfo as System.Reflection.PropertyInfo;
-                    FieldParams fieldParams = _Settings.GetParamsForField(p.Name, this.myCategory);
+                    var property = paramInfo as System.Reflection.PropertyInfo;
+                    FieldParams fieldParams = _Settings.GetParamsForField(property.Name, this.myCategory);
                     // Only fields whose configured unit maps to a double are converted; strings
                     // and integers keep their values.
                     if (fieldParams != null && GeneralFunctions.GetDataType(fieldParams.unitName) == EnumDataTypes.eDbl)
                     {
-                        string unitName = dbParams.GetString(p.Name);
+                        string unitName = dbParams.GetString(property.Name);
                         // An empty unit name means the database stores no unit for this field, so
                         // the value is left as read.
                         if (unitName != "")
                         {
-                            double intVal = (double)p.GetValue(sec, null);
+                            double val = (double)property.GetValue(desc, null);
                             if (fromInterface)
                             {
-                                intVal = _Settings.GetBaseFromInterface(unitName, intVal, fieldParams.power);
+                                val = _Settings.GetBaseFromInterface(unitName, val, fieldParams.power);
                             }
                             else
                             {
-                                intVal = _Settings.GetInterfaceFromBase(unitName, intVal, fieldParams.power);
+                                val = _Settings.GetInterfaceFromBase(unitName, val, fieldParams.power);
                             }
-                            sec.SetValue(p.Name, intVal);
+                            desc.SetValue(property.Name, val);
                         }
                     }
                 }

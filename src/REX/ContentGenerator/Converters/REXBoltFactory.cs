@@ -30,16 +30,16 @@ namespace REX.ContentGenerator.Converters
         /// </summary>
         public override void ValidateDescription(REXDBDescription desc)
         {
-            REXBoltDescription s = desc as REXBoltDescription;
-            if (s != null)
+            REXBoltDescription bolt = desc as REXBoltDescription;
+            if (bolt != null)
             {
-                if (s.HeadDiag < REXGeometry.EpsilonLength)
+                if (bolt.HeadDiag < REXGeometry.EpsilonLength)
                 {
-                    s.HeadDiag = 1.5 * s.Diameter;
+                    bolt.HeadDiag = 1.5 * bolt.Diameter;
                 }
-                if (s.HeadHeight < REXGeometry.EpsilonLength)
+                if (bolt.HeadHeight < REXGeometry.EpsilonLength)
                 {
-                    s.HeadHeight = 0.6 * s.Diameter;
+                    bolt.HeadHeight = 0.6 * bolt.Diameter;
                 }
             }
         }
@@ -58,8 +58,8 @@ namespace REX.ContentGenerator.Converters
         public override bool CompareRows(bool certified, REXDescription ft, IDbTableRow row, DbDatabase db, Dictionary<string, int> ColumnDict)
         {
             REXBoltDescription desc = ft as REXBoltDescription;
-            string desc2 = row.FieldByIndex(GetIndexOfColumn(db, "Symbol", ColumnDict)).Value.ToString();
-            return desc.Symbol == desc2;
+            string symbol = row.FieldByIndex(GetIndexOfColumn(db, "Symbol", ColumnDict)).Value.ToString();
+            return desc.Symbol == symbol;
         }
         public override REXDBDescription GetNewDescription(string dir, string dbName, DTableDataObjectCollection dtdoc)
         {

@@ -118,10 +118,10 @@ namespace REX.ContentGenerator.Converters
 		/// it is multiplied. With a factor of 1000, 210 becomes 0.21 one way and 210000 the other.
 		/// Fields with no FieldParams are left as they are.
 		/// </summary>
-		public override void RecalculatDBDesc(REXDBDescription db, string DBPath, string DBName, bool fromInterface)
+		public override void RecalculatDBDesc(REXDBDescription desc, string DBPath, string DBName, bool fromInterface)
 		{
-			if (db is REXMaterialDBDescription){
-				REXMaterialDBDescription matFam = db as REXMaterialDBDescription;
+			if (desc is REXMaterialDBDescription){
+				REXMaterialDBDescription matFam = desc as REXMaterialDBDescription;
 				REXDBParams dbparams = GetProperties(DBPath,DBName);
 				foreach (PropertyInfo pi in matFam.Characteristics){
 					FieldParams fp = this._Settings.GetParamsForField(pi.Name,ECategoryType.MATERIAL);
@@ -205,11 +205,11 @@ namespace REX.ContentGenerator.Converters
 					  return new REXMaterialDBDescription(dir, dbName, objCol);
 				}
 
-				 public override void FillDBObjectCollection(bool certified, REXDescription db, DTableDataObjectCollection dtdoc,
+				 public override void FillDBObjectCollection(bool certified, REXDescription desc, DTableDataObjectCollection dtdoc,
 					out bool ok)
 				{
 					  ok = false;
-					  REXMaterialDBDescription mat = db as REXMaterialDBDescription;
+					  REXMaterialDBDescription mat = desc as REXMaterialDBDescription;
 					  if (mat == null)
 						return;
 					  if (string.IsNullOrEmpty(mat.Description.NAME))

@@ -50,16 +50,16 @@ namespace REX.ContentGenerator.Converters
         /// ok stays false and the collection untouched unless the description casts to
         /// REXBoltClassDescription and has a symbol.
         /// </summary>
-        public override void FillDBObjectCollection(bool certified, REXDescription db, DTableDataObjectCollection dtdoc, out bool ok)
+        public override void FillDBObjectCollection(bool certified, REXDescription desc, DTableDataObjectCollection dtdoc, out bool ok)
         {
-            REXBoltClassDescription desc = db as REXBoltClassDescription;
+            REXBoltClassDescription boltClass = desc as REXBoltClassDescription;
             ok = false;
-            if (desc == null || string.IsNullOrEmpty(desc.Symbol))
+            if (boltClass == null || string.IsNullOrEmpty(boltClass.Symbol))
             {
                 return;
             }
             ok = true;
-            dtdoc.AddItem2Collection(desc.Symbol, "Symbol", false, DataTypesComparer.NewEqual(), "");
+            dtdoc.AddItem2Collection(boltClass.Symbol, "Symbol", false, DataTypesComparer.NewEqual(), "");
         }
         public override void FillFamilyTypeProperties(REXFamilyType fam, DTableDataObjectCollection col, string path, string dbName)
         {

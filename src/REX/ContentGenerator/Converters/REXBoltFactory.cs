@@ -69,16 +69,16 @@ namespace REX.ContentGenerator.Converters
         /// ok is false and nothing is added when the description is not a bolt or has no symbol;
         /// otherwise the symbol becomes the single equality filter.
         /// </summary>
-        public override void FillDBObjectCollection(bool certified, REXDescription db, DTableDataObjectCollection dtdoc, out bool ok)
+        public override void FillDBObjectCollection(bool certified, REXDescription desc, DTableDataObjectCollection dtdoc, out bool ok)
         {
-            REXBoltDescription desc = db as REXBoltDescription;
+            REXBoltDescription bolt = desc as REXBoltDescription;
             ok = false;
-            if (desc == null || string.IsNullOrEmpty(desc.Symbol))
+            if (bolt == null || string.IsNullOrEmpty(bolt.Symbol))
             {
                 return;
             }
             ok = true;
-            dtdoc.AddItem2Collection(desc.Symbol, "Symbol", false, DataTypesComparer.NewEqual(), "");
+            dtdoc.AddItem2Collection(bolt.Symbol, "Symbol", false, DataTypesComparer.NewEqual(), "");
         }
         public override void FillFamilyTypeProperties(REXFamilyType fam, DTableDataObjectCollection col, string path, string dbName)
         {

@@ -953,10 +953,6 @@ namespace REX.ContentGenerator.Converters
             return Vector;
         }
 
-        /// <summary>
-        /// Cases 15, 25 and the other helper calls use _dx and _dy: the first out
-        /// value is the x shift and the second is the y shift.
-        /// </summary>
         private REXxyz GetTransVectorAndRepairDimBS(REXRebarShapeDimensions requiredShape, REXRebarShapeDimensions existingShape, REXFamilyType_RebarBarType rebarType, string shapeCode, List<REXxyz> localContour)
         {
             REXxyz Vector = new REXxyz();

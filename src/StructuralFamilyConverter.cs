@@ -280,8 +280,7 @@ internal class StructuralFamilyConverter : ElementConverter
     /// </summary>
     public override ElementConverter GetConverter(REX.ContentGenerator.Families.ECategoryType type)
     {
-        var categoryType = type;
-        switch (categoryType)
+        switch (type)
         {
             case REX.ContentGenerator.Families.ECategoryType.SECTION_PARAM:
                 return
@@ -322,10 +321,8 @@ internal class StructuralFamilyConverter : ElementConverter
                 null;
         }
 
-        var node = sectionNode.Find(familyName);
-
         return
-            node;
+            sectionNode.Find(familyName);
     }
 
     /// <summary>
@@ -337,8 +334,7 @@ internal class StructuralFamilyConverter : ElementConverter
 
         FamilyCollection node;
 
-        var categoryType = sectionType;
-        switch (categoryType)
+        switch (sectionType)
         {
             case REX.ContentGenerator.Families.ECategoryType.SECTION_DB:
                 node = elementNode.Find(
@@ -369,8 +365,7 @@ internal class StructuralFamilyConverter : ElementConverter
     {
         FamilyCollection node;
 
-        var type = elementType;
-        switch (type)
+        switch (elementType)
         {
             case REX.ContentGenerator.Families.EElementType.BEAM:
                 node = familyTree.Find(

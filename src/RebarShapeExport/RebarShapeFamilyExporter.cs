@@ -255,7 +255,7 @@ namespace RebarShapeExport
                 foreach (FamilyCollection fcLevel in fclGroup)
                 {
                     RVTFamilyCompositeLevel<RebarShape> level = fcLevel as RVTFamilyCompositeLevel<RebarShape>;
-                    if (level != null && ((RebarShape)level.FamilyRvtREX.RvtElement).Name == family_name)
+                    if (level != null && level.FamilyRvtREX.RvtElement.Name == family_name)
                         return true;
                 }
             return false;
@@ -551,9 +551,7 @@ namespace RebarShapeExport
             }
             Autodesk.Revit.DB.Element rElem = factory.CreateRVTElement(fType, ECategoryType.REBAR_HOOK, true);
 
-            RebarHookType rsh = rElem as RebarHookType;
-
-            return rsh;
+            return rElem as RebarHookType;
         }
         RebarShape GetRvtFamilyRX(REXFamilyType_RebarShape pFamily)
         {

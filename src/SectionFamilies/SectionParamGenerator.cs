@@ -55,8 +55,7 @@ namespace SectionFamilies
 			string materialKey;
 			string applicationID;
 			string additionalID;
-			bool flag = RebarUtilities.TryGetFamilyKeys(fam.ElementType, fam.Material, rexfamilyType_ParamSection.Parameters.SectionType, rexfamilyType_ParamSection.Parameters.Tapered, rexfamilyType_ParamSection.Parameters.IsTurned, out materialKey, out applicationID, out additionalID);
-			return flag;
+			return RebarUtilities.TryGetFamilyKeys(fam.ElementType, fam.Material, rexfamilyType_ParamSection.Parameters.SectionType, rexfamilyType_ParamSection.Parameters.Tapered, rexfamilyType_ParamSection.Parameters.IsTurned, out materialKey, out applicationID, out additionalID);
 		}
 
 		/// <summary>
@@ -164,14 +163,14 @@ namespace SectionFamilies
 				REXSectionParamDescription rexsectionParamDescription = null;
 				if (familyInstance != null)
 				{
-					REXCompoundSectionProfile[] array = this.AnalyseElement.GetProfiles(familyInstance);
-					if (array != null)
+					REXCompoundSectionProfile[] profiles = this.AnalyseElement.GetProfiles(familyInstance);
+					if (profiles != null)
 					{
 						// Exactly two profiles are taken as the start and end of a tapered member.
 						// If no tapered description results, the later steps still run.
-						if (array.Length == 2)
+						if (profiles.Length == 2)
 						{
-							rexsectionParamDescription = this.ProfileBuilder.CreateTaperedDescription(array[0], array[1]);
+							rexsectionParamDescription = this.ProfileBuilder.CreateTaperedDescription(profiles[0], profiles[1]);
 							if (rexsectionParamDescription != null)
 							{
 								return rexsectionParamDescription;
@@ -189,17 +188,17 @@ namespace SectionFamilies
 							return rexsectionParamDescription;
 						}
 					}
-					if (array != null)
+					if (profiles != null)
 					{
-						if (array.Length > 0)
+						if (profiles.Length > 0)
 						{
-							rexsectionParamDescription = this.ProfileBuilder.CreateDescription(array[0]);
+							rexsectionParamDescription = this.ProfileBuilder.CreateDescription(profiles[0]);
 							if (rexsectionParamDescription == null)
 							{
 								// When the profile matches no known shape it is simplified and
 								// wrapped as is. Its SectionType may stay UNKNOWN, which leads to
 								// the database fallback.
-								REXCompoundSectionProfile rexcompoundSectionProfile = this.ProfileBuilder.SimplifyProfile(array[0]);
+								REXCompoundSectionProfile rexcompoundSectionProfile = this.ProfileBuilder.SimplifyProfile(profiles[0]);
 								rexsectionParamDescription = new REXSectionParamDescription(rexcompoundSectionProfile, base.GetMaterial(el), CategoryService.ProjectFiles.GetElementType(el.Category));
 							}
 						}
@@ -639,20 +638,20 @@ namespace SectionFamilies
 			}
 			DbParameters dbparams = rexsectionParamDescription.GetDBParams(false, true);
 			DbParameters dbparams2 = rexsectionParamDescription.GetDBParams(true, false);
-			string text = fam.TypeName;
+			string familyName = fam.TypeName;
 			// Backslashes and slashes in the type name are replaced with dots before it is used as
 			// the name of the new family.
-			text = text.Replace("\\", ".");
-			text = text.Replace("/", ".");
+			familyName = familyName.Replace("\\", ".");
+			familyName = familyName.Replace("/", ".");
 			Contour_Compound2D contour = null;
 			contour = new Contour_Section(rexsectionParamDescription, true);
-			string text2 = this.GetTemplatePath(rexfamilyType_ParamSection, text, false);
-			if (text2 == "")
+			string templatePath = this.GetTemplatePath(rexfamilyType_ParamSection, familyName, false);
+			if (templatePath == "")
 			{
 				return null;
 			}
 			// The last argument marks a contour-only section, with no parametric shape.
-			FamilySymbol familySymbol = this.CreateSymbolFromContour(contour, dbparams, fam.ElementType, fam.Material, text2, text, rexsectionParamDescription.SectionType == ESectionType.UNKNOWN);
+			FamilySymbol familySymbol = this.CreateSymbolFromContour(contour, dbparams, fam.ElementType, fam.Material, templatePath, familyName, rexsectionParamDescription.SectionType == ESectionType.UNKNOWN);
 			if (familySymbol == null)
 			{
 				return null;

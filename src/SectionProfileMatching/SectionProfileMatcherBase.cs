@@ -159,8 +159,8 @@ namespace SectionProfileMatching
                 // Compares unit edge directions rather than coordinates, so size and position do
                 // not matter, only the sequence of edge directions.
                 REXSectionShape shape1 = ComputeEdgeDirections(source.Shape);
-                bool b = IsValidComparedSectionShape(shape1, comparer.Shape, enableTransform, out transform, out startIndex);
-                if (b)
+                bool matched = IsValidComparedSectionShape(shape1, comparer.Shape, enableTransform, out transform, out startIndex);
+                if (matched)
                 {
                     // Puts the matched corner first so later code can read corners in the
                     // reference order.
@@ -178,8 +178,8 @@ namespace SectionProfileMatching
                                 TransformREXxyz trf = null;
                                 // Holes are compared without a transform, so they are expected to
                                 // be in the frame the outer shape was already moved to.
-                                b = IsValidComparedSectionShape(shape2, holeComp, false, out trf, out startIndex);
-                                if (b)
+                                matched = IsValidComparedSectionShape(shape2, holeComp, false, out trf, out startIndex);
+                                if (matched)
                                 {
                                     RotateShapeStart(holeSource, startIndex);
                                     isFoundHole = true;

@@ -209,9 +209,7 @@ namespace RebarShapes
 
 		protected override REXDescription GetUnCertifiedDescription(Element _Element)
 		{
-			REXRebarShapeDescription desc = new REXRebarShapeDescription();
-			
-			return desc;
+			return new REXRebarShapeDescription();
 		}
 
 		/// <summary>

@@ -643,8 +643,7 @@ namespace SectionFamilies
 			// the name of the new family.
 			familyName = familyName.Replace("\\", ".");
 			familyName = familyName.Replace("/", ".");
-			Contour_Compound2D contour = null;
-			contour = new Contour_Section(rexsectionParamDescription, true);
+			Contour_Compound2D contour = new Contour_Section(rexsectionParamDescription, true);
 			string templatePath = this.GetTemplatePath(rexfamilyType_ParamSection, familyName, false);
 			if (templatePath == "")
 			{

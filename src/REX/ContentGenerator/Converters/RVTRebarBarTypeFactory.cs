@@ -568,8 +568,7 @@ namespace REX.ContentGenerator.Converters
             // diameter plus one bar diameter. Example: hook 0.3, bend 0.2, bar 0.02 gives 0.3 +
             // 0.1 + 0.02 = 0.42. For an angle outside 90, 135 and 180 only the hook length is
             // returned.
-            double difference = pureHookLength + realHookLength;
-            return difference;
+            return pureHookLength + realHookLength;
         }
         /// <summary>
         /// Calculates hook full length that consists of: 
